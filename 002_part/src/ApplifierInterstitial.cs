@@ -1,0 +1,40 @@
+using UnityEngine;
+
+public class ApplifierInterstitial : MonoBehaviour
+{
+	ApplifierLoader applifierLoader;
+	bool interstitialShowing = false;
+	
+					
+								
+	public void OnEnable() 
+	{ 
+		applifierLoader = getApplifierLoader();
+		interstitialShowing = false;
+	}
+		
+	public ApplifierLoader getApplifierLoader () 
+	{
+	   	GameObject go = GameObject.FindWithTag ("Applifier");
+	   	ApplifierLoader loader = go.GetComponent<ApplifierLoader>();
+	   	 
+       	return loader;
+   	}
+	
+   	public void Update() 
+	{
+   		// The flag limits this to one show call per enable. OnDisable hides the view and clears
+   		// the flag for the next enable.
+   		if (!interstitialShowing && applifierLoader.isInterstitialLoaded)
+		{
+			interstitialShowing = true;
+			applifierLoader.showInterstitial();
+		}			
+    }
+
+	public void OnDisable() 
+	{
+		applifierLoader.hideView();
+		interstitialShowing = false;
+    }  
+}
