@@ -2,33 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum ActionBarState
-{
-	Neutral,
-	Unit,
-	Resource,
-	Decoration
-}
-
-public enum ActionBarButtonType
-{
-    Assign,
-    NewMap,
-    Build,
-    Deselect,
-    Migrate,
-    Resource,
-    Unit,
-    Movement,
-    MoreBuildings,
-    Army,
-    MoreGames,
-    Info,
-    Move,
-    Delete,
-    SpeedUp
-}
-
 public class ActionBarScript : MonoBehaviour
 {
 	public Rect rectangle;
@@ -447,7 +420,7 @@ public class ActionBarScript : MonoBehaviour
             CreateButton(VillageAssetLinker.GetVillageGUITexture("actionBarSpeedUp"), ActionBarButtonType.SpeedUp, open);
         }
 
-        if (selectedHouseScript.state == BuildingState.New || selectedHouseScript.state == BuildingState.InCycle)
+        if (selectedHouseScript.state == BuildingState.Ready || selectedHouseScript.state == BuildingState.InCycle)
         {
            // The unit icon is looked up by the unitID passed in here, not by the house.
            CreateButton(VillageAssetLinker.GetUnitIcon(unitID), ActionBarButtonType.Unit, open);
@@ -478,7 +451,7 @@ public class ActionBarScript : MonoBehaviour
             CreateButton(VillageAssetLinker.GetVillageGUITexture("actionBarSpeedUp"), ActionBarButtonType.SpeedUp, open);
         }
 
-        if (selectedHouseScript.state == BuildingState.New || selectedHouseScript.state == BuildingState.RewardWaiting)
+        if (selectedHouseScript.state == BuildingState.Ready || selectedHouseScript.state == BuildingState.RewardWaiting)
         {
             CreateButton(VillageAssetLinker.GetVillageGUITexture("collect"), ActionBarButtonType.Resource, open);
         }

@@ -618,7 +618,7 @@ public class ActionTile : IComparable<ActionTile> {
             GameObject.FindGameObjectWithTag("BuildingBuyMenu").
                 GetComponent<BuildingBuyMenu>().buildingID = selectedHouseScript.buildingID;
             GameObject.FindGameObjectWithTag("BuildingBuyMenu").
-                GetComponent<BuildingBuyMenu>().buildingLevel = (int)selectedHouseScript.level;
+                GetComponent<BuildingBuyMenu>().buildingLevel = selectedHouseScript.level;
             GameObject.FindGameObjectWithTag("BuildingBuyMenu").
                 GetComponent<BuildingBuyMenu>().buildingName = BuildingInformations.GetBuildingName(selectedHouseScript.type
                     , (int)selectedHouseScript.buildingID);

@@ -47,7 +47,7 @@ public class BuyableProducts : MonoBehaviour {
 				var transactions = new List<MicroTransaction>();
 
 				foreach(MicroTransaction product in products){
-					if(product.type == MicroTransactionType.Diamond){
+					if(product.type == MicroTransactionType.Diamonds){
 						transactions.Add(product);
 					}
 				}

@@ -106,7 +106,7 @@ public class CurrencyConverter : MonoBehaviour {
 		unitID = unitIDToConvert;
 		this.selectedHouseScript = house;
 		GlobalUIManager.infoWindowOn = true;
-		UnitBuildings.UnitBuildingInformation information = UnitBuildings.GetBuildingInformation((int)house.buildingID);
+		UnitBuildingInformation information = UnitBuildings.GetBuildingInformation((int)house.buildingID);
 		unitCost = information.unitCost;
 		Debug.Log ("unitCost: " + unitCost);
 		if(unitCost != 0){
@@ -210,8 +210,8 @@ public class CurrencyConverter : MonoBehaviour {
 								// The count is recomputed from coins times the rate. Because coins
 								// are a multiple of unitCost, this gives back unitsToGetCount, and
 								// it must fit in a byte.
-								Buildings.StartCycle((byte)selectedHouseScript.ID,(byte)Mathf.RoundToInt(coinsToConvert*exchangeRate));
-								Buildings.ChangeBuildingState((int)selectedHouseScript.ID, (int)BuildingState.InCycle);
+								Buildings.StartCycle(selectedHouseScript.ID,(byte)Mathf.RoundToInt(coinsToConvert*exchangeRate));
+								Buildings.ChangeBuildingState(selectedHouseScript.ID, (int)BuildingState.InCycle);
 								
 								selectedHouseScript.state = BuildingState.InCycle;
 								

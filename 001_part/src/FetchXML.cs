@@ -6,7 +6,7 @@ using System.Xml.Schema;
 
 public class FetchXML
 {
-	public static string xmlUrl = "http://xmlservice.example/xml/";
+	public static string xmlUrl = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL") is string serverUrl ? serverUrl + "xml/" : "http://xmlservice.example/xml/";
     /// <summary>
     /// When true, definitions come from the server per test group; when false, from Resources as
     /// TextAssets.

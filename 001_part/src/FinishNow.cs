@@ -142,21 +142,21 @@ public class FinishNow : MonoBehaviour {
 						}
 						else if(houseScript.type == BuildingType.Decoration && houseScript.state == BuildingState.Removing){
 							
-							GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+							GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 						}
 						
 						if(TutorialAgent.state == TutorialState.FINISH_FARM){
 							if (houseScript.type == BuildingType.Resource && houseScript.buildingID == 1)//1=Farm
 							{
 								TutorialAgent.SetState(TutorialState.BUILD_CATBASKET_POPUP);
-								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 							}
 						}
 						else if(TutorialAgent.state == TutorialState.FINISH_CATBASKET){
 							if ( houseScript.type == BuildingType.Unit && houseScript.buildingID == 1)//1=Cat Basket
 							{
 								TutorialAgent.SetState(TutorialState.START_COMBAT_POPUP);
-								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 							}
 							
 						}
@@ -164,7 +164,7 @@ public class FinishNow : MonoBehaviour {
 							if ( houseScript.type == BuildingType.Unit && houseScript.buildingID == 2)//2=Dog House
 							{
 								TutorialAgent.SetState(TutorialState.TRAIN_MORE_CATS_POPUP);
-								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 							}
 						}
 						else if(TutorialAgent.state == TutorialState.FINISH_TRAINING){
@@ -173,7 +173,7 @@ public class FinishNow : MonoBehaviour {
 							{
 		 
 								TutorialAgent.SetState(TutorialState.TRAIN_COMPLETE_POPUP);
-								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+								GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 							}
 							
 						}
@@ -361,14 +361,14 @@ public class FinishNow : MonoBehaviour {
 				if (houseScriptToDisplay.type == BuildingType.Resource && houseScriptToDisplay.buildingID == 1)//1=Farm
 				{
 					TutorialAgent.SetState(TutorialState.BUILD_CATBASKET_POPUP);
-					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 				}
 			}
 			else if(TutorialAgent.state == TutorialState.FINISH_CATBASKET){
 				if ( houseScriptToDisplay.type == BuildingType.Unit && houseScriptToDisplay.buildingID == 1)//1=Cat Basket
 				{
 					TutorialAgent.SetState(TutorialState.START_COMBAT_POPUP);
-					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 				}
 				
 			}
@@ -376,14 +376,14 @@ public class FinishNow : MonoBehaviour {
 				if ( houseScriptToDisplay.type == BuildingType.Unit && houseScriptToDisplay.buildingID == 2)//2=Dog House
 				{
 					TutorialAgent.SetState(TutorialState.TRAIN_MORE_CATS_POPUP);
-					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 				}
 			}
 			else if(TutorialAgent.state == TutorialState.FINISH_TRAINING){
 				if (houseScriptToDisplay.type == BuildingType.Unit && houseScriptToDisplay.buildingID == 1)//1=Cat Basket
 				{
 					TutorialAgent.SetState(TutorialState.TRAIN_COMPLETE_POPUP);
-					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+					GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 				}
 				
 			}
@@ -441,7 +441,7 @@ public class FinishNow : MonoBehaviour {
 				                                          UnitBuildings.GetBuildingInformation(houseScriptToDisplay.buildingID).unitID,houseScriptToDisplay);
 			}
 		}else{
-			GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral);
+			GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 		}
 		
 	}

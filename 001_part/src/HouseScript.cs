@@ -530,17 +530,17 @@ public class HouseScript : MonoBehaviour {
 
                     // Tutorial states are ordered; the first threshold not yet passed picks the
                     // next popup, so only one popup is triggered per completion.
-                    if (TutorialAgent.state <= TutorialState.BUILD_FIRST_CAT_BASKET)
+                    if (TutorialAgent.state <= TutorialState.BUILD_CATBASKET_POPUP)
                     {
                         GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0 , null);
                         TutorialAgent.SetState(TutorialState.BUILD_CATBASKET_POPUP);
                     }
-                    else if (TutorialAgent.state <= TutorialState.START_COMBAT)
+                    else if (TutorialAgent.state <= TutorialState.START_COMBAT_POPUP)
                     {
                         GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
                         TutorialAgent.SetState(TutorialState.START_COMBAT_POPUP);
                     }
-                    else if (TutorialAgent.state <= TutorialState.TRAIN_MORE_CATS)
+                    else if (TutorialAgent.state <= TutorialState.TRAIN_MORE_CATS_POPUP)
                     {
 
                         GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
@@ -645,7 +645,7 @@ public class HouseScript : MonoBehaviour {
                     // detect a full first training during the tutorial.
                     int unitCount = PlayerArmyInformation.GetUnitsInBuilding((int)ID) + Buildings.CycleNumber(ID);
                     int maxUnits = UnitBuildings.GetBuildingInformation((int)buildingID).GetStatistics(1).maxUnits;
-                    if (TutorialAgent.state <= TutorialState.TRAIN_CATS_COMPLETE && unitCount == maxUnits && buildingID == 1 && type == BuildingType.Unit)
+                    if (TutorialAgent.state <= TutorialState.TRAIN_COMPLETE_POPUP && unitCount == maxUnits && buildingID == 1 && type == BuildingType.Unit)
                     {
                         GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
                         TutorialAgent.SetState(TutorialState.TRAIN_COMPLETE_POPUP);

@@ -201,7 +201,7 @@ public class MapButton : MonoBehaviour {
 	/// </summary>
 	void InstantiatePuppies() {
 		puppyState = Account.GetPuppyStats(level);
-		if(puppyState == PuppyState.NONE) {
+		if(puppyState == PuppyState.Nothing) {
 			DrawPuppy(buttonHandler.puppySlot, -(buttonHandler.puppySpacing));
 			DrawPuppy(buttonHandler.puppySlot, 0f);
 			DrawPuppy(buttonHandler.puppySlot, buttonHandler.puppySpacing);

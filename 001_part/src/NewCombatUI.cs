@@ -699,7 +699,7 @@ public class NewCombatUI : MonoBehaviour
         PuppyState state = Account.GetPuppyStats(CombatConfigurations.CurrentLevel);
         if (framework.playerWon) {
             GUI.DrawTexture(new Rect(512 - spaceX - puppyIcon.width * scalar * 0.5f, 384 + offsetY, puppyIcon.width * scalar, puppyIcon.height * scalar), puppyIcon);
-            if (state == PuppyState.NoPuppy) {
+            if (state == PuppyState.Nothing) {
                 state = PuppyState.FirstPuppy;
             }
         }

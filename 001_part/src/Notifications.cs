@@ -72,7 +72,7 @@ public class Notifications : MonoBehaviour
                     // A resource building with zero collection time left gets no reminder.
                     if (house.type == BuildingType.Resource && house.GetCollectionTimeLeft() != 0)
                     {
-                        if(house.state == BuildingState.Waiting || house.state == BuildingState.RewardWaiting)
+                        if(house.state == BuildingState.Ready || house.state == BuildingState.RewardWaiting)
                         {
                             resourceList.Add(house);
                         }

@@ -7,7 +7,7 @@ using System.Collections.Generic;
 
 public class ServerCall
 {
-	private static string baseUrl = "http://game.example/";
+	private static string baseUrl = Environment.GetEnvironmentVariable("GAME_SERVER_URL") ?? "http://game.example/";
 	private static string serverUrl = baseUrl + "PetsAndOrcsServlet?";
 	private static string syncUrl  = baseUrl + "PetsAndOrcsBufferServlet?";
 	
