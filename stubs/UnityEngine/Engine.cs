@@ -153,7 +153,13 @@ namespace UnityEngine
                 if (IsLive(b) && b.GetComponent<Camera>() != null) Send(b, "OnPostRender");
             GUI.DoFrame(() =>
             {
-                foreach (MonoBehaviour b in Active().ToArray()) if (b.started) Send(b, "OnGUI");
+                foreach (MonoBehaviour b in Active().ToArray())
+                {
+                    // A script that turns GUI layout off gets no Layout pass.
+                    if (!b.started || (GUI.CurrentPass == GUI.Pass.Layout && !b.useGUILayout)) continue;
+                    GUI.BeginOnGUI();
+                    Send(b, "OnGUI");
+                }
             });
             Input.EndFrame();
             while (destroyQueue.Count > 0)

@@ -1,0 +1,9 @@
+// The "Combat" scene's builder.
+using UnityEngine;
+
+public static partial class Scenes
+{
+    static void BuildCombat()
+    {
+    }
+}
