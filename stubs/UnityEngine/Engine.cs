@@ -296,6 +296,7 @@ namespace UnityEngine
             quitRequested = false;
             frameCount = 0;
             Time.Reset();
+            PlayerPrefs.Reload();
         }
     }
 }

@@ -32,6 +32,9 @@ namespace UnityEngine
             }
         }
 
+        // A new run reads the file again.
+        internal static void Reload() { values = null; }
+
         static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n"); }
         static string Unescape(string s) { return s.Replace("\\n", "\n").Replace("\\t", "\t").Replace("\\\\", "\\"); }
 
