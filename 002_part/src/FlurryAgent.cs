@@ -371,6 +371,8 @@ public class FlurryAgent : IDisposable
 					updateCustomParameter(TAG_LOSSSTREAK, string.Empty + currentStreak);
 				}
 			}
+		}else{
+			currentStreak = 0;
 		}
 		PlayerPrefs.SetInt("LastBattleOutcome",(victory)?1:-1);
 		parameters.Add("battleId", string.Empty + battleID);
