@@ -763,6 +763,7 @@ public class NewCombatUI : MonoBehaviour
                             containUnits.Remove(containUnits[containUnits.Count - 1]);
                         }
                         unitsLaunched--;
+                        break;
                     }
                 }
                 unitResetTimerMillis = unitResetTimeSkip;
