@@ -69,15 +69,18 @@ public static class Play
     public static void Run(string command) { if (!Program.Run(command)) throw new ArgumentException(command); }
     public static string Screen() { return Program.Screen(); }
 
-    // Runs frames until the condition holds; fails after maxFrames.
+    // Runs frames until the condition holds; fails after maxFrames, and not before 5 seconds, so that
+    // replies from the server can arrive.
     public static void Until(Func<bool> condition, int maxFrames = 900, string what = "condition")
     {
-        for (int i = 0; i < maxFrames; i++)
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < 5000; i++)
         {
             if (condition()) return;
             Engine.RunFrame(Program.FrameTime);
+            System.Threading.Thread.Sleep(1);
         }
-        throw new TimeoutException(what + " not reached; screen:\n" + Screen() + "log:\n" + string.Join("\n", Debug.lines.TakeLast(20)));
+        throw new TimeoutException(what + " not reached; screen:\n" + Screen() + "log:\n" + string.Join("\n", Debug.lines.TakeLast(20)) + "\nexceptions:\n" + string.Join("\n", Engine.exceptions));
     }
 
     public static void UntilScene(string scene) { Until(() => Engine.loadedLevel == scene && Engine.frameCount > 0, 900, "scene " + scene); Frames(3); }

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -14,6 +15,22 @@ public class ServiceTests
         Assert.Equal(1, PlayerPrefs.GetInt("lastLoginsArray"));
         Assert.Equal(Account.PlayerLevel, PlayerPrefs.GetInt(FlurryAgent.TAG_PLAYERLEVEL));
     }
+
+    [Fact]
+    public void ASessionFromTheServerAndBufferedCallsPostedToItOnPause()
+    {
+        Play.Start();
+        Play.UntilScene("NewVillage");
+        ServerCall.SetParameter("Combat1cost", "12");
+        Engine.SendToAll("OnApplicationPause", true);
+        Play.Until(() => Log().Any(l => l.StartsWith("post setparameter") && l.Contains("Combat1cost;12;")), 600, "buffered call posted");
+        Assert.Contains(Log(), l => l.StartsWith("get login"));
+        Assert.Contains(Log(), l => l.StartsWith("post settutorialpoint"));
+        Assert.NotEqual(ErrorCode.SUCCESS, ServerCall.CheckTransaction(0, 99, 4, 10, "etag", "time").errorCode);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    static string[] Log() { lock (Play.Server.Log) return Play.Server.Log.ToArray(); }
 
     [Fact]
     public void FlurryCountsTheLongestWinAndLossStreaks()
