@@ -621,6 +621,7 @@ public class MicroVillageUI : MonoBehaviour {
 	            }
 	            else if(GlobalUIManager.buildingBuyMenu.menuState == BuildingBuyMenu.MenuState.TypeList) {
 					GlobalUIManager.buildingBuyMenu.menuState = BuildingBuyMenu.MenuState.Closed;
+					GlobalUIManager.someWindowIsOn = false;
 	            }
 	            else if(GlobalUIManager.buildingBuyMenu.menuState == BuildingBuyMenu.MenuState.UpgradeMenu) {
 					GlobalUIManager.buildingBuyMenu.menuState = BuildingBuyMenu.MenuState.Closed;
@@ -857,6 +858,7 @@ public class MicroVillageUI : MonoBehaviour {
 			if(GUI.Button(buttonRect,"",GUIStyle.none)) {
 				ServerCall.showAlert = false;
 				ServerCall.showAlertIfConnectionError = true;
+				GlobalUIManager.someWindowIsOn = false;
 			}
 			GUI.Box(new Rect(242,284,540,200),"");
 			UtilityUI.DropShadowLabel(new Rect(292,284,440,200),"Connection error! This game requires an Internet connection.",Color.black, skin.GetStyle("FinishNowText"));

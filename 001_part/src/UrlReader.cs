@@ -39,6 +39,8 @@ public class UrlReader : MonoBehaviour
 			Debug.Log("WWW error: " + www.error.ToString() + " from url: " + url + " Trying again...");		
 			www = new WWW(url, form);	
 			yield return www;
+			// Failing twice means the server is out of reach: the scene shows the connection error.
+			if ( www.error != null && ServerCall.showAlertIfConnectionError ) ServerCall.showAlert = true;
 		}
 		
 		processing = false;

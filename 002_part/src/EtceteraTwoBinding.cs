@@ -84,6 +84,7 @@ public class EtceteraTwoBinding
 	/// <param name="action">Text to be displayed on the action button and will appear as Launch *action*.</param>
 	public static void scheduleLocalNotification( int secondsFromNow, string text, string action )
 	{
+		Debug.Log( "Local notification in " + secondsFromNow + " seconds: " + text );
 	}
 	
 	
@@ -96,6 +97,7 @@ public class EtceteraTwoBinding
 	/// <param name="badgeCount">Sets the current badgeCount for the app along with the scheduled local notification. When 0 the badge count will not be incremented.</param>
 	public static void scheduleLocalNotification( int secondsFromNow, string text, string action, int badgeCount )
 	{
+		Debug.Log( "Local notification in " + secondsFromNow + " seconds: " + text );
 	}
 
 
@@ -110,6 +112,7 @@ public class EtceteraTwoBinding
 	/// <param name="launchImage">The image file that will be shown to the user when the notification is delivered.</param>
 	public static void scheduleLocalNotification( int secondsFromNow, string text, string action, int badgeCount, string sound, string launchImage )
 	{
+		Debug.Log( "Local notification in " + secondsFromNow + " seconds: " + text );
 	}
 
 

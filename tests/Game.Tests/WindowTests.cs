@@ -1,0 +1,193 @@
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+public class WindowTests
+{
+    static void StartVillage(bool keepSave = false)
+    {
+        Play.Start(keepSave);
+        Play.UntilScene("NewVillage");
+    }
+
+    // The editor's admin menu: opens it and clicks one of its buttons.
+    static void Admin(string button)
+    {
+        if (Play.Drawn(button) == null) { Play.Click("Admin Menu"); Play.Frames(30); }
+        Play.Click(button);
+        Play.Frames(30);
+    }
+
+    // A village with the tutorial done, as the editor menu's "Skip tutorial" leaves it, the menu closed.
+    static void StartFinished()
+    {
+        StartVillage();
+        Admin("Skip tutorial");
+        Play.Click("Admin Menu");
+        Play.Frames(30);
+    }
+
+    static void ClickTexture(string texture)
+    {
+        GUI.DrawnElement e = GUI.Drawn.LastOrDefault(d => d.texture == texture) ?? throw new System.ArgumentException("no " + texture + "\n" + Play.Screen());
+        Play.Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", e.rect.x + e.rect.width / 2, e.rect.y + e.rect.height / 2));
+    }
+
+    static bool Logged(string line) { return Debug.lines.Any(l => l.Contains(line)); }
+    static AudioSource Music { get { return Engine.SceneObjects().Single(g => g.name == "MusicButton").GetComponent<AudioSource>(); } }
+    static int Gold { get { return Account.GetResourceAmount(ResourceReward.ResourceType.Currency); } }
+    static int Diamonds { get { return Account.GetResourceAmount(ResourceReward.ResourceType.Premium); } }
+
+    [Fact]
+    public void APackAnswersUnpaidAndOnlyAPaidPurchaseCreditsItsAmount()
+    {
+        StartFinished();
+        Play.Click("2000");
+        Play.Click("2500 Gold");
+
+        Assert.True(Logged("pvo_gold_2.5k: not paid"));
+        Assert.False(GlobalUIManager.loadingScreen.display);
+        Assert.False(GlobalUIManager.someWindowIsOn);
+        Assert.Equal(2000, Gold);
+        RRInappBillingCallback.purchaseSuccessful("pvo_gold_2.5k");
+        Assert.Equal(4500, Gold);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void StatsBarShowsLevelKittensGoldAndDiamondsAndOpensTheDiamondPacks()
+    {
+        StartFinished();
+        Admin("Add coins 1k");
+        Play.Until(() => Play.Drawn("3000") != null, 300, "gold counted up");
+
+        Assert.NotNull(Play.Drawn("1"));
+        Assert.NotNull(Play.Drawn("0 / 2"));
+        Assert.NotNull(Play.Drawn("5"));
+        Play.Click("5");
+        Assert.NotNull(Play.Drawn("Diamonds"));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void LevelUpShowsTheCongratulationWithTheUnlockedBuildingsOnce()
+    {
+        StartFinished();
+        Account.SetPuppyStats(1, PuppyState.AllRescued);
+        Account.SetPuppyStats(2, PuppyState.FirstPuppy);
+        Play.Frames(5);
+
+        Assert.NotNull(Play.Drawn("You reached level 3!"));
+        Assert.NotNull(Play.Drawn("Shell House unlocked"));
+        Play.Click("OK");
+        Assert.Null(Play.Drawn("You reached level 3!"));
+        StartVillage(keepSave: true);
+        Play.Frames(5);
+        Assert.Null(Play.Drawn("You reached level 3!"));
+        Assert.Equal(3, Account.CongratulatedLevel);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void EscapeClosesTheMarketThenAsksToQuitAndYesQuits()
+    {
+        StartFinished();
+        Play.Click("Market");
+        Play.Run("key Escape");
+        Assert.Null(Play.Drawn("RESOURCE"));
+
+        Play.Run("key Escape");
+        Assert.NotNull(Play.Drawn("Really want to quit?"));
+        Play.Click("YES");
+        Assert.True(Engine.quitRequested);
+        Assert.True(Logged("OnApplicationQuit"));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void WithoutTheServerTheVillageShowsTheConnectionErrorAndRefreshClosesIt()
+    {
+        StartVillage();
+        int port = new System.Uri(System.Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Port;
+        Play.Server.Stop();
+        try
+        {
+            Admin("Skip tutorial");
+            Engine.SendToAll("OnApplicationPause", true);
+            Play.Until(() => Play.Drawn("Refresh") != null, 300, "connection error");
+            Assert.NotNull(GUI.Drawn.Find(e => e.text != null && e.text.StartsWith("Connection error!")));
+        }
+        finally { Play.Server.Start(port); }
+        Play.Click("Refresh");
+        Play.Frames(30);
+        Assert.Null(Play.Drawn("Refresh"));
+        Assert.NotNull(Play.Drawn("Market"));
+    }
+
+    [Fact]
+    public void EditorMenuGivesGoldExperienceAndDiamondsAndItsPurchaseIsUnpaid()
+    {
+        StartVillage();
+        Admin("Add coins 100k");
+        Admin("Add coins 1k");
+        Admin("Add Diamonds");
+        Admin("Add xp");
+        Admin("Buy successful");
+        Admin("10s Notification");
+
+        Assert.Equal(103000, Gold);
+        Assert.Equal(105, Diamonds);
+        Assert.Equal(100, Account.GetResourceAmount(ResourceReward.ResourceType.Experience));
+        Assert.True(Logged("editor purchase: not paid"));
+        Assert.True(Logged("Local notification in 10 seconds: Something happened"));
+        Admin("Skip tutorial");
+        Assert.Equal(TutorialState.TUTORIAL_FINISHED, TutorialAgent.state);
+        Admin("Reset");
+        Play.UntilScene("NewVillage");
+        Assert.Equal(2000, Gold);
+        Assert.Equal(TutorialState.TUTORIAL_START, TutorialAgent.state);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void MusicAndSoundTogglesAreKeptInPlayerPrefs()
+    {
+        StartVillage();
+        ClickTexture("musicOn");
+        ClickTexture("soundOn");
+
+        Assert.Equal(0, PlayerPrefs.GetInt("MusicOn"));
+        Assert.Equal(0, PlayerPrefs.GetInt("SoundOn"));
+        Assert.False(Music.isPlaying);
+        StartVillage(keepSave: true);
+        Assert.Contains(GUI.Drawn, e => e.texture == "musicOff");
+        Assert.Contains(GUI.Drawn, e => e.texture == "soundOff");
+        ClickTexture("musicOff");
+        Assert.Equal(1, PlayerPrefs.GetInt("MusicOn"));
+        Assert.True(Music.isPlaying);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void WhatsNewShowsOnceForAnAccountFromTheOldExperienceSystem()
+    {
+        StartFinished();
+        string file = Path.Combine(Application.persistentDataPath, "accountInformation.xml");
+        AccountInformation old = SaveHandler.ReadFromFile<AccountInformation>(file);
+        old.usingNewExperienceSystem = false;
+        old.worldMapPosition = 1;
+        SaveHandler.WriteToFile(old, file);
+
+        StartVillage(keepSave: true);
+        Play.Wait(1.2f);
+        Assert.NotNull(Play.Drawn("WHAT'S NEW"));
+        Play.Click("CONTINUE");
+        Assert.Null(Play.Drawn("WHAT'S NEW"));
+        StartVillage(keepSave: true);
+        Play.Wait(1.2f);
+        Assert.Null(Play.Drawn("WHAT'S NEW"));
+        Assert.Empty(Engine.exceptions);
+    }
+}
