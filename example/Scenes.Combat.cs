@@ -103,6 +103,8 @@ public static partial class Scenes
         areYouSure.yesButtonTexture = Tex("yesButtonTexture", 150, 90);
         areYouSure.noButtonTexture = Tex("noButtonTexture", 150, 90);
         Add<UrlReader>("UrlReader", "UrlReader");
+        // Hidden (ultimateHide by default): it takes the quest events the battle sends and saves them.
+        Add<QuestSystem>("QuestSystem").closeTexture = Tex("closeTexture", 64, 64);
         AddTutorialLink();
     }
 }
