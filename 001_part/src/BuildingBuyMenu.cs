@@ -299,6 +299,7 @@ public class BuildingBuyMenu : MonoBehaviour
 				else
 				{
 					contentLocation.x = ((assets.assetScreenWidth - ((buildingButtonList.Count * assets.buildingWindowTexture.width) + ((buildingButtonList.Count - 1) * 48))) / 2) - 20;
+					xStart = contentLocation.x;
 				}
 			break;
 		case MenuState.PrepareInfo:

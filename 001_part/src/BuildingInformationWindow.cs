@@ -252,10 +252,10 @@ public class BuildingInformationWindow : MonoBehaviour {
 				GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Unit, UnitBuildings.GetBuildingInformation((int)houseScriptToDisplay.buildingID).unitID, houseScriptToDisplay);
 			}
 			else if(houseScriptToDisplay.type == BuildingType.Resource) {
-				GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Resource, UnitBuildings.GetBuildingInformation((int)houseScriptToDisplay.buildingID).unitID, houseScriptToDisplay);
+				GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Resource, 0, houseScriptToDisplay);
 			}
 			else if(houseScriptToDisplay.type == BuildingType.Decoration) {
-				GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Decoration, UnitBuildings.GetBuildingInformation((int)houseScriptToDisplay.buildingID).unitID, houseScriptToDisplay);
+				GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Decoration, 0, houseScriptToDisplay);
 			}
 		}
 		Fabric.EventManager.Instance.PostEvent("BuildBigBuildingBuilt", null);

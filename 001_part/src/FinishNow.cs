@@ -434,11 +434,11 @@ public class FinishNow : MonoBehaviour {
 			else if (houseScriptToDisplay.type == BuildingType.Resource)
 			{
 				GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Resource,
-				                                          UnitBuildings.GetBuildingInformation(houseScriptToDisplay.buildingID).unitID,houseScriptToDisplay);
+				                                          0,houseScriptToDisplay);
 			}else if (houseScriptToDisplay.type == BuildingType.Decoration)
 			{
 				GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Decoration,
-				                                          UnitBuildings.GetBuildingInformation(houseScriptToDisplay.buildingID).unitID,houseScriptToDisplay);
+				                                          0,houseScriptToDisplay);
 			}
 		}else{
 			GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);

@@ -453,13 +453,8 @@ public class HouseScript : MonoBehaviour {
             //Remove building if Remove time is over
             if (state == BuildingState.Removing)
             {
-                // Removal counts as finished when less than one second remains, including any time
-                // already overdue.
-                if (this.GetBuildingTimeLeft().TotalSeconds < 1)
-                {
-						
-                    GameObject.FindGameObjectWithTag("MicroVillageUI").GetComponent<MicroVillageUI>().DeleteMoveHouse();
-                }
+                // The Removing case below removes this building (not the UI's selected one) once
+                // less than one second remains.
 
             }
             else

@@ -1334,7 +1334,6 @@ public class MicroVillageUI : MonoBehaviour {
 			if (!moveHouseScript.name.StartsWith("Road")) {
 				testGrid.ReserveSquares(moveHouseScript.worldPositionSquares);
 			}
-			houses.Add(moveHouse);
 			if(moveHouseScript.ID == 0) {
 				Debug.Log("Building name: "+moveHouseScript.name);
 				moveHouseScript.ID = Buildings.AddBuilding((int)moveHouseScript.GetPosition().x, (int)moveHouseScript.GetPosition().y, moveHouseScript.rotation, 

@@ -55,9 +55,9 @@ public class NewCombatCamera : MonoBehaviour {
 	
 	void LateUpdate () {
 		if (collectInput) {
-			// Input is taken unless a window is open in NewVillageScene, and never while the
+			// Input is taken unless a window is open in NewVillage, and never while the
 			// tutorial shows.
-			if ((!GlobalUIManager.someWindowIsOn)||(GlobalUIManager.loadedLevelName != "NewVillageScene"))
+			if ((!GlobalUIManager.someWindowIsOn)||(GlobalUIManager.loadedLevelName != "NewVillage"))
 			if (!TutorialAgent.isVisible) {
 				//Zoom in and out with scroll wheel (or with phone pinching)
 				if ((Application.platform == RuntimePlatform.IPhonePlayer) || (Application.platform == RuntimePlatform.Android)) {

@@ -19,6 +19,95 @@ public class VillageTests
         Play.Frames(30);
     }
 
+    // A village with the tutorial done, as the editor menu's "Skip tutorial" leaves it.
+    static void StartFinished()
+    {
+        StartVillage();
+        Admin("Skip tutorial");
+        Play.Click("Admin Menu");
+        Play.Frames(30);
+    }
+
+    static void Click(Vector2 p)
+    {
+        Play.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y));
+    }
+
+    static void ClickTexture(string texture)
+    {
+        GUI.DrawnElement e = GUI.Drawn.LastOrDefault(d => d.texture == texture) ?? throw new System.ArgumentException("no " + texture + "\n" + Play.Screen());
+        Click(e.rect.center);
+    }
+
+    // An action bar tile, by its caption; the bar slides in first.
+    static void Tile(string caption)
+    {
+        Play.Until(() => GlobalUIManager.actionBarScript.buttons.TrueForAll(t => !t.currentlyInAnimation) && Play.Drawn(caption) != null, 90, "tile " + caption);
+        Play.Click(caption);
+        Play.Frames(10);
+    }
+
+    // Taps a building where it stands on screen.
+    static void Tap(HouseScript house)
+    {
+        Click(OnScreen(house.transform.position));
+        Play.Frames(10);
+    }
+
+    static HouseScript House(string name)
+    {
+        return GameObject.FindGameObjectsWithTag("VillageBuilding").Select(g => g.GetComponent<HouseScript>()).Last(h => h.name == name);
+    }
+
+    // Market, a category, a building, BUILD: the building waits on the grid to be placed.
+    static void Buy(string category, string building)
+    {
+        Tile("Market");
+        Play.Click(category);
+        Play.Frames(10);
+        Play.Click(building);
+        Play.Frames(40);
+        Play.Click("BUILD");
+        Play.Frames(10);
+    }
+
+    static int Gold { get { return Account.GetResourceAmount(ResourceReward.ResourceType.Currency); } }
+
+    static Vector2 OnScreen(Vector3 world)
+    {
+        Vector3 p = Camera.main.WorldToScreenPoint(world);
+        return new Vector2(p.x, Screen.height - p.y);
+    }
+
+    static void Drag(Vector2 from, Vector2 to)
+    {
+        Play.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "drag {0} {1} {2} {3}", from.x, from.y, to.x, to.y));
+    }
+
+    // Frames paced to the wall clock (the game's timers read it) until the condition holds.
+    static void WaitUntil(System.Func<bool> condition, float seconds, string what)
+    {
+        for (float waited = 0f; !condition(); waited += 0.1f)
+        {
+            if (waited > seconds) throw new System.TimeoutException(what + " not reached\n" + Play.Screen());
+            Play.Wait(0.1f);
+        }
+    }
+
+    // Accepts the placement once the camera has come to rest on the building.
+    static void Place() { Play.Frames(20); ClickTexture("validSign"); Play.Frames(10); }
+
+    // Bought, placed and built (the data's build times are a few seconds of the wall clock).
+    static HouseScript Built(string category, string building)
+    {
+        Buy(category, building);
+        Place();
+        HouseScript house = House(building);
+        WaitUntil(() => !house.inConstruction, 10f, building + " built");
+        Play.Frames(40);
+        return house;
+    }
+
     [Fact]
     public void NewPlayerGetsTheStartingVillageGoldDiamondsAndTheTutorial()
     {
@@ -56,6 +145,264 @@ public class VillageTests
         Assert.Equal(TutorialState.TUTORIAL_FINISHED, TutorialAgent.state);
         Assert.Equal(before, Buildings.BuildingTable.Select(b => (b.buildingName, b.locationx, b.locationy)).ToList());
         Assert.Equal(before.Count, GameObject.FindGameObjectsWithTag("VillageBuilding").Length);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void MarketShowsCategoriesBuildingsAndTheFirstReasonABuildingIsBlocked()
+    {
+        StartFinished();
+        Tile("Market");
+        Assert.NotNull(Play.Drawn("PET HOUSES"));
+        Assert.NotNull(Play.Drawn("DECORATION"));
+        Play.Click("RESOURCE");
+        Play.Frames(10);
+        Assert.NotNull(Play.Drawn("Farm"));
+        Assert.Null(Play.Drawn("Mill"));
+        Assert.NotNull(Play.Drawn("Level 4 required"));
+        Play.Click("Mine");
+        Play.Frames(40);
+        Assert.NotNull(Play.Drawn("Your level is not high enough"));
+        Assert.Null(GUI.Drawn.FirstOrDefault(e => e.texture == "buyButtonTexture"));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void PlacingABoughtBuildingChargesItsCostAndSavesItInConstruction()
+    {
+        StartFinished();
+        Buy("RESOURCE", "Farm");
+        ClickTexture("deleteSign");
+        Play.Frames(10);
+        Assert.Equal(2000, Gold);
+        Assert.Empty(GameObject.FindGameObjectsWithTag("VillageBuilding").Where(g => g.name == "Farm"));
+
+        Buy("RESOURCE", "Farm");
+        Place();
+        Assert.Equal(1800, Gold);
+        ServerBuildingEntry farm = Buildings.BuildingTable.Single(b => b.buildingName == "Farm");
+        Assert.Equal((byte)BuildingState.InConstruction, farm.state);
+        var houses = GlobalUIManager.microVillageUI.houses;
+        Assert.Equal(houses.Count, houses.Distinct().Count());
+        Assert.NotNull(GameObject.FindWithTag("ConstructionSite"));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void FinishedPetHouseIsReadyAndFullOfPets()
+    {
+        StartFinished();
+        HouseScript basket = Built("PET HOUSES", "Cat Basket");
+        Assert.Equal(BuildingState.Ready, basket.state);
+        Assert.Equal(6, PlayerArmyInformation.GetUnitsInBuilding((int)basket.ID));
+        Assert.Null(GameObject.FindWithTag("ConstructionSite"));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void CollectTileAddsTheGoldTheMillMadeAndRestartsItsTimer()
+    {
+        StartFinished();
+        Play.Wait(4.5f);
+        HouseScript mill = House("Mill");
+        Tap(mill);
+        int made = mill.GetCollectedCurrency();
+        Assert.True(made >= 2, "made " + made);
+        Tile("Collect");
+        Assert.Equal(2000 + made, Gold);
+        Assert.Equal(0, mill.GetCollectedCurrency());
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void TappingABuildingShowsItsBarAndTappingTheGroundTheNeutralBar()
+    {
+        StartFinished();
+        Tap(House("Mill"));
+        Play.Frames(40);
+        Assert.NotNull(Play.Drawn("Collect"));
+        Assert.NotNull(Play.Drawn("Mill"));
+        MicroTestGrid grid = GameObject.FindWithTag("MicroGrid").GetComponent<MicroTestGrid>();
+        Click(OnScreen(grid.GridToWorld(17, 15)));
+        Play.Frames(60);
+        Assert.Null(Play.Drawn("Collect"));
+        Assert.NotNull(Play.Drawn("My Pets"));
+        Assert.NotNull(Play.Drawn("Market"));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void TrainingPaysPerPetAndAddsThemWhenTheCycleEndsButNotPastTheHouse()
+    {
+        StartFinished();
+        HouseScript basket = Built("PET HOUSES", "Cat Basket");
+        Tap(basket);
+        Tile("Full");
+        Assert.Equal(1700, Gold);
+
+        PlayerArmyInformation.AddUnits(1, (int)basket.ID, -2);  // two cats lost in a battle
+        Tile("20");
+        Assert.Equal(1680, Gold);
+        Assert.Equal(BuildingState.InCycle, basket.state);
+        WaitUntil(() => basket.state == BuildingState.Ready, 10f, "training");
+        Assert.Equal(5, PlayerArmyInformation.GetUnitsInBuilding((int)basket.ID));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void SpeedUpPaysADiamondAndFinishesTheConstructionNow()
+    {
+        StartFinished();
+        Buy("RESOURCE", "Farm");
+        Place();
+        HouseScript farm = House("Farm");
+        Tap(farm);
+        Play.Frames(40);
+        ClickTexture("actionBarSpeedUp");
+        Play.Frames(10);
+        Assert.NotNull(Play.Drawn("BUILDING IN PROGRESS"));
+        Play.Click("FINISH NOW FOR");
+        Play.Frames(10);
+        Assert.Equal(4, Account.GetResourceAmount(ResourceReward.ResourceType.Premium));
+        Assert.Equal(BuildingState.Ready, farm.state);
+        Assert.False(GlobalUIManager.microVillageUI.houseInconstruction);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void MovedBuildingIsSavedAtItsNewPlaceAndEscapePutsItBack()
+    {
+        StartFinished();
+        HouseScript mill = House("Mill");
+        MicroTestGrid grid = GameObject.FindWithTag("MicroGrid").GetComponent<MicroTestGrid>();
+        Tap(mill);
+        Tile("Move");
+        Play.Frames(10);
+        Drag(OnScreen(mill.transform.position), OnScreen(grid.GridToWorld(new Vector2(17.5f, 15.5f))));
+        Place();
+        ServerBuildingEntry entry;
+        Buildings.GetBuilding(mill.ID, out entry);
+        Assert.Equal((17, 15), (entry.locationx, entry.locationy));
+        Assert.True(grid.IsAnyOfTheseSquaresReserved(new[] { new Vector2(18, 16) }));
+        Assert.False(grid.IsAnyOfTheseSquaresReserved(new[] { new Vector2(14, 18) }));
+
+        Tile("Move");
+        Drag(OnScreen(mill.transform.position), OnScreen(grid.GridToWorld(new Vector2(19.5f, 15.5f))));
+        Play.Run("key Escape");
+        Play.Frames(10);
+        Buildings.GetBuilding(mill.ID, out entry);
+        Assert.Equal((17, 15), (entry.locationx, entry.locationy));
+        Assert.Equal(new Vector2(17, 15), mill.gridPosition);
+        Assert.Equal(GlobalUIManager.microVillageUI.houses.Count, GlobalUIManager.microVillageUI.houses.Distinct().Count());
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void RemovalCostsGoldTakesItsTimeAndOnlyOneRunsAtATime()
+    {
+        StartFinished();
+        HouseScript mill = House("Mill");
+        Tap(mill);
+        Tile("Remove");
+        Play.Click("YES");
+        Assert.Equal(1900, Gold);
+        Assert.Equal(BuildingState.Removing, mill.state);
+        Tap(House("Tree"));
+        Tile("Remove");
+        Assert.NotNull(Play.Drawn("You can build or remove only one thing at a time."));
+        Play.Click("OK");
+        WaitUntil(() => mill == null, 10f, "removal");
+        Assert.DoesNotContain(Buildings.BuildingTable, b => b.buildingName == "Mill");
+        Assert.Equal(1900, Gold);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void RemovingABuildingInConstructionRemovesItAndNotTheOneSelectedSince()
+    {
+        StartFinished();
+        Buy("RESOURCE", "Farm");
+        Place();
+        Buy("DECORATION", "Road");  // placing a road lets a removal start while the farm is built
+        Place();
+        ClickTexture("deleteSign");
+        HouseScript farm = House("Farm");
+        Tap(farm);
+        Tile("Remove");
+        Play.Click("YES");
+        HouseScript mill = House("Mill");
+        Tap(mill);
+        WaitUntil(() => farm == null, 10f, "removal");
+        Play.Frames(5);
+        Assert.True(mill != null);
+        Assert.Contains(Buildings.BuildingTable, b => b.buildingName == "Mill");
+        Assert.DoesNotContain(Buildings.BuildingTable, b => b.buildingName == "Farm");
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void NeighbouringRoadsGetFillersAndADecorationCannotStandOnARoad()
+    {
+        StartFinished();
+        int Fillers() => Engine.SceneObjects().Count(g => g.name == "Road A(Clone)");
+        Assert.Equal(8, Fillers());
+        MicroTestGrid grid = GameObject.FindWithTag("MicroGrid").GetComponent<MicroTestGrid>();
+        Buy("DECORATION", "Road");
+        Drag(OnScreen(House("Road").transform.position), OnScreen(grid.GridToWorld(21, 17)));
+        Place();
+        ClickTexture("deleteSign");
+        Buy("DECORATION", "Tree");
+        Drag(OnScreen(House("Tree").transform.position), OnScreen(grid.GridToWorld(21, 17)));
+        Assert.Null(GUI.Drawn.FirstOrDefault(e => e.texture == "validSign"));
+
+        StartVillage(keepSave: true);
+        Assert.Equal(9, Fillers());
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void APetWalksFromItsHouseAndDancesWhenTapped()
+    {
+        StartFinished();
+        Built("PET HOUSES", "Cat Basket");
+        GameObject cat = GameObject.FindGameObjectsWithTag("Player").Single();
+        Vector3 start = cat.transform.position;
+        Play.Frames(60);
+        Assert.NotEqual(start, cat.transform.position);
+        Click(OnScreen(cat.transform.position));
+        Assert.Contains("[sound] VoiceTurtleSpawn", Debug.lines);
+        Assert.True(cat.animation.IsPlaying("idle"));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void InfoShowsAPetHouseUnitCostAndCapacity()
+    {
+        StartFinished();
+        Tap(Built("PET HOUSES", "Cat Basket"));
+        Tile("Info");
+        Assert.NotNull(Play.Drawn("unit cost"));
+        Assert.NotNull(Play.Drawn("20"));
+        Assert.NotNull(Play.Drawn("6"));
+        Assert.NotNull(Play.Drawn("Home of the Mage Cats."));
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void ArmyWindowCountsPetsAgainstTheirHousesAndHoldsTheCamera()
+    {
+        StartFinished();
+        HouseScript basket = Built("PET HOUSES", "Cat Basket");
+        PlayerArmyInformation.AddUnits(1, (int)basket.ID, -2);
+        Tap(basket);
+        Tile("Close");
+        Tile("My Pets");
+        Assert.NotNull(Play.Drawn("4/6"));
+        Vector3 target = GlobalUIManager.camera.desiredTarget;
+        Drag(new Vector2(50, 300), new Vector2(150, 400));
+        Assert.Equal(target, GlobalUIManager.camera.desiredTarget);
+        Play.Click("CLOSE");
+        Assert.False(GlobalUIManager.globalArmyWindow.visible);
         Assert.Empty(Engine.exceptions);
     }
 }
