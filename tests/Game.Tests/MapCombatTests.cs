@@ -67,6 +67,12 @@ public class MapCombatTests
         Assert.True(done());
     }
 
+    static string LabelUnder(string texture)
+    {
+        Rect r = GUI.Drawn.Last(e => e.texture == texture).rect;
+        return GUI.Drawn.Last(e => e.kind == "Label" && e.rect.x == r.x && e.rect.y == r.y + r.height + 2).text;
+    }
+
     static Texture[] PuppiesNear(int level)
     {
         Vector3 button = Scenes.MapButtonPosition(level);
@@ -114,12 +120,6 @@ public class MapCombatTests
         Assert.NotNull(Play.Drawn("Kittens Saved"));
         Tap(Scenes.MapButtonPosition(7));
         Assert.Null(Play.Drawn("Battle"));
-    }
-
-    static string LabelUnder(string texture)
-    {
-        Rect r = GUI.Drawn.Last(e => e.texture == texture).rect;
-        return GUI.Drawn.Last(e => e.kind == "Label" && e.rect.x == r.x && e.rect.y == r.y + r.height + 2).text;
     }
 
     [Fact]
