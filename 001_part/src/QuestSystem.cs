@@ -215,13 +215,19 @@ public class QuestSystem : MonoBehaviour
     }
 
     /// <summary>
-    /// The static catalogue stays as it is. Quests become available again only on the next
-    /// CheckAvailableQuests.
+    /// The progress kept in the shared catalogue objects is cleared too, so that the quests can
+    /// complete again. They become available again only on the next CheckAvailableQuests.
     /// </summary>
     public void ResetQuestProgress()
     {
         activeQuests.Clear();
         finishedQuests.Clear();
+
+        foreach (Quest quest in allQuests)
+        {
+            quest.ready = quest.collected = false;
+            foreach (QuestGoal goal in quest.goals) goal.tracking = 0;
+        }
 
         SaveQuestProgress();
     }
