@@ -1,6 +1,7 @@
 // The start: plays Unity's part. It starts the server stand-in (unless GAME_SERVER_URL names a server),
 // registers the scene builders, loads the loading scene and runs frames, taking one command a line on
-// stdin: click X Y, drag X1 Y1 X2 Y2, key NAME, frames N, wait SECONDS, screen, quit.
+// stdin: click X Y, drag X1 Y1 X2 Y2, key NAME, scroll AMOUNT (the mouse wheel), frames N, wait SECONDS,
+// screen, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -56,6 +57,10 @@ public static class Program
                 Input.QueueKey(key);
                 Frames(2);
                 return true;
+            case "scroll" when a.Length == 2:
+                Input.QueueScroll(F(a[1]));
+                Frames(2);
+                return true;
             case "frames" when a.Length == 2:
                 Frames(int.Parse(a[1]));
                 return true;
@@ -85,14 +90,16 @@ public static class Program
         }
     }
 
-    // What the last OnGUI pass drew, and where each tagged world object that can be tapped stands on screen.
+    // What the last OnGUI pass drew, and where the world objects stand on screen: each one that can be
+    // tapped, and each tagged one that is drawn.
     public static string Screen()
     {
         var text = new System.Text.StringBuilder();
         text.AppendLine("scene " + Engine.loadedLevel);
         foreach (GUI.DrawnElement e in GUI.Drawn) text.AppendLine(e.ToString());
         Camera camera = Camera.main;
-        foreach (GameObject g in Engine.SceneObjects().Where(g => g.active && g.tag != "Untagged" && g.GetComponentsInChildren<Collider>().Length > 0))
+        foreach (GameObject g in Engine.SceneObjects().Where(g => g.active && (g.GetComponent<Collider>() != null
+            || (g.tag != "Untagged" && g.transform.parent == null && g.GetComponentsInChildren<Renderer>().Length > 0))))
         {
             if (camera == null) break;
             Vector3 p = camera.WorldToScreenPoint(g.transform.position);

@@ -12,6 +12,7 @@ namespace UnityEngine
         public float length = 1f;
     }
 
+    [System.Serializable]
     public class AnimationState
     {
         public string name;
@@ -24,7 +25,7 @@ namespace UnityEngine
 
     public class Animation : Behaviour, IEnumerable
     {
-        readonly List<AnimationState> states = new List<AnimationState>();
+        List<AnimationState> states = new List<AnimationState>();
         AnimationState playing;
 
         public void AddClip(AnimationClip clip, string newName)
