@@ -30,6 +30,21 @@ public class ServiceTests
         Assert.Empty(Engine.exceptions);
     }
 
+    [Fact]
+    public void TheVillageReachesFiksuAnalyticsAndTheDeviceServicesHarmlessly()
+    {
+        Play.Start();
+        Play.UntilScene("NewVillage");
+        Engine.SendToAll("OnApplicationPause", false);
+        TrialPay.launch();
+        RRSocialNetworkPluginKit.postToFacebookWall("hello");
+        Application.Quit();
+        Assert.Contains("Fiksu:Resume", Debug.lines);
+        Assert.Contains("[analytics] stop", Debug.lines);
+        Assert.True(Engine.quitRequested);
+        Assert.Empty(Engine.exceptions);
+    }
+
     static string[] Log() { lock (Play.Server.Log) return Play.Server.Log.ToArray(); }
 
     [Fact]
