@@ -41,6 +41,26 @@ public class WindowTests
     static int Diamonds { get { return Account.GetResourceAmount(ResourceReward.ResourceType.Premium); } }
 
     [Fact]
+    public void TooLittleGoldOffersTheGoldPacks()
+    {
+        StartFinished();
+        Account.SetResource(ResourceReward.ResourceType.Currency, 150);
+        Play.Click("Market");
+        Play.Click("RESOURCE");
+        Play.Click("Farm");
+        Play.Frames(40);
+        Play.Click("BUILD");
+        Play.Frames(5);
+
+        Assert.NotNull(Play.Drawn("Get more!"));
+        ClickTexture("yes");
+        Assert.NotNull(Play.Drawn("Gold"));
+        Assert.NotNull(Play.Drawn("1000 Gold"));
+        Assert.Equal(150, Gold);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
     public void APackAnswersUnpaidAndOnlyAPaidPurchaseCreditsItsAmount()
     {
         StartFinished();
@@ -87,6 +107,24 @@ public class WindowTests
         Play.Frames(5);
         Assert.Null(Play.Drawn("You reached level 3!"));
         Assert.Equal(3, Account.CongratulatedLevel);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void PauseHandsTheRemindersToTheNotificationBinding()
+    {
+        StartFinished();
+        Play.Click("Market");
+        Play.Click("RESOURCE");
+        Play.Click("Farm");
+        Play.Frames(40);
+        Play.Click("BUILD");
+        ClickTexture("validSign");
+
+        Engine.SendToAll("OnApplicationPause", true);
+
+        Assert.Contains(Debug.lines, l => System.Text.RegularExpressions.Regex.IsMatch(l, "^Local notification in [45] seconds: Your Farm was just completed!$"));
+        Assert.True(Logged("seconds: The Gold in your Mill is ready to be collected!"));
         Assert.Empty(Engine.exceptions);
     }
 
