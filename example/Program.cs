@@ -28,7 +28,11 @@ public static class Program
         }
         finally
         {
-            if (server != null) server.Stop();
+            if (server != null)
+            {
+                Thread.Sleep(1000); // what the game sent on quitting reaches the server stand-in first
+                server.Stop();
+            }
         }
         return 0;
     }
@@ -98,14 +102,18 @@ public static class Program
         text.AppendLine("scene " + Engine.loadedLevel);
         foreach (GUI.DrawnElement e in GUI.Drawn) text.AppendLine(e.ToString());
         Camera camera = Camera.main;
-        foreach (GameObject g in Engine.SceneObjects().Where(g => g.active && (g.GetComponent<Collider>() != null
-            || (g.tag != "Untagged" && g.transform.parent == null && g.GetComponentsInChildren<Renderer>().Length > 0))))
+        var shown = new System.Collections.Generic.HashSet<GameObject>();
+        foreach (GameObject g in Engine.SceneObjects().Where(g => g.active))
         {
-            if (camera == null) break;
-            Vector3 p = camera.WorldToScreenPoint(g.transform.position);
+            // A tappable part stands for the scripted object it belongs to (a building's mesh for the building).
+            GameObject o = g.GetComponent<Collider>() == null ? null
+                : g.GetComponent<MonoBehaviour>() != null || g.transform.parent == null ? g : g.transform.parent.gameObject;
+            if (o == null && g.tag != "Untagged" && g.transform.parent == null && g.GetComponentsInChildren<Renderer>().Length > 0) o = g;
+            if (o == null || camera == null || !shown.Add(o)) continue;
+            Vector3 p = camera.WorldToScreenPoint(o.transform.position);
             if (p.z <= 0) continue;
             text.AppendLine(string.Format(CultureInfo.InvariantCulture, "object {0} \"{1}\" at ({2:0}, {3:0})",
-                g.tag, g.name, p.x, UnityEngine.Screen.height - p.y));
+                o.tag, o.name, p.x, UnityEngine.Screen.height - p.y));
         }
         return text.ToString();
     }
