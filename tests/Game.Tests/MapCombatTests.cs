@@ -32,12 +32,6 @@ public class MapCombatTests
         Play.Run(FormattableString.Invariant($"click {p.x} {Screen.height - p.y}"));
     }
 
-    static void ClickTexture(string texture)
-    {
-        Rect r = GUI.Drawn.Last(e => e.texture == texture).rect;
-        Play.Run(FormattableString.Invariant($"click {r.x + r.width / 2} {r.y + r.height / 2}"));
-    }
-
     static void Battle(int level, int cats = 0, int dogs = 0)
     {
         Village(cats, dogs);
@@ -104,7 +98,7 @@ public class MapCombatTests
         Assert.NotNull(Play.Drawn("Battle"));
         Assert.Equal(3, CombatConfigurations.CurrentLevel);
 
-        ClickTexture("homeButtonTexture");
+        Play.ClickTexture("homeButtonTexture");
         Play.UntilScene("NewVillage");
         Assert.Empty(Engine.exceptions);
     }
@@ -220,7 +214,7 @@ public class MapCombatTests
         BuyPet(0);
         BuyPet(0);
         Play.Click("GO");
-        ClickTexture("forfeitTexture");
+        Play.ClickTexture("forfeitTexture");
         Assert.NotNull(Play.Drawn("Do you really want to give up?"));
         Assert.True(CombatManager.paused);
         Play.Click("NO");

@@ -85,6 +85,35 @@ public static class Play
 
     public static void UntilScene(string scene) { Until(() => Engine.loadedLevel == scene && Engine.frameCount > 0, 900, "scene " + scene); Frames(3); }
 
+    public static void StartVillage(bool keepSave = false)
+    {
+        Start(keepSave);
+        UntilScene("NewVillage");
+    }
+
+    // The editor's admin menu: opens it and clicks one of its buttons.
+    public static void Admin(string button)
+    {
+        if (Drawn(button) == null) { Click("Admin Menu"); Frames(30); }
+        Click(button);
+        Frames(30);
+    }
+
+    // A village with the tutorial done, as the editor menu's "Skip tutorial" leaves it, the menu closed.
+    public static void StartFinished()
+    {
+        StartVillage();
+        Admin("Skip tutorial");
+        Click("Admin Menu");
+        Frames(30);
+    }
+
+    public static void ClickTexture(string texture)
+    {
+        GUI.DrawnElement e = GUI.Drawn.LastOrDefault(d => d.texture == texture) ?? throw new ArgumentException("no " + texture + "\n" + Screen());
+        Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", e.rect.x + e.rect.width / 2, e.rect.y + e.rect.height / 2));
+    }
+
     public static GUI.DrawnElement Drawn(string text)
     {
         return GUI.Drawn.LastOrDefault(e => e.text == text);

@@ -7,24 +7,6 @@ using Xunit;
 // 2 diamonds), 7 after 5 at level 2 (army of 10; 250 gold and 2 cats), 8 at level 3, 9 after 8, 10 (win a battle; 1 diamond).
 public class QuestTests
 {
-    // The editor's admin menu: opens it, clicks one of its buttons and closes it.
-    static void Admin(string button)
-    {
-        Play.Click("Admin Menu");
-        Play.Frames(30);
-        Play.Click(button);
-        Play.Frames(30);
-        if (Play.Drawn("Admin Menu") != null && Play.Drawn(button) != null) { Play.Click("Admin Menu"); Play.Frames(30); }
-    }
-
-    // A new player in the village with the tutorial skipped, as the editor menu does it.
-    static void StartFinished()
-    {
-        Play.Start();
-        Play.UntilScene("NewVillage");
-        Admin("Skip tutorial");
-    }
-
     static QuestSystem Quests { get { return QuestComInterface.questSystem; } }
     static int[] Active() { return Quests.activeQuests.Select(q => q.id).ToArray(); }
 
@@ -68,7 +50,7 @@ public class QuestTests
     [Fact]
     public void AWonBattleCompletesItsQuestAndTheListScrollsCollectsItOnceAndCloses()
     {
-        StartFinished();
+        Play.StartFinished();
         PlayerArmyInformation.AddUnits(1, 0, 4);
         Play.Click("GOALS");
         Assert.NotNull(Play.Drawn("First victory"));
@@ -108,7 +90,7 @@ public class QuestTests
     [Fact]
     public void QuestsUnlockByLevelAndByAnEarlierQuest()
     {
-        StartFinished();
+        Play.StartFinished();
         Assert.Equal(new[] { 5, 10 }, Active());
 
         TutorialQuestDone();
@@ -122,7 +104,7 @@ public class QuestTests
     [Fact]
     public void EventsAddUpToTheGoalTotalsReplaceAndIdEventsCountOnlyForTheirId()
     {
-        StartFinished();
+        Play.StartFinished();
         QuestComInterface.SendEvent(QuestComInterface.GameEvent.UNITBUILDING_READY, 3, 1);
         Assert.All(Quests.activeQuests.Single(q => q.id == 5).goals, g => Assert.Equal(0, g.tracking));
         TutorialQuestDone();
@@ -147,7 +129,7 @@ public class QuestTests
     [Fact]
     public void CollectPaysGoldAndUnitsOnce()
     {
-        StartFinished();
+        Play.StartFinished();
         TutorialQuestDone();
         ReachLevel2();
         QuestComInterface.SendEvent(QuestComInterface.GameEvent.ARMY_SIZE, 10);
@@ -170,17 +152,17 @@ public class QuestTests
     [Fact]
     public void AfterAResetTheQuestsStartOverAndCompleteAgain()
     {
-        StartFinished();
+        Play.StartFinished();
         TutorialQuestDone();
         Assert.Contains(Quests.finishedQuests, q => q.id == 5);
 
-        Admin("Reset");
+        Play.Admin("Reset");
         Play.UntilScene("NewVillage");
         Assert.Equal(TutorialState.TUTORIAL_START, TutorialAgent.state);
         Assert.Empty(Quests.finishedQuests);
         Assert.All(Quests.activeQuests.Single(q => q.id == 5).goals, g => Assert.Equal(0, g.tracking));
 
-        Admin("Skip tutorial");
+        Play.Admin("Skip tutorial");
         TutorialQuestDone();
         Assert.Contains(Quests.finishedQuests, q => q.id == 5);
         Assert.Empty(Engine.exceptions);

@@ -5,38 +5,9 @@ using Xunit;
 
 public class VillageTests
 {
-    static void StartVillage(bool keepSave = false)
-    {
-        Play.Start(keepSave);
-        Play.UntilScene("NewVillage");
-    }
-
-    // The editor's admin menu: opens it and clicks one of its buttons.
-    static void Admin(string button)
-    {
-        if (Play.Drawn(button) == null) { Play.Click("Admin Menu"); Play.Frames(30); }
-        Play.Click(button);
-        Play.Frames(30);
-    }
-
-    // A village with the tutorial done, as the editor menu's "Skip tutorial" leaves it.
-    static void StartFinished()
-    {
-        StartVillage();
-        Admin("Skip tutorial");
-        Play.Click("Admin Menu");
-        Play.Frames(30);
-    }
-
     static void Click(Vector2 p)
     {
         Play.Run(string.Format(System.Globalization.CultureInfo.InvariantCulture, "click {0} {1}", p.x, p.y));
-    }
-
-    static void ClickTexture(string texture)
-    {
-        GUI.DrawnElement e = GUI.Drawn.LastOrDefault(d => d.texture == texture) ?? throw new System.ArgumentException("no " + texture + "\n" + Play.Screen());
-        Click(e.rect.center);
     }
 
     // An action bar tile, by its caption; the bar slides in first.
@@ -95,7 +66,7 @@ public class VillageTests
     }
 
     // Accepts the placement once the camera has come to rest on the building.
-    static void Place() { Play.Frames(20); ClickTexture("validSign"); Play.Frames(10); }
+    static void Place() { Play.Frames(20); Play.ClickTexture("validSign"); Play.Frames(10); }
 
     // Bought, placed and built (the data's build times are a few seconds of the wall clock).
     static HouseScript Built(string category, string building)
@@ -111,7 +82,7 @@ public class VillageTests
     [Fact]
     public void NewPlayerGetsTheStartingVillageGoldDiamondsAndTheTutorial()
     {
-        StartVillage();
+        Play.StartVillage();
         Play.Wait(2.5f);
 
         Assert.NotNull(Play.Drawn("2000"));
@@ -134,12 +105,12 @@ public class VillageTests
     [Fact]
     public void RestartKeepsGoldBuildingsAndTutorialStep()
     {
-        StartVillage();
-        Admin("Skip tutorial");
-        Admin("Add coins 1k");
+        Play.StartVillage();
+        Play.Admin("Skip tutorial");
+        Play.Admin("Add coins 1k");
         var before = Buildings.BuildingTable.Select(b => (b.buildingName, b.locationx, b.locationy)).ToList();
 
-        StartVillage(keepSave: true);
+        Play.StartVillage(keepSave: true);
 
         Assert.Equal(3000, Account.GetResourceAmount(ResourceReward.ResourceType.Currency));
         Assert.Equal(TutorialState.TUTORIAL_FINISHED, TutorialAgent.state);
@@ -151,7 +122,7 @@ public class VillageTests
     [Fact]
     public void MarketShowsCategoriesBuildingsAndTheFirstReasonABuildingIsBlocked()
     {
-        StartFinished();
+        Play.StartFinished();
         Tile("Market");
         Assert.NotNull(Play.Drawn("PET HOUSES"));
         Assert.NotNull(Play.Drawn("DECORATION"));
@@ -170,9 +141,9 @@ public class VillageTests
     [Fact]
     public void PlacingABoughtBuildingChargesItsCostAndSavesItInConstruction()
     {
-        StartFinished();
+        Play.StartFinished();
         Buy("RESOURCE", "Farm");
-        ClickTexture("deleteSign");
+        Play.ClickTexture("deleteSign");
         Play.Frames(10);
         Assert.Equal(2000, Gold);
         Assert.Empty(GameObject.FindGameObjectsWithTag("VillageBuilding").Where(g => g.name == "Farm"));
@@ -191,7 +162,7 @@ public class VillageTests
     [Fact]
     public void FinishedPetHouseIsReadyAndFullOfPets()
     {
-        StartFinished();
+        Play.StartFinished();
         HouseScript basket = Built("PET HOUSES", "Cat Basket");
         Assert.Equal(BuildingState.Ready, basket.state);
         Assert.Equal(6, PlayerArmyInformation.GetUnitsInBuilding((int)basket.ID));
@@ -202,7 +173,7 @@ public class VillageTests
     [Fact]
     public void CollectTileAddsTheGoldTheMillMadeAndRestartsItsTimer()
     {
-        StartFinished();
+        Play.StartFinished();
         Play.Wait(4.5f);
         HouseScript mill = House("Mill");
         Tap(mill);
@@ -217,7 +188,7 @@ public class VillageTests
     [Fact]
     public void TappingABuildingShowsItsBarAndTappingTheGroundTheNeutralBar()
     {
-        StartFinished();
+        Play.StartFinished();
         Tap(House("Mill"));
         Play.Frames(40);
         Assert.NotNull(Play.Drawn("Collect"));
@@ -234,7 +205,7 @@ public class VillageTests
     [Fact]
     public void TrainingPaysPerPetAndAddsThemWhenTheCycleEndsButNotPastTheHouse()
     {
-        StartFinished();
+        Play.StartFinished();
         HouseScript basket = Built("PET HOUSES", "Cat Basket");
         Tap(basket);
         Tile("Full");
@@ -252,13 +223,13 @@ public class VillageTests
     [Fact]
     public void SpeedUpPaysADiamondAndFinishesTheConstructionNow()
     {
-        StartFinished();
+        Play.StartFinished();
         Buy("RESOURCE", "Farm");
         Place();
         HouseScript farm = House("Farm");
         Tap(farm);
         Play.Frames(40);
-        ClickTexture("actionBarSpeedUp");
+        Play.ClickTexture("actionBarSpeedUp");
         Play.Frames(10);
         Assert.NotNull(Play.Drawn("BUILDING IN PROGRESS"));
         Play.Click("FINISH NOW FOR");
@@ -272,7 +243,7 @@ public class VillageTests
     [Fact]
     public void MovedBuildingIsSavedAtItsNewPlaceAndEscapePutsItBack()
     {
-        StartFinished();
+        Play.StartFinished();
         HouseScript mill = House("Mill");
         MicroTestGrid grid = GameObject.FindWithTag("MicroGrid").GetComponent<MicroTestGrid>();
         Tap(mill);
@@ -300,7 +271,7 @@ public class VillageTests
     [Fact]
     public void RemovalCostsGoldTakesItsTimeAndOnlyOneRunsAtATime()
     {
-        StartFinished();
+        Play.StartFinished();
         HouseScript mill = House("Mill");
         Tap(mill);
         Tile("Remove");
@@ -320,12 +291,12 @@ public class VillageTests
     [Fact]
     public void RemovingABuildingInConstructionRemovesItAndNotTheOneSelectedSince()
     {
-        StartFinished();
+        Play.StartFinished();
         Buy("RESOURCE", "Farm");
         Place();
         Buy("DECORATION", "Road");  // placing a road lets a removal start while the farm is built
         Place();
-        ClickTexture("deleteSign");
+        Play.ClickTexture("deleteSign");
         HouseScript farm = House("Farm");
         Tap(farm);
         Tile("Remove");
@@ -343,19 +314,19 @@ public class VillageTests
     [Fact]
     public void NeighbouringRoadsGetFillersAndADecorationCannotStandOnARoad()
     {
-        StartFinished();
+        Play.StartFinished();
         int Fillers() => Engine.SceneObjects().Count(g => g.name == "Road A(Clone)");
         Assert.Equal(8, Fillers());
         MicroTestGrid grid = GameObject.FindWithTag("MicroGrid").GetComponent<MicroTestGrid>();
         Buy("DECORATION", "Road");
         Drag(OnScreen(House("Road").transform.position), OnScreen(grid.GridToWorld(21, 17)));
         Place();
-        ClickTexture("deleteSign");
+        Play.ClickTexture("deleteSign");
         Buy("DECORATION", "Tree");
         Drag(OnScreen(House("Tree").transform.position), OnScreen(grid.GridToWorld(21, 17)));
         Assert.Null(GUI.Drawn.FirstOrDefault(e => e.texture == "validSign"));
 
-        StartVillage(keepSave: true);
+        Play.StartVillage(keepSave: true);
         Assert.Equal(9, Fillers());
         Assert.Empty(Engine.exceptions);
     }
@@ -363,7 +334,7 @@ public class VillageTests
     [Fact]
     public void APetWalksFromItsHouseAndDancesWhenTapped()
     {
-        StartFinished();
+        Play.StartFinished();
         Built("PET HOUSES", "Cat Basket");
         GameObject cat = GameObject.FindGameObjectsWithTag("Player").Single();
         Vector3 start = cat.transform.position;
@@ -378,7 +349,7 @@ public class VillageTests
     [Fact]
     public void InfoShowsAPetHouseUnitCostAndCapacity()
     {
-        StartFinished();
+        Play.StartFinished();
         Tap(Built("PET HOUSES", "Cat Basket"));
         Tile("Info");
         Assert.NotNull(Play.Drawn("unit cost"));
@@ -391,7 +362,7 @@ public class VillageTests
     [Fact]
     public void ArmyWindowCountsPetsAgainstTheirHousesAndHoldsTheCamera()
     {
-        StartFinished();
+        Play.StartFinished();
         HouseScript basket = Built("PET HOUSES", "Cat Basket");
         PlayerArmyInformation.AddUnits(1, (int)basket.ID, -2);
         Tap(basket);

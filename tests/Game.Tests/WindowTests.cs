@@ -6,35 +6,6 @@ using Xunit;
 
 public class WindowTests
 {
-    static void StartVillage(bool keepSave = false)
-    {
-        Play.Start(keepSave);
-        Play.UntilScene("NewVillage");
-    }
-
-    // The editor's admin menu: opens it and clicks one of its buttons.
-    static void Admin(string button)
-    {
-        if (Play.Drawn(button) == null) { Play.Click("Admin Menu"); Play.Frames(30); }
-        Play.Click(button);
-        Play.Frames(30);
-    }
-
-    // A village with the tutorial done, as the editor menu's "Skip tutorial" leaves it, the menu closed.
-    static void StartFinished()
-    {
-        StartVillage();
-        Admin("Skip tutorial");
-        Play.Click("Admin Menu");
-        Play.Frames(30);
-    }
-
-    static void ClickTexture(string texture)
-    {
-        GUI.DrawnElement e = GUI.Drawn.LastOrDefault(d => d.texture == texture) ?? throw new System.ArgumentException("no " + texture + "\n" + Play.Screen());
-        Play.Run(string.Format(CultureInfo.InvariantCulture, "click {0} {1}", e.rect.x + e.rect.width / 2, e.rect.y + e.rect.height / 2));
-    }
-
     static bool Logged(string line) { return Debug.lines.Any(l => l.Contains(line)); }
     static AudioSource Music { get { return Engine.SceneObjects().Single(g => g.name == "MusicButton").GetComponent<AudioSource>(); } }
     static int Gold { get { return Account.GetResourceAmount(ResourceReward.ResourceType.Currency); } }
@@ -43,7 +14,7 @@ public class WindowTests
     [Fact]
     public void TooLittleGoldOffersTheGoldPacks()
     {
-        StartFinished();
+        Play.StartFinished();
         Account.SetResource(ResourceReward.ResourceType.Currency, 150);
         Play.Click("Market");
         Play.Click("RESOURCE");
@@ -53,7 +24,7 @@ public class WindowTests
         Play.Frames(5);
 
         Assert.NotNull(Play.Drawn("Get more!"));
-        ClickTexture("yes");
+        Play.ClickTexture("yes");
         Assert.NotNull(Play.Drawn("Gold"));
         Assert.NotNull(Play.Drawn("1000 Gold"));
         Assert.Equal(150, Gold);
@@ -63,7 +34,7 @@ public class WindowTests
     [Fact]
     public void APackAnswersUnpaidAndOnlyAPaidPurchaseCreditsItsAmount()
     {
-        StartFinished();
+        Play.StartFinished();
         Play.Click("2000");
         Play.Click("2500 Gold");
 
@@ -79,8 +50,8 @@ public class WindowTests
     [Fact]
     public void StatsBarShowsLevelKittensGoldAndDiamondsAndOpensTheDiamondPacks()
     {
-        StartFinished();
-        Admin("Add coins 1k");
+        Play.StartFinished();
+        Play.Admin("Add coins 1k");
         Play.Until(() => Play.Drawn("3000") != null, 300, "gold counted up");
 
         Assert.NotNull(Play.Drawn("1"));
@@ -94,7 +65,7 @@ public class WindowTests
     [Fact]
     public void LevelUpShowsTheCongratulationWithTheUnlockedBuildingsOnce()
     {
-        StartFinished();
+        Play.StartFinished();
         Account.SetPuppyStats(1, PuppyState.AllRescued);
         Account.SetPuppyStats(2, PuppyState.FirstPuppy);
         Play.Frames(5);
@@ -103,7 +74,7 @@ public class WindowTests
         Assert.NotNull(Play.Drawn("Shell House unlocked"));
         Play.Click("OK");
         Assert.Null(Play.Drawn("You reached level 3!"));
-        StartVillage(keepSave: true);
+        Play.StartVillage(keepSave: true);
         Play.Frames(5);
         Assert.Null(Play.Drawn("You reached level 3!"));
         Assert.Equal(3, Account.CongratulatedLevel);
@@ -113,13 +84,13 @@ public class WindowTests
     [Fact]
     public void PauseHandsTheRemindersToTheNotificationBinding()
     {
-        StartFinished();
+        Play.StartFinished();
         Play.Click("Market");
         Play.Click("RESOURCE");
         Play.Click("Farm");
         Play.Frames(40);
         Play.Click("BUILD");
-        ClickTexture("validSign");
+        Play.ClickTexture("validSign");
 
         Engine.SendToAll("OnApplicationPause", true);
 
@@ -131,7 +102,7 @@ public class WindowTests
     [Fact]
     public void EscapeClosesTheMarketThenAsksToQuitAndYesQuits()
     {
-        StartFinished();
+        Play.StartFinished();
         Play.Click("Market");
         Play.Run("key Escape");
         Assert.Null(Play.Drawn("RESOURCE"));
@@ -147,12 +118,12 @@ public class WindowTests
     [Fact]
     public void WithoutTheServerTheVillageShowsTheConnectionErrorAndRefreshClosesIt()
     {
-        StartVillage();
+        Play.StartVillage();
         int port = new System.Uri(System.Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Port;
         Play.Server.Stop();
         try
         {
-            Admin("Skip tutorial");
+            Play.Admin("Skip tutorial");
             Engine.SendToAll("OnApplicationPause", true);
             Play.Until(() => Play.Drawn("Refresh") != null, 300, "connection error");
             Assert.NotNull(GUI.Drawn.Find(e => e.text != null && e.text.StartsWith("Connection error!")));
@@ -167,22 +138,22 @@ public class WindowTests
     [Fact]
     public void EditorMenuGivesGoldExperienceAndDiamondsAndItsPurchaseIsUnpaid()
     {
-        StartVillage();
-        Admin("Add coins 100k");
-        Admin("Add coins 1k");
-        Admin("Add Diamonds");
-        Admin("Add xp");
-        Admin("Buy successful");
-        Admin("10s Notification");
+        Play.StartVillage();
+        Play.Admin("Add coins 100k");
+        Play.Admin("Add coins 1k");
+        Play.Admin("Add Diamonds");
+        Play.Admin("Add xp");
+        Play.Admin("Buy successful");
+        Play.Admin("10s Notification");
 
         Assert.Equal(103000, Gold);
         Assert.Equal(105, Diamonds);
         Assert.Equal(100, Account.GetResourceAmount(ResourceReward.ResourceType.Experience));
         Assert.True(Logged("editor purchase: not paid"));
         Assert.True(Logged("Local notification in 10 seconds: Something happened"));
-        Admin("Skip tutorial");
+        Play.Admin("Skip tutorial");
         Assert.Equal(TutorialState.TUTORIAL_FINISHED, TutorialAgent.state);
-        Admin("Reset");
+        Play.Admin("Reset");
         Play.UntilScene("NewVillage");
         Assert.Equal(2000, Gold);
         Assert.Equal(TutorialState.TUTORIAL_START, TutorialAgent.state);
@@ -192,17 +163,17 @@ public class WindowTests
     [Fact]
     public void MusicAndSoundTogglesAreKeptInPlayerPrefs()
     {
-        StartVillage();
-        ClickTexture("musicOn");
-        ClickTexture("soundOn");
+        Play.StartVillage();
+        Play.ClickTexture("musicOn");
+        Play.ClickTexture("soundOn");
 
         Assert.Equal(0, PlayerPrefs.GetInt("MusicOn"));
         Assert.Equal(0, PlayerPrefs.GetInt("SoundOn"));
         Assert.False(Music.isPlaying);
-        StartVillage(keepSave: true);
+        Play.StartVillage(keepSave: true);
         Assert.Contains(GUI.Drawn, e => e.texture == "musicOff");
         Assert.Contains(GUI.Drawn, e => e.texture == "soundOff");
-        ClickTexture("musicOff");
+        Play.ClickTexture("musicOff");
         Assert.Equal(1, PlayerPrefs.GetInt("MusicOn"));
         Assert.True(Music.isPlaying);
         Assert.Empty(Engine.exceptions);
@@ -211,19 +182,19 @@ public class WindowTests
     [Fact]
     public void WhatsNewShowsOnceForAnAccountFromTheOldExperienceSystem()
     {
-        StartFinished();
+        Play.StartFinished();
         string file = Path.Combine(Application.persistentDataPath, "accountInformation.xml");
         AccountInformation old = SaveHandler.ReadFromFile<AccountInformation>(file);
         old.usingNewExperienceSystem = false;
         old.worldMapPosition = 1;
         SaveHandler.WriteToFile(old, file);
 
-        StartVillage(keepSave: true);
+        Play.StartVillage(keepSave: true);
         Play.Wait(1.2f);
         Assert.NotNull(Play.Drawn("WHAT'S NEW"));
         Play.Click("CONTINUE");
         Assert.Null(Play.Drawn("WHAT'S NEW"));
-        StartVillage(keepSave: true);
+        Play.StartVillage(keepSave: true);
         Play.Wait(1.2f);
         Assert.Null(Play.Drawn("WHAT'S NEW"));
         Assert.Empty(Engine.exceptions);
