@@ -188,16 +188,11 @@ namespace UnityEngine
     public class GUISkin : Object
     {
         public GUIStyle box = new GUIStyle("box");
-        public GUIStyle[] customStyles = new GUIStyle[0];
 
-        // A name the skin lacks gives a plain style of that name.
+        // The skins' art is not here: any name other than box gives a plain style of that name.
         public GUIStyle GetStyle(string styleName)
         {
             if (string.Equals(styleName, box.name, System.StringComparison.OrdinalIgnoreCase)) return box;
-            foreach (GUIStyle s in customStyles)
-            {
-                if (s != null && string.Equals(styleName, s.name, System.StringComparison.OrdinalIgnoreCase)) return s;
-            }
             return new GUIStyle(styleName);
         }
     }

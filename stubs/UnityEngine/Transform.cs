@@ -66,7 +66,6 @@ namespace UnityEngine
             if (newParent != null) newParent.children.Add(this);
         }
         public Transform root { get { return parentTransform == null ? this : parentTransform.root; } }
-        public int childCount { get { return children.Count; } }
         public Transform GetChild(int index) { return children[index]; }
         public Transform FindChild(string childName)
         {
