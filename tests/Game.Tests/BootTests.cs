@@ -10,7 +10,8 @@ public class BootTests
         Play.Start();
         Play.UntilScene("NewVillage");
         Assert.NotEmpty(QuestSystem.allQuests);
-        Assert.True(ResourceBuildings.DataLoaded);
+        Assert.True(ResourceBuildings.DataLoaded && UnitBuildings.DataLoaded && PlayerLevels.DataLoaded);
+        Assert.NotNull(CombatConfigurations.GetCombatInfo(1));
         Assert.Equal(6, BuyableProducts.GoldProducts.Length);
         Assert.Contains(Play.Server.Log.ToArray(), l => l.StartsWith("get login"));
     }

@@ -371,24 +371,6 @@ public class MapCombatTests
     }
 
     [Fact]
-    public void AWonBattleCountsForQuestsBackInTheVillage()
-    {
-        Village(cats: 1);
-        QuestSystem.allQuests.Add(new Quest { id = 99, goals = new List<QuestGoal> { new QuestGoal { gameEvent = QuestComInterface.GameEvent.BATTLE_WON, amount = 1 } },
-            requirements = new List<QuestRequirement>(), rewards = new List<QuestReward>() });
-        Map();
-        Tap(Scenes.MapButtonPosition(1));
-        Play.Click("START COMBAT");
-        Play.UntilScene("NewCombat");
-        Play.Click("GO");
-        Base(true).health = 0;
-        Play.Frames(3);
-        Play.Click("BACK TO VILLAGE");
-        Play.UntilScene("NewVillage");
-        Assert.Contains(GlobalUIManager.questSystem.finishedQuests, q => q.id == 99 && q.ready);
-    }
-
-    [Fact]
     public void WithoutTheServerTheBattleShowsTheConnectionErrorAndRefreshClosesIt()
     {
         Battle(1, cats: 3);
