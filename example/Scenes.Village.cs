@@ -198,7 +198,7 @@ public static partial class Scenes
     // A pet that walks the village: its animations and a box to tap.
     static GameObject Pet(string name)
     {
-        GameObject pet = Prefab(name, "Player");  // tagged so the start's screen shows where it walks
+        GameObject pet = Prefab(name);
         pet.AddComponent<VillageWalker>();
         pet.AddComponent<BoxCollider>().center = new Vector3(0f, 0.25f, 0f);
         pet.GetComponent<BoxCollider>().size = new Vector3(0.5f, 0.5f, 0.5f);

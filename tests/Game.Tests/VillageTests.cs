@@ -336,7 +336,7 @@ public class VillageTests
     {
         Play.StartFinished();
         Built("PET HOUSES", "Cat Basket");
-        GameObject cat = GameObject.FindGameObjectsWithTag("Player").Single();
+        GameObject cat = Engine.SceneObjects().Single(g => g.GetComponent<VillageWalker>() != null);
         Vector3 start = cat.transform.position;
         Play.Frames(60);
         Assert.NotEqual(start, cat.transform.position);
