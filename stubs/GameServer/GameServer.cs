@@ -234,6 +234,8 @@ namespace GameServer
             context.Response.StatusCode = status;
             context.Response.ContentType = contentType + "; charset=utf-8";
             context.Response.ContentLength64 = bytes.Length;
+            // No connection outlives its answer, so that once Stop is called no request reaches a closed listener.
+            context.Response.KeepAlive = false;
             context.Response.OutputStream.Write(bytes, 0, bytes.Length);
             context.Response.OutputStream.Close();
         }

@@ -19,16 +19,8 @@ public class BootTests
     [Fact]
     public void WithoutTheServerLoadingShowsTheConnectionErrorAndRefreshRetries()
     {
-        int port = new System.Uri(System.Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Port;
-        Play.Server.Stop();
-        try
-        {
-            Play.Start();
-            Play.Until(() => Play.Drawn("Refresh") != null, 300, "connection error");
-            Assert.Contains(GUI.Drawn, e => e.text != null && e.text.StartsWith("Connection error!"));
-            Assert.Equal(Scenes.Loading, Engine.loadedLevel);
-        }
-        finally { Play.Server.Start(port); }
+        Play.WithoutServer(() => Play.Start());
+        Assert.Equal(Scenes.Loading, Engine.loadedLevel);
         Play.Click("Refresh");
         Play.UntilScene("NewVillage");
     }

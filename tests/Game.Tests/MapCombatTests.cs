@@ -374,16 +374,11 @@ public class MapCombatTests
     public void WithoutTheServerTheBattleShowsTheConnectionErrorAndRefreshClosesIt()
     {
         Battle(1, cats: 3);
-        int port = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Port;
-        Play.Server.Stop();
-        try
+        Play.WithoutServer(() =>
         {
             ServerCall.SetParameter("Combat1cost", "0");
             Engine.SendToAll("OnApplicationPause", true);
-            Play.Until(() => Play.Drawn("Refresh") != null, 300, "connection error");
-            Assert.Contains(GUI.Drawn, e => e.text != null && e.text.StartsWith("Connection error!"));
-        }
-        finally { Play.Server.Start(port); }
+        });
         Play.Click("Refresh");
         Assert.Null(Play.Drawn("Refresh"));
         Assert.Equal("NewCombat", Engine.loadedLevel);

@@ -2,9 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using Xunit;
 
 // Plays the game in the test process as the start program does: the same scene builders, the server
 // stand-in, frames and clicks. Start() stands for launching the game anew: the game's static state is
@@ -69,18 +72,38 @@ public static class Play
     public static void Run(string command) { if (!Program.Run(command)) throw new ArgumentException(command); }
     public static string Screen() { return Program.Screen(); }
 
-    // Runs frames until the condition holds; fails after maxFrames, and not before 5 seconds, so that
-    // replies from the server can arrive.
-    public static void Until(Func<bool> condition, int maxFrames = 900, string what = "condition")
+    // Runs frames until the condition holds; fails after maxFrames, and not before the given seconds, so
+    // that replies from the server can arrive.
+    public static void Until(Func<bool> condition, int maxFrames = 900, string what = "condition", int seconds = 5)
     {
         var clock = System.Diagnostics.Stopwatch.StartNew();
-        for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < 5000; i++)
+        for (int i = 0; i < maxFrames || clock.ElapsedMilliseconds < seconds * 1000; i++)
         {
             if (condition()) return;
             Engine.RunFrame(Program.FrameTime);
             System.Threading.Thread.Sleep(1);
         }
         throw new TimeoutException(what + " not reached; screen:\n" + Screen() + "log:\n" + string.Join("\n", Debug.lines.TakeLast(20)) + "\nexceptions:\n" + string.Join("\n", Engine.exceptions));
+    }
+
+    // Runs the body with the server stopped and its port held, so that nothing else answers there, and
+    // waits for the connection error; a call that hangs ends at the WWW stand-in's timeout.
+    public static void WithoutServer(Action body)
+    {
+        int port = new Uri(Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Port;
+        server.Stop();
+        try
+        {
+            using (var hold = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp))
+            {
+                hold.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
+                hold.Bind(new IPEndPoint(IPAddress.Loopback, port));
+                body();
+                Until(() => Drawn("Refresh") != null, 300, "connection error", 65);
+                Assert.Contains(GUI.Drawn, e => e.text != null && e.text.StartsWith("Connection error!"));
+            }
+        }
+        finally { server.Start(port); }
     }
 
     public static void UntilScene(string scene) { Until(() => Engine.loadedLevel == scene && Engine.frameCount > 0, 900, "scene " + scene); Frames(3); }

@@ -119,16 +119,11 @@ public class WindowTests
     public void WithoutTheServerTheVillageShowsTheConnectionErrorAndRefreshClosesIt()
     {
         Play.StartVillage();
-        int port = new System.Uri(System.Environment.GetEnvironmentVariable("GAME_SERVER_URL")).Port;
-        Play.Server.Stop();
-        try
+        Play.WithoutServer(() =>
         {
             Play.Admin("Skip tutorial");
             Engine.SendToAll("OnApplicationPause", true);
-            Play.Until(() => Play.Drawn("Refresh") != null, 300, "connection error");
-            Assert.NotNull(GUI.Drawn.Find(e => e.text != null && e.text.StartsWith("Connection error!")));
-        }
-        finally { Play.Server.Start(port); }
+        });
         Play.Click("Refresh");
         Play.Frames(30);
         Assert.Null(Play.Drawn("Refresh"));
