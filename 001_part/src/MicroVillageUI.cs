@@ -920,7 +920,7 @@ public class MicroVillageUI : MonoBehaviour {
 						showMenu = !showMenu; 
 					}
 					if(GUI.Button(new Rect(10, ++space*(height+10)+20,width,height),"Add xp")){ 
-						Account.AddResource(ResourceReward.ResourceType.Experience, 100);
+						Account.AddPlayerExperience(100);
 					}
 					if(GUI.Button(new Rect(10, ++space*(height+10)+20,width,height),"Reset")){
 						Fabric.EventManager.Instance.PostEvent("UiOkButton");

@@ -211,13 +211,12 @@ public class NewCombatUI : MonoBehaviour
         buyMenuLocation.y = resolution.y - (height + 16);
 
         // State 2 marks the give-up question. A "yes" ends the battle as a loss, and only outside
-        // the tutorial.
-        if (TutorialAgent.state == TutorialState.TUTORIAL_FINISHED && GlobalUIManager.areYouSureScript.state == 2) {
+        // the tutorial, once; BACK TO VILLAGE logs the outcome.
+        if (TutorialAgent.state == TutorialState.TUTORIAL_FINISHED && GlobalUIManager.areYouSureScript.state == 2 && !framework.gameEnded) {
             if (GlobalUIManager.areYouSureScript.yesAnswered) {
                 framework.paused = true;
                 framework.gameEnded = true;
                 framework.playerWon = false;
-                FlurryAgent.Instance.logBattleOutcome(false, PlayerPrefs.GetInt("LastBattleID"));
                 FlurryAgent.Instance.onEndSession();
             }
         }

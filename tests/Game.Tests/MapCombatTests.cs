@@ -232,6 +232,9 @@ public class MapCombatTests
         Play.Click("BACK TO VILLAGE");
         Play.UntilScene("NewVillage");
         Assert.Equal(0, Account.WorldMapPosition);
+        // Logged once, as a loss: a second log would count a loss streak.
+        Assert.Equal(-1, PlayerPrefs.GetInt("LastBattleOutcome"));
+        Assert.Equal(0, PlayerPrefs.GetInt(FlurryAgent.TAG_LOSSSTREAK));
     }
 
     [Fact]

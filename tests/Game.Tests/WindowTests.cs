@@ -143,7 +143,7 @@ public class WindowTests
 
         Assert.Equal(103000, Gold);
         Assert.Equal(105, Diamonds);
-        Assert.Equal(100, Account.GetResourceAmount(ResourceReward.ResourceType.Experience));
+        Assert.Equal(100, Account.PlayerExperience);
         Assert.True(Logged("editor purchase: not paid"));
         Assert.True(Logged("Local notification in 10 seconds: Something happened"));
         Play.Admin("Skip tutorial");
