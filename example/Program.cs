@@ -1,7 +1,7 @@
 // The start: plays Unity's part. It starts the server stand-in (unless GAME_SERVER_URL names a server),
 // registers the scene builders, loads the loading scene and runs frames, taking one command a line on
 // stdin: click X Y, drag X1 Y1 X2 Y2, key NAME, scroll AMOUNT (the mouse wheel), frames N, wait SECONDS,
-// screen, quit.
+// pause (the player leaves and returns), screen, quit.
 using System;
 using System.Globalization;
 using System.Linq;
@@ -71,6 +71,13 @@ public static class Program
             case "wait" when a.Length == 2:
                 Wait(F(a[1]));
                 return true;
+            case "pause" when a.Length == 1:
+                // The player leaves the game and comes back, as the host tells the scripts.
+                Engine.SendToAll("OnApplicationPause", true);
+                Frames(1);
+                Engine.SendToAll("OnApplicationPause", false);
+                Frames(2);
+                return true;
             case "screen" when a.Length == 1:
                 Console.Write(Screen());
                 return true;
@@ -95,7 +102,7 @@ public static class Program
     }
 
     // What the last OnGUI pass drew, and where the world objects stand on screen: each one that can be
-    // tapped, and each tagged one that is drawn.
+    // tapped, and each one that is drawn.
     public static string Screen()
     {
         var text = new System.Text.StringBuilder();
@@ -108,7 +115,7 @@ public static class Program
             // A tappable part stands for the scripted object it belongs to (a building's mesh for the building).
             GameObject o = g.GetComponent<Collider>() == null ? null
                 : g.GetComponent<MonoBehaviour>() != null || g.transform.parent == null ? g : g.transform.parent.gameObject;
-            if (o == null && g.tag != "Untagged" && g.transform.parent == null && g.GetComponentsInChildren<Renderer>().Length > 0) o = g;
+            if (o == null && g.transform.parent == null && g.GetComponentsInChildren<Renderer>().Length > 0) o = g;
             if (o == null || camera == null || !shown.Add(o)) continue;
             Vector3 p = camera.WorldToScreenPoint(o.transform.position);
             if (p.z <= 0) continue;

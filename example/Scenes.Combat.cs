@@ -74,6 +74,7 @@ public static partial class Scenes
             if (id == 1 || id == 3 || id == 7) script.projectileParticlePrefab = projectile;
             GameObject visuals = Child(unit, "Visuals");
             visuals.AddComponent<UnitDieScript>();
+            visuals.AddComponent<MeshRenderer>();
             Animation animation = visuals.AddComponent<Animation>();
             foreach (string clip in new[] { "move", "attack", "idle", "die" })
                 animation.AddClip(new AnimationClip { length = 1f }, clip);
@@ -93,6 +94,7 @@ public static partial class Scenes
             BaseScript combatBase = Add<BaseScript>(position == OrcBase ? "OrcBase" : "PlayerBase", "CombatBase");
             combatBase.enemyBase = position == OrcBase;
             combatBase.transform.position = position;
+            combatBase.gameObject.AddComponent<MeshRenderer>();
             Child(combatBase.gameObject, "HealthBarPosition").transform.localPosition = new Vector3(0f, 4f, 0f);
         }
 

@@ -67,7 +67,15 @@ public static partial class Scenes
         village.dogPrefab = Pet("dogPrefab");
         village.bearPrefab = Pet("bearPrefab");
 
-        Vector2 questRow = new Vector2(20f, 600f);
+        // The tutorial's state is loaded before the action bar builds its tiles from it.
+        TutorialAgentSceneLink tutorial = Add<TutorialAgentSceneLink>("TutorialAgentSceneLink");
+        tutorial.guideArrowTexture = Tex("guideArrowTexture", 64, 64);
+        tutorial.okButtonTexture = Tex("okButtonTexture", 200, 64);
+        tutorial.tutorialAgentTexture = Tex("tutorialAgentTexture", 200, 300);
+        tutorial.skin = Skin("skin");
+
+        // The quest row sits high enough for its arrow, which bobs down to 256 below the row's top, to show.
+        Vector2 questRow = new Vector2(20f, 480f);
         ActionBarScript actionBar = Add<ActionBarScript>("ActionBarScript", "ActionBarScript");
         actionBar.skin = Skin("skin");
         actionBar.questButton = Tex("questButton", 128, 128);
@@ -162,12 +170,6 @@ public static partial class Scenes
         loadingScreen.background = Tex("background", 600, 300);
 
         Add<UrlReader>("UrlReader", "UrlReader");
-
-        TutorialAgentSceneLink tutorial = Add<TutorialAgentSceneLink>("TutorialAgentSceneLink");
-        tutorial.guideArrowTexture = Tex("guideArrowTexture", 64, 64);
-        tutorial.okButtonTexture = Tex("okButtonTexture", 200, 64);
-        tutorial.tutorialAgentTexture = Tex("tutorialAgentTexture", 200, 300);
-        tutorial.skin = Skin("skin");
 
         MusicButton music = Add<MusicButton>("MusicButton");
         music.gameObject.AddComponent<AudioSource>();

@@ -79,5 +79,7 @@ public static partial class Scenes
         loader.noConnectionOrc = Tex("noConnectionOrc", 256, 256);
         loader.acceptButton = Tex("acceptButton", 160, 64);
         loader.skin = Skin("skin");
+        // The More Games tile's loader; it keeps itself across loads.
+        Add<ApplifierLoader>("ApplifierLoader", "Applifier");
     }
 }

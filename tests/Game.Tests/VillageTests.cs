@@ -114,6 +114,7 @@ public class VillageTests
 
         Assert.Equal(3000, Account.GetResourceAmount(ResourceReward.ResourceType.Currency));
         Assert.Equal(TutorialState.TUTORIAL_FINISHED, TutorialAgent.state);
+        Assert.NotNull(Play.Drawn("My Pets"));
         Assert.Equal(before, Buildings.BuildingTable.Select(b => (b.buildingName, b.locationx, b.locationy)).ToList());
         Assert.Equal(before.Count, GameObject.FindGameObjectsWithTag("VillageBuilding").Length);
         Assert.Empty(Engine.exceptions);
