@@ -82,12 +82,12 @@ public static partial class Scenes
         AddTutorialLink();
     }
 
-    // The tutorial's link in the map and combat scenes.
-    static void AddTutorialLink()
+    // The tutorial's link in each scene; the village's OK button is wider.
+    static void AddTutorialLink(int okButtonWidth = 160)
     {
         TutorialAgentSceneLink link = Add<TutorialAgentSceneLink>("TutorialAgentSceneLink");
         link.guideArrowTexture = Tex("guideArrowTexture", 64, 64);
-        link.okButtonTexture = Tex("okButtonTexture", 160, 64);
+        link.okButtonTexture = Tex("okButtonTexture", okButtonWidth, 64);
         link.tutorialAgentTexture = Tex("tutorialAgentTexture", 200, 300);
         link.skin = Skin("skin");
     }

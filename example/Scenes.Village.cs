@@ -68,11 +68,7 @@ public static partial class Scenes
         village.bearPrefab = Pet("bearPrefab");
 
         // The tutorial's state is loaded before the action bar builds its tiles from it.
-        TutorialAgentSceneLink tutorial = Add<TutorialAgentSceneLink>("TutorialAgentSceneLink");
-        tutorial.guideArrowTexture = Tex("guideArrowTexture", 64, 64);
-        tutorial.okButtonTexture = Tex("okButtonTexture", 200, 64);
-        tutorial.tutorialAgentTexture = Tex("tutorialAgentTexture", 200, 300);
-        tutorial.skin = Skin("skin");
+        AddTutorialLink(okButtonWidth: 200);
 
         // The quest row sits high enough for its arrow, which bobs down to 256 below the row's top, to show.
         Vector2 questRow = new Vector2(20f, 480f);
