@@ -27,8 +27,10 @@ public class LoadNextLevel : MonoBehaviour {
 	
 	private bool scenesDownloaded;
 	
-	private string downloadURL = "http://static.example/StreamedAssets/";
-	private string trackingUrl = "http://tracking.example/tracking/login";
+	private static string serverUrl = System.Environment.GetEnvironmentVariable("GAME_SERVER_URL");
+	private string versionURL = serverUrl != null ? serverUrl + "StreamedAssets/version.html" : "http://web.example/StreamedAssets/version.html";
+	private string downloadURL = serverUrl != null ? serverUrl + "StreamedAssets/" : "http://static.example/StreamedAssets/";
+	private string trackingUrl = serverUrl != null ? serverUrl + "tracking/login" : "http://tracking.example/tracking/login";
 	private WWW sceneDownloader;
 	
 	void Awake () 
@@ -69,7 +71,7 @@ public class LoadNextLevel : MonoBehaviour {
 	{		
 		// A failed or non-integer version response is treated as no connection, and the download
 		// is never tried.
-		WWW versionWWW = new WWW("http://web.example/StreamedAssets/version.html");
+		WWW versionWWW = new WWW(versionURL);
 		yield return versionWWW;
 		int version = 1;
 		if(versionWWW.error != null || !int.TryParse(versionWWW.text, out version))

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: serves the data XML files and answers the servlet calls (login, getaccount, refreshsession, checktransaction, the buffered POST) over HTTP on 127.0.0.1.
+// Stand-in for the game's server: serves the data XML files and the streamed assets, takes the tracking call, and answers the servlet calls (login, getaccount, refreshsession, checktransaction, the buffered POST) over HTTP on 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -10,7 +10,8 @@ using System.Threading;
 namespace GameServer
 {
     /// <summary>
-    /// GET xml/&lt;test group&gt;/&lt;name&gt;.xml serves &lt;dataFolder&gt;/&lt;name&gt;.xml. A GET whose query holds
+    /// GET xml/&lt;test group&gt;/&lt;name&gt;.xml serves &lt;dataFolder&gt;/&lt;name&gt;.xml; GET StreamedAssets/&lt;path&gt; serves
+    /// &lt;dataFolder&gt;/StreamedAssets/&lt;path&gt;; a POST to tracking/login is the tracking call. A GET whose query holds
     /// n=&lt;function&gt;&amp;c=&lt;params&gt; is a servlet call; a POST is a flush of buffered calls (form fields
     /// count, t&lt;i&gt;, f&lt;i&gt;). Answers use the ';' form Response.Parse reads:
     /// errorCode;currentTimeMillis;currency;premium;xp;userLevel;worldMapPosition;inConstruction;messageWaiting;v0;...
@@ -31,7 +32,7 @@ namespace GameServer
         HttpListener listener;
         Thread thread;
 
-        /// <summary>One line per request: "xml &lt;group&gt;/&lt;file&gt;", "get &lt;function&gt; &lt;params&gt;", or
+        /// <summary>One line per request: "xml &lt;group&gt;/&lt;file&gt;", "streamed &lt;path&gt;", "tracking &lt;udid&gt; &lt;platform&gt;", "get &lt;function&gt; &lt;params&gt;", or
         /// "post &lt;function&gt; &lt;params&gt;" for each buffered call of a POST. Lock it while reading.</summary>
         public List<string> Log { get; } = new List<string>();
 
@@ -119,6 +120,14 @@ namespace GameServer
                 using (StreamReader reader = new StreamReader(request.InputStream, Encoding.UTF8))
                     body = reader.ReadToEnd();
                 Dictionary<string, string> form = ParseForm(body);
+                if (path == "/tracking/login")
+                {
+                    form.TryGetValue("udid", out string udid);
+                    form.TryGetValue("platform", out string platform);
+                    Write("tracking " + udid + " " + platform);
+                    Answer(context, 200, "text/plain", "ok");
+                    return;
+                }
                 int count;
                 if (!form.TryGetValue("count", out string countText) || !int.TryParse(countText, out count))
                     count = 0;
@@ -140,6 +149,18 @@ namespace GameServer
                 Write("xml " + segments[1] + "/" + segments[2]);
                 if (File.Exists(file))
                     Answer(context, 200, "text/xml", File.ReadAllText(file));
+                else
+                    Answer(context, 404, "text/plain", "not found");
+                return;
+            }
+
+            if (segments.Length > 1 && segments[0] == "StreamedAssets")
+            {
+                string name = Uri.UnescapeDataString(path.Trim('/').Substring(segments[0].Length + 1));
+                string file = Path.Combine(dataFolder, segments[0], name);
+                Write("streamed " + name);
+                if (File.Exists(file))
+                    Answer(context, 200, "application/octet-stream", File.ReadAllText(file));
                 else
                     Answer(context, 404, "text/plain", "not found");
                 return;

@@ -1,6 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): WWW and WWWForm over real HTTP (the request runs in the
 // background; a coroutine that yields it resumes once it is done), WaitForSeconds, Resources, TextAsset
-// and AssetBundle.
+// and AssetBundle (named after the downloaded file; its content is not loaded).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -46,8 +46,8 @@ namespace UnityEngine
         public float progress { get { return isDone ? 1f : 0f; } }
         public string error { get { task.Wait(); return failure; } }
         public string text { get { task.Wait(); return body; } }
-        // Streamed scene bundles are not loaded here.
-        public AssetBundle assetBundle { get { return null; } }
+        // A bundle's content is not loaded here: a finished download with no error gives a bundle named after its file.
+        public AssetBundle assetBundle { get { return error == null ? new AssetBundle { name = Path.GetFileName(new Uri(url).AbsolutePath) } : null; } }
 
         public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
     }

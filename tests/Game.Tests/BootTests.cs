@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -23,5 +24,28 @@ public class BootTests
         Assert.Equal(Scenes.Loading, Engine.loadedLevel);
         Play.Click("Refresh");
         Play.UntilScene("NewVillage");
+    }
+
+    [Fact]
+    public void OnTheIPhoneTheStreamedScenesDownloadTheTrackingCallIsSentAndMoreFunShowsFeaturedGames()
+    {
+        Play.StartFinished();
+        Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
+        try
+        {
+            Play.StartVillage(keepSave: true);
+            string[] log;
+            lock (Play.Server.Log) log = Play.Server.Log.ToArray();
+            Assert.Contains("streamed version.html", log);
+            Assert.Contains("streamed 1/Streamed_Levels_iPhone.unity3d", log);
+            Assert.Contains(log, l => l.StartsWith("tracking ") && l.EndsWith(" ios"));
+            Assert.Contains("Streamed_Levels_iPhone.unity3d loaded.", Debug.lines);
+            Play.Click("More Fun");
+            Play.Frames(60);
+            Assert.Contains("Applifier: showFeaturedGames", Debug.lines);
+            Assert.Equal("NewVillage", Engine.loadedLevel);
+            Assert.Empty(Engine.exceptions);
+        }
+        finally { Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
     }
 }
