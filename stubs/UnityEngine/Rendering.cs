@@ -19,11 +19,15 @@ namespace UnityEngine
     {
         readonly Color[] pixels;
 
+        // Stand-in hook: how many textures have been made, so a test can see one made on every pass.
+        public static int made;
+
         public Texture2D(int width, int height) : this(width, height, TextureFormat.ARGB32, true) { }
 
         public Texture2D(int width, int height, TextureFormat format, bool mipmap) : base(width, height)
         {
             pixels = new Color[width * height];
+            made++;
         }
 
         static float ToByte(float v)
