@@ -13,6 +13,7 @@ public class MicroVillageUI : MonoBehaviour {
 	public static string flurryApiKey = "YOUR_FLURRY_API_KEY";
 	public Texture2D backgroundOpaqueTexture;	
 	public Texture2D noConnectionOrc;	
+	private Texture2D connectionAlertBackground;
 	public MicroTestGrid testGrid;
 	public bool editMode;
 	private bool AdminMenuEnabledInMobile = false;
@@ -722,6 +723,7 @@ public class MicroVillageUI : MonoBehaviour {
 			collectAnimations[i].drawCollectAmountTimer += Time.deltaTime;
 			if(Mathf.Sin(collectAnimations[i].drawCollectAmountTimer) <= 0) {
 				collectAnimations.RemoveAt(i);
+				--i;
 			}
 		}
 		
@@ -840,10 +842,12 @@ public class MicroVillageUI : MonoBehaviour {
 		}
 		
 		if(ServerCall.showAlert) {
-			Texture2D background = new Texture2D(1,1,TextureFormat.RGBA32,false);
-			background.SetPixel(0,0,new Color(0,0,0,1));
-			background.Apply();
-			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),background);
+			if(connectionAlertBackground == null) {
+				connectionAlertBackground = new Texture2D(1,1,TextureFormat.RGBA32,false);
+				connectionAlertBackground.SetPixel(0,0,new Color(0,0,0,1));
+				connectionAlertBackground.Apply();
+			}
+			GUI.DrawTexture(new Rect(0,0,Screen.width,Screen.height),connectionAlertBackground);
 			GUI.matrix = GUIScaleHelper.GetTopMatrix();
 			GlobalUIManager.someWindowIsOn = true;
 			Rect buttonRect = new Rect(512 - VillageAssetLinker.GetVillageGUITexture("acceptButton").width/2f,

@@ -124,6 +124,9 @@ public class WindowTests
             Play.Admin("Skip tutorial");
             Engine.SendToAll("OnApplicationPause", true);
         });
+        int made = Texture2D.made;
+        Play.Frames(30);
+        Assert.True(Texture2D.made - made <= 1, (Texture2D.made - made) + " textures made");
         Play.Click("Refresh");
         Play.Frames(30);
         Assert.Null(Play.Drawn("Refresh"));
