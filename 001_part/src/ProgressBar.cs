@@ -23,6 +23,8 @@ public class ProgressBar
 
     bool firstDraw = true;
 
+    Color drawnColor;
+
     public bool drawBackground = true;
 
     public ProgressBar()
@@ -37,18 +39,22 @@ public class ProgressBar
 
     public void Draw()
     {
-        // fillTexture is null before the first draw, so firstDraw must short-circuit the pixel
-        // check. After that, the textures are rebuilt whenever fillColor changes.
-        if(firstDraw || fillTexture.GetPixel(0,0) != fillColor)
+        // The textures are made on the first draw. After that, the fill pixel is set again whenever
+        // fillColor differs from the colour last set (the pixel itself holds it rounded to 8 bits).
+        if(firstDraw || drawnColor != fillColor)
         {
+            if(firstDraw)
+            {
+                fillTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+
+                shineTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+                shineTexture.SetPixel(0, 0, new Color(1f, 1f, 1f, 0.25f));
+                shineTexture.Apply();
+            }
             firstDraw = false;
-            fillTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+            drawnColor = fillColor;
             fillTexture.SetPixel(0, 0, fillColor);
             fillTexture.Apply();
-
-            shineTexture = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-            shineTexture.SetPixel(0, 0, new Color(1f, 1f, 1f, 0.25f));
-            shineTexture.Apply();
         }
 
         // Built before the clamp below, so on the draw where currentValue first passes maxValue it

@@ -63,6 +63,17 @@ public class WindowTests
     }
 
     [Fact]
+    public void StatsBarMakesItsExperienceBarTexturesOnlyOnce()
+    {
+        Play.StartFinished();
+        int made = Texture2D.made;
+        Play.Frames(30);
+
+        Assert.Equal(made, Texture2D.made);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
     public void LevelUpShowsTheCongratulationWithTheUnlockedBuildingsOnce()
     {
         Play.StartFinished();
