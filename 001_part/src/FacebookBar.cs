@@ -122,6 +122,10 @@ public class FacebookBar : MonoBehaviour {
     }
   }
 
+  private void Update(){
+    HandleTurning();
+  }
+
   /// <summary>
   /// Each orientation change recomputes the bar, because its position comes from Screen size.
   /// </summary>

@@ -24,8 +24,10 @@ public class FacebookIcon {
     this.rectangle = new Rect(rectangle.x, rectangle.y, rectangle.width-14, rectangle.height);
     faceRectangle = new Rect(rectangle.x + 7, rectangle.y + 7, rectangle.width-30, rectangle.height-30);
     
+    // The name starts 20 px above the tile's bottom, under the face: a 64 px tile at y 10 puts it
+    // at y 54, inside the bar group of height 84.
     this.name = name;
-    nameRectangle = new Rect(rectangle.x + 20, rectangle.y + 104, rectangle.width-10, rectangle.height-10);
+    nameRectangle = new Rect(rectangle.x + 20, rectangle.y + rectangle.height - 20, rectangle.width-10, rectangle.height-10);
   }
 	
 	public void Draw(){

@@ -74,6 +74,19 @@ public class WindowTests
     }
 
     [Fact]
+    public void FriendBarShowsEachFriendsNameOnScreen()
+    {
+        Play.StartFinished();
+        new GameObject("FacebookBar").AddComponent<FacebookBar>();
+        Play.Frames(2);
+
+        GUI.DrawnElement george = Play.Drawn("George");
+        Assert.NotNull(george);
+        Assert.True(george.rect.y + 20 <= Screen.height, "George at " + george.rect);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
     public void LevelUpShowsTheCongratulationWithTheUnlockedBuildingsOnce()
     {
         Play.StartFinished();
