@@ -68,7 +68,8 @@ public class UtilityUI
     /// <summary>
     /// Each line is split on '#'. A segment starting with 1 to 5 switches GUI.color and loses that
     /// digit, and the colour carries over to later unmarked segments. A segment starting with '!'
-    /// resets to textColor and steps back 1.5 widths of "!".
+    /// resets to textColor and loses that '!'. Each segment is measured without its marker, and
+    /// GUI.color is left at textColor.
     /// </summary>
     private static void printLines(string[] splitString, Color textColor, Color highlighColor, Rect labelRect, GUIStyle style)
     {
@@ -88,15 +89,11 @@ public class UtilityUI
             {
                 string subString = A1_ColorSplit[j];
                 GUIContent lineContent = new GUIContent(subString);
-                float lineWidth = CalcWidth(lineContent, style);
-
-                GUIContent exContent = new GUIContent("!");
 
                 if (subString.StartsWith("!"))
                 {
                     GUI.color = textColor;
-                    subString = subString.Replace("!", string.Empty);
-                    x -= CalcWidth(exContent, style) * 1.5f;
+                    subString = subString.Remove(0, 1);
                 }
                 else if (subString.StartsWith("1"))
                 {
@@ -161,6 +158,7 @@ public class UtilityUI
                 }
 
                 lineContent = new GUIContent(subString);
+                float lineWidth = CalcWidth(lineContent, style);
                 // Lines are centred horizontally in labelRect: the line starts at the rect centre
                 // minus half its total width.
                 GUI.Label(new Rect(labelRect.xMin + x - (totalWidth * 0.5f) + (labelRect.width * 0.5f), labelRect.yMin + y, lineWidth, labelRect.height), lineContent, style);
@@ -170,6 +168,7 @@ public class UtilityUI
             // Each line advances by the height of its stripped text wrapped at the rect width.
             y += style.CalcHeight(widthContent, labelRect.width);
         }
+        GUI.color = textColor;
     }
 
     private static float CalcWidth(GUIContent content, GUIStyle style)
