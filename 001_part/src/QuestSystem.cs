@@ -760,6 +760,10 @@ public class QuestSystem : MonoBehaviour
                                         Account.AddResource(ResourceReward.ResourceType.Premium, qr.amount);
                                         break;
 
+                                    case QuestReward.RewardType.EXPERIENCE:
+                                        Account.AddPlayerExperience(qr.amount);
+                                        break;
+
                                     case QuestReward.RewardType.UNIT:
                                         PlayerArmyInformation.AddUnits(qr.id, 0, qr.amount);
                                         break;

@@ -127,15 +127,17 @@ public class QuestTests
     }
 
     [Fact]
-    public void CollectPaysGoldAndUnitsOnce()
+    public void CollectPaysGoldUnitsAndExperienceOnce()
     {
         Play.StartFinished();
+        QuestSystem.allQuests.Single(q => q.id == 7).rewards.Add(new QuestReward { rewardType = QuestReward.RewardType.EXPERIENCE, amount = 5 });
         TutorialQuestDone();
         ReachLevel2();
         QuestComInterface.SendEvent(QuestComInterface.GameEvent.ARMY_SIZE, 10);
         Play.Frames(2);
         int gold = Account.GetResourceAmount(ResourceReward.ResourceType.Currency);
         int cats = PlayerArmyInformation.GetUnitAmount(1);
+        int experience = Account.PlayerExperience;
 
         Play.Click("GOALS");
         string collect = Collect("Full house");
@@ -145,6 +147,7 @@ public class QuestTests
         Assert.Null(Play.Drawn("Full house"));
         Assert.Equal(gold + 250, Account.GetResourceAmount(ResourceReward.ResourceType.Currency));
         Assert.Equal(cats + 2, PlayerArmyInformation.GetUnitAmount(1));
+        Assert.Equal(experience + 5, Account.PlayerExperience);
         Assert.Empty(Engine.exceptions);
     }
 
