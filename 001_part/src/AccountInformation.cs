@@ -34,9 +34,10 @@ public class AccountInformation
 
 			usingNewExperienceSystem = true;
 			showChangeLogOne = true;
-			// One experience per map position, and each level up to it is recorded as fully
-			// rescued; e.g. position 3 gives experience 3 and stats for levels 1 to 3.
-			this.experience = worldMapPosition;
+			// Each level up to the map position is recorded as fully rescued, three kittens each,
+			// and the experience is their total; e.g. position 3 gives experience 9 and stats for
+			// levels 1 to 3.
+			this.experience = worldMapPosition * 3;
 			this.puppyStats = new List<LevelPuppyStat>();
 			for (int i = 1; i <= worldMapPosition; i++)
 			{

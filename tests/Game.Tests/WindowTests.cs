@@ -212,6 +212,7 @@ public class WindowTests
         SaveHandler.WriteToFile(old, file);
 
         Play.StartVillage(keepSave: true);
+        Assert.Equal(3, Account.PlayerExperience);
         Play.Wait(1.2f);
         Assert.NotNull(Play.Drawn("WHAT'S NEW"));
         Play.Click("CONTINUE");
