@@ -214,6 +214,11 @@ public static class GlobalUIManager
 			areYouSureScript.DrawUI();
 		}
 
+		if (warning != string.Empty)
+		{
+			DrawWarning();
+		}
+
 		// Drawn last among the overlays, so within this call it sits on top of the others.
 		if (loadingScreen != null)
 		{
@@ -315,6 +320,7 @@ public static class GlobalUIManager
 		else
 		{
 			someWindowIsOn = false;
+			warning = string.Empty;
 			Debug.Log("OOOOOOOOOOOOOOOOOOOOOOOOOOJOOOOOOOOOOOOOOO");
 		}
 

@@ -139,6 +139,24 @@ public class WindowTests
         Assert.Empty(Engine.exceptions);
     }
 
+    // ShowWarning, as the building info window calls it when diamonds are short: the warning shows and holds the
+    // camera until tapped.
+    [Fact]
+    public void AWarningShowsAndHoldsTheCameraUntilTapped()
+    {
+        Play.StartFinished();
+        GlobalUIManager.camera.cameraActive = false;
+        GlobalUIManager.ShowWarning("Not enough diamonds");
+        Play.Frames(30);
+
+        Assert.False(GlobalUIManager.camera.cameraActive);
+        Play.Click("Not enough diamonds");
+        Play.Frames(40);
+        Assert.Null(Play.Drawn("Not enough diamonds"));
+        Assert.True(GlobalUIManager.camera.cameraActive);
+        Assert.Empty(Engine.exceptions);
+    }
+
     [Fact]
     public void WithoutTheServerTheVillageShowsTheConnectionErrorAndRefreshClosesIt()
     {
