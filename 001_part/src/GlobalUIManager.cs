@@ -179,7 +179,7 @@ public static class GlobalUIManager
 		if (playerStatsBar != null)
 		{
 			// The stats bar is hidden while the quest list is open.
-			if (!questSystem.questListVisible)
+			if (questSystem == null || !questSystem.questListVisible)
 			{
 				playerStatsBar.DrawUI();
 			}
@@ -243,7 +243,7 @@ public static class GlobalUIManager
 		{
 			if (globalArmyWindow.visible || questSystem != null)
 			{
-				if (questSystem.questListVisible)
+				if (questSystem != null && questSystem.questListVisible)
 				{
 					someWindowIsOn = true;
 				}
