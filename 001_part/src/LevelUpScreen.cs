@@ -102,7 +102,7 @@ public class LevelUpScreen : MonoBehaviour
 				// Icons are laid out left to right, one icon-width per unlock, starting from index
 				// 1.
 				GUI.DrawTexture(new Rect(index*height-height*0.25f+10-80-offset, -height*0.25f+30, height, width), VillageAssetLinker.GetVillageIcon(BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)));
-				UtilityUI.DropShadowLabel(new Rect(1*height-80-offset-150,215,450,70), BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)+" unlocked", Color.black, guiSkin.GetStyle("YouWinText"));
+				UtilityUI.DropShadowLabel(new Rect(index*height-80-offset-150,215,450,70), BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)+" unlocked", Color.black, guiSkin.GetStyle("YouWinText"));
 			}
 			GUI.EndGroup();
 

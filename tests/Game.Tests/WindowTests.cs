@@ -90,12 +90,17 @@ public class WindowTests
     public void LevelUpShowsTheCongratulationWithTheUnlockedBuildingsOnce()
     {
         Play.StartFinished();
+        // Level 3 unlocks two buildings: the last resource building comes with the Shell House; each caption follows its icon.
+        ResourceBuildings.buildingInformations.Last().GetStatistics(1).requirements[0].level = 3;
         Account.SetPuppyStats(1, PuppyState.AllRescued);
         Account.SetPuppyStats(2, PuppyState.FirstPuppy);
         Play.Frames(5);
 
         Assert.NotNull(Play.Drawn("You reached level 3!"));
         Assert.NotNull(Play.Drawn("Shell House unlocked"));
+        string second = BuildingInformations.GetBuildingName(BuildingType.Resource, ResourceBuildings.buildingInformations.Last().buildingID);
+        float shell = Play.Drawn("Shell House unlocked").rect.x - GUI.Drawn.Last(e => e.texture == "Shell House").rect.x;
+        Assert.Equal(shell, Play.Drawn(second + " unlocked").rect.x - GUI.Drawn.Last(e => e.texture == second).rect.x, 2);
         Play.Click("OK");
         Assert.Null(Play.Drawn("You reached level 3!"));
         Play.StartVillage(keepSave: true);
