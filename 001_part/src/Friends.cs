@@ -21,9 +21,10 @@ public static class Friends
 		if (File.Exists(Application.persistentDataPath + "/friendsInformation.xml"))
 		{
 			XmlSerializer xmlSerializer = new XmlSerializer(typeof(List<FriendInformation>));
-			FileStream streamToRead = new FileStream(Application.persistentDataPath + "/friendsInformation.xml", FileMode.Open);
-			friendInformations = (List<FriendInformation>)xmlSerializer.Deserialize(streamToRead);
-			streamToRead.Close();
+			using (FileStream streamToRead = new FileStream(Application.persistentDataPath + "/friendsInformation.xml", FileMode.Open))
+			{
+				friendInformations = (List<FriendInformation>)xmlSerializer.Deserialize(streamToRead);
+			}
 			return;
 		}
 		XmlSerializer xmlSerializer2 = new XmlSerializer(typeof(List<FriendInformation>));

@@ -142,8 +142,10 @@ public class QuestSystem : MonoBehaviour
 		// Each list row is 200 units tall. This sums one row per uncollected finished quest plus
 		// one per active quest after the first, then removes the starting 20. Example: two
 		// uncollected and three active gives 20 + 400 + 400 - 20 = 800. With no active quests the
-		// term is -200, so the result can go negative.
+		// term is -200; a result below zero is taken as zero, so the list cannot be pushed down.
 		maxScroll += (activeQuests.Count-1)*200f - 20;
+		if(maxScroll < 0)
+			maxScroll = 0;
 	}
 		
 	
@@ -279,8 +281,6 @@ public class QuestSystem : MonoBehaviour
                     contentLocation.y = 0;
                 }
 
-                // If maxScroll is negative this sets a positive offset, which overrides the clamp
-                // to 0 just above.
                 if (contentLocation.y < -maxScroll)
                 {
                     contentLocation.y = -maxScroll;
