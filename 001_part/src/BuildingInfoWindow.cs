@@ -23,8 +23,8 @@ public class BuildingInfoWindow : MonoBehaviour
 		if (time.TotalSeconds <= 0)
 			time = new TimeSpan(0, 0, 0);
 
-		if (time.Hours != 0)
-			format += time.Hours + " h ";
+		if ((int)time.TotalHours != 0)
+			format += (int)time.TotalHours + " h ";
 		if (time.Minutes != 0)
 			format += time.Minutes + " min ";
 		if (time.Seconds != 0)

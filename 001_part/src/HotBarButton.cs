@@ -36,9 +36,9 @@ public class HotBarButton {
     }
 	
 	public bool CheckForClick(){
-        // Both axes are mirrored, so rectangle must be in coordinates measured from the right and
-        // top edges to register a hit. The hit-test rects are not used here.
-        Vector2 mousePosition = new Vector2(Screen.width - Input.mousePosition.x,
+        // The y axis is flipped to the GUI coordinates rectangle is drawn in. The hit-test rects
+        // are not used here.
+        Vector2 mousePosition = new Vector2(Input.mousePosition.x,
                 Screen.height - Input.mousePosition.y);
         if(rectangle.Contains(mousePosition)){
             return true;

@@ -361,6 +361,24 @@ public class VillageTests
     }
 
     [Fact]
+    public void TheInfoWindowsTimeKeepsWholeDaysAsHours()
+    {
+        Assert.Equal("25 h 1 min 5 s", BuildingInfoWindow.GetTimeFormat(90065));
+    }
+
+    [Fact]
+    public void AHotBarButtonAnswersATapWhereItIsDrawn()
+    {
+        Play.Start();
+        HotBarButton button = new HotBarButton();
+        button.SetPosition(new Rect(100, 50, 64, 64));
+        Play.Run("click 130 80");
+        Assert.True(button.CheckForClick());
+        Play.Run("click 894 80");
+        Assert.False(button.CheckForClick());
+    }
+
+    [Fact]
     public void ArmyWindowCountsPetsAgainstTheirHousesAndHoldsTheCamera()
     {
         Play.StartFinished();
