@@ -126,21 +126,10 @@ public class FinishNow : MonoBehaviour {
 						display = false;
 						
 						
-						// These quest events and tutorial transitions repeat the ones inside
-						// SpeedUp, so some events can be sent twice for one purchase. Keep both
-						// copies in mind before changing either.
-						if(houseScript.type == BuildingType.Resource){
-							if(houseScript.level == 1){
-								QuestComInterface.SendEvent(QuestComInterface.GameEvent.RESOURCEBUILDING_READY, (int)houseScript.buildingID,1);
-							}
-							
-						}
-						else if(houseScript.type == BuildingType.Unit){
-							if(houseScript.level == 1){
-								QuestComInterface.SendEvent(QuestComInterface.GameEvent.UNITBUILDING_READY, (int)houseScript.buildingID,1);
-							}
-						}
-						else if(houseScript.type == BuildingType.Decoration && houseScript.state == BuildingState.Removing){
+						// The building-ready quest events are sent by SpeedUp, for a finished
+						// construction only. These tutorial transitions repeat the ones inside
+						// SpeedUp, and also cover a finished training.
+						if(houseScript.type == BuildingType.Decoration && houseScript.state == BuildingState.Removing){
 							
 							GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
 						}
@@ -230,9 +219,9 @@ public class FinishNow : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Formats as H:MM:SS, but leaves out the hours or minutes part when it is zero. 1h05m09s gives
-	/// "1:05:09", 0h00m45s gives "45", and 2h00m30s gives "2:30". Any other state leaves the span
-	/// at zero, which gives "00".
+	/// Formats as H:MM:SS, but leaves out the hours part when it is zero, and the minutes part too
+	/// when both are zero. 1h05m09s gives "1:05:09", 0h00m45s gives "45", and 2h00m30s gives
+	/// "2:00:30". Any other state leaves the span at zero, which gives "00".
 	/// </summary>
 	private string GetTimeString(){
 		
@@ -252,7 +241,7 @@ public class FinishNow : MonoBehaviour {
 			timeLeftString += ((int)timeLeft.TotalHours) + ":";
 		}
 		
-		if(timeLeft.Minutes != 0)
+		if(timeLeft.Minutes != 0 || (int)timeLeft.TotalHours != 0)
 		{
 			if(timeLeft.Minutes < 10)
 			{
@@ -340,8 +329,8 @@ public class FinishNow : MonoBehaviour {
 				Destroy(siteMonument);
 			}
 			
-			Destroy(GameObject.FindGameObjectWithTag("buildParticle"));
-			Destroy(GameObject.FindGameObjectWithTag("damageParticle"));
+			Destroy(houseScriptToDisplay.destroyThisParticleWhenBuildingIsReady);
+			Destroy(houseScriptToDisplay.destroyThisParticleTooWhenBuildingIsReady);
 			
 			GameObject effectPrefab = VillageAssetLinker.GetVillageParticle("buildingReady");
 			GameObject newEffect = (GameObject)Instantiate(effectPrefab);
@@ -412,9 +401,8 @@ public class FinishNow : MonoBehaviour {
 		}
 		else if(houseScriptToDisplay.state == BuildingState.InCycle)
 		{
-			// Logs the build-time-left value from the houseScript field, not the cycle time used
-			// for the charge.
-			FlurryAgent.Instance.logSpeedup((int)houseScript.GetBuildingTimeLeft().TotalHours+1,"finished cycle "+houseScriptToDisplay.buildingID);
+			// Logs the diamond cost charged for the cycle.
+			FlurryAgent.Instance.logSpeedup(diamondCost,"finished cycle "+houseScriptToDisplay.buildingID);
 			houseScriptToDisplay.state = BuildingState.RewardWaiting;
 			
 			Buildings.ChangeBuildingState(houseScriptToDisplay.ID, 3);

@@ -221,10 +221,19 @@ public class VillageTests
         Assert.Empty(Engine.exceptions);
     }
 
+    // The tutorial quest's goals, asking for two of each building, so that each count shows.
+    static System.Collections.Generic.List<QuestGoal> TwoOfEachGoals()
+    {
+        var goals = QuestComInterface.questSystem.activeQuests.Single(q => q.id == 5).goals;
+        goals.ForEach(g => g.amount = 2);
+        return goals;
+    }
+
     [Fact]
     public void SpeedUpPaysADiamondAndFinishesTheConstructionNow()
     {
         Play.StartFinished();
+        var goals = TwoOfEachGoals();
         Buy("RESOURCE", "Farm");
         Place();
         HouseScript farm = House("Farm");
@@ -238,6 +247,28 @@ public class VillageTests
         Assert.Equal(4, Account.GetResourceAmount(ResourceReward.ResourceType.Premium));
         Assert.Equal(BuildingState.Ready, farm.state);
         Assert.False(GlobalUIManager.microVillageUI.houseInconstruction);
+        Assert.Equal(1, goals[0].tracking);
+        Assert.Empty(Engine.exceptions);
+    }
+
+    [Fact]
+    public void SpeedingUpATrainingFinishesItAndCountsNoBuildingForTheQuests()
+    {
+        Play.StartFinished();
+        var goals = TwoOfEachGoals();
+        HouseScript basket = Built("PET HOUSES", "Cat Basket");
+        Assert.Equal(1, goals[1].tracking);
+        PlayerArmyInformation.AddUnits(1, (int)basket.ID, -1);
+        Tap(basket);
+        Tile("20");
+        Play.ClickTexture("actionBarSpeedUp");
+        Play.Frames(10);
+        Assert.NotNull(Play.Drawn("TRAINING IN PROGRESS"));
+        Play.Click("FINISH NOW FOR");
+        Play.Frames(10);
+        Assert.Equal(4, Account.GetResourceAmount(ResourceReward.ResourceType.Premium));
+        Assert.Equal(BuildingState.Ready, basket.state);
+        Assert.Equal(1, goals[1].tracking);
         Assert.Empty(Engine.exceptions);
     }
 
