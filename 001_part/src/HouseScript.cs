@@ -368,7 +368,7 @@ public class HouseScript : MonoBehaviour {
 					}
 
 	            }
-                if (microGrid.IsAnyOfTheseSquaresReserved(worldPositionSquares.ToArray()))
+                else if (microGrid.IsAnyOfTheseSquaresReserved(worldPositionSquares.ToArray()))
                 {
                     foreach (Renderer renderer in renderers)
                     {
@@ -423,7 +423,7 @@ public class HouseScript : MonoBehaviour {
         //Construction and building systems
 
         //CHECK, Resource building started pumping
-        if (type == BuildingType.Resource && inConstruction == false && ResourceBuildings.GetStatistics(buildingID, level) != null && GetCollectedCurrency() == (int)ResourceBuildings.GetStatistics(buildingID, level).maxAmount)
+        if (type == BuildingType.Resource && inConstruction == false && ResourceBuildings.GetStatistics(buildingID, level) != null && GetCollectedCurrency() == (int)ResourceBuildings.GetStatistics(buildingID, 1).maxAmount)
         {
             state = BuildingState.RewardWaiting;
         }
@@ -506,8 +506,8 @@ public class HouseScript : MonoBehaviour {
                         }
                     }
 
-                    UnityEngine.Object.Destroy(GameObject.FindGameObjectWithTag("buildParticle"));
-                    UnityEngine.Object.Destroy(GameObject.FindGameObjectWithTag("damageParticle"));
+                    UnityEngine.Object.Destroy(destroyThisParticleWhenBuildingIsReady);
+                    UnityEngine.Object.Destroy(destroyThisParticleTooWhenBuildingIsReady);
                     //Instantiate particle
                     buildingReadyParticlePrefab = VillageAssetLinker.GetVillageParticle("buildingReady");
                     GameObject buildingReadyParticle = (GameObject)Instantiate(buildingReadyParticlePrefab);
@@ -713,7 +713,7 @@ public class HouseScript : MonoBehaviour {
 
     public bool IsCollectingCurrency()
     {
-        if (type == BuildingType.Resource && GetCollectedCurrency() < (int)ResourceBuildings.GetStatistics(buildingID, level).maxAmount)
+        if (type == BuildingType.Resource && GetCollectedCurrency() < (int)ResourceBuildings.GetStatistics(buildingID, 1).maxAmount)
         {
             return true;
         }

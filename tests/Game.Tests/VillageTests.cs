@@ -357,6 +357,8 @@ public class VillageTests
         Buy("DECORATION", "Tree");
         Drag(OnScreen(House("Tree").transform.position), OnScreen(grid.GridToWorld(21, 17)));
         Assert.Null(GUI.Drawn.FirstOrDefault(e => e.texture == "validSign"));
+        Color tint = House("Tree").GetComponentInChildren<Renderer>().material.color;
+        Assert.True(tint.r > tint.g, "tint " + tint);
 
         Play.StartVillage(keepSave: true);
         Assert.Equal(9, Fillers());
