@@ -77,18 +77,18 @@ public class VillageWalker : MonoBehaviour
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hitInfo;
 			// Only a tap that hits this creature's own collider counts; it restarts the dance
-			// timer and wakes it if asleep.
+			// timer and wakes it if asleep, to sleep again if it still has nowhere to go.
 			if (base.collider.Raycast(ray, out hitInfo, 1000f))
 			{
 				danceTime = clickTimeToAdd;
 				Fabric.EventManager.Instance.PostEvent(clickSoundEvent);
 				FlurryAgent.Instance.logTurtleClicked();
-				GetNewTarget();
 				if (dead)
 				{
 					dead = false;
 					Object.Destroy(sleepParticle);
 				}
+				GetNewTarget();
 			}
 		}
 		if (danceTime > 0f)

@@ -377,6 +377,17 @@ public class VillageTests
         Click(OnScreen(cat.transform.position));
         Assert.Contains("[sound] VoiceTurtleSpawn", Debug.lines);
         Assert.True(cat.animation.IsPlaying("idle"));
+
+        // Hemmed in on every side, a tapped pet goes to sleep, under one sleep particle however often tapped.
+        MicroTestGrid grid = GameObject.FindWithTag("MicroGrid").GetComponent<MicroTestGrid>();
+        cat.transform.position = grid.GridToWorld(24, 24);
+        var around = new System.Collections.Generic.List<Vector2>();
+        for (int x = 21; x <= 27; x++)
+            for (int y = 21; y <= 27; y++) around.Add(new Vector2(x, y));
+        grid.ReserveSquares(around);
+        Click(OnScreen(cat.transform.position));
+        Click(OnScreen(cat.transform.position));
+        Assert.Single(Engine.SceneObjects(), g => g.name == "sleepParticle(Clone)");
         Assert.Empty(Engine.exceptions);
     }
 
