@@ -75,19 +75,24 @@ public class BuildingBuyMenu : MonoBehaviour
 	private float lastMousePosition = 0.0f;
 	
 	/// <summary>
-	/// Returns the asset set whose aspect ratio exactly equals the given value, or null when none
-	/// does. Callers must pass the two-decimal truncated ratio computed in Start.
+	/// Returns the asset set whose aspect ratio exactly equals the given value, or else the one
+	/// nearest to it. Callers must pass the two-decimal truncated ratio computed in Start.
 	/// </summary>
 	private BuildingBuyMenuAssetSet GetAssetSet(float aspectRatio)
 	{
+		BuildingBuyMenuAssetSet nearest = null;
 		foreach (BuildingBuyMenuAssetSet assets in assetSets)
 		{
 			if (assets.aspectRation == aspectRatio)
 			{
 				return assets;
 			}
+			if (nearest == null || Mathf.Abs(assets.aspectRation - aspectRatio) < Mathf.Abs(nearest.aspectRation - aspectRatio))
+			{
+				nearest = assets;
+			}
 		}
-		return null;
+		return nearest;
 	}
 	
 	/// <summary>
@@ -142,9 +147,8 @@ public class BuildingBuyMenu : MonoBehaviour
 		
 		float deviceRatio = (float)(Screen.width) / (float)(Screen.height);
 		// Truncate the aspect ratio to two decimals so the float equality in GetAssetSet can match
-		// the stored values. For example, 1920/1080 = 1.7777 becomes 177 and then 1.77. Any
-		// resolution whose truncated ratio has no asset set makes GetAssetSet return null, and the
-		// lines below then dereference it.
+		// the stored values. For example, 1920/1080 = 1.7777 becomes 177 and then 1.77. A
+		// resolution whose truncated ratio has no asset set gets the set nearest to it.
 		int deviceRatioInt = ((int)(deviceRatio * 100));
 		float deviceRatioFinal = ((float)(deviceRatioInt)) / 100.0f;
 		
@@ -548,6 +552,7 @@ public class BuildingBuyMenu : MonoBehaviour
 					GUI.skin = skin;
 					for (int i = 0; i < buildingButtonList.Count; i++)
 					{
+						buildingBuildable = true;
 						if (GUI.Button(new Rect(contentLocation.x + 20 + (i * (assets.buildingWindowTexture.width + 48)), (assets.centerAreaHeight - assets.buildingWindowTexture.height) / 2, assets.buildingWindowTexture.width, assets.buildingWindowTexture.height), assets.buildingWindowTexture, GUIStyle.none))
 						{
 							// After the tutorial, a press counts as a tap only if the strip moved
@@ -843,7 +848,7 @@ public class BuildingBuyMenu : MonoBehaviour
 						if (buildingButtonList[i].comingSoon) 
 						{
 							buildingBuildable = false;
-							UtilityUI.DropShadowLabel(new Rect(buildingInfoCurPosition.x, buildingInfoCurPosition.y + 24 + 310, assets.buildingWindowTexture.width, 38), "Coming soon", Color.black, "DeniedDescription");
+							UtilityUI.DropShadowLabel(new Rect(contentLocation.x + 20 + (i * (assets.buildingWindowTexture.width + 48)), (assets.centerAreaHeight - assets.buildingWindowTexture.height) / 2 + 24 + 310, assets.buildingWindowTexture.width, 38), "Coming soon", Color.black, "DeniedDescription");
 						}
 						else if (!buildingButtonList[i].levelRequirementMet) 
 						{
@@ -1616,9 +1621,9 @@ public class BuildingBuyMenu : MonoBehaviour
 		ready = current.AddSeconds(buildingButtonList[i].buildTime);
 		buildTime = ready - current;
 		buildTimeString = string.Empty;
-		if (buildTime.Hours > 0)
+		if ((int)buildTime.TotalHours > 0)
 		{
-			buildTimeString = buildTimeString + buildTime.Hours + "H ";
+			buildTimeString = buildTimeString + (int)buildTime.TotalHours + "H ";
 		}
 		if (buildTime.Minutes > 0)
 		{

@@ -139,6 +139,21 @@ public class VillageTests
         Assert.Empty(Engine.exceptions);
     }
 
+    // A screen whose shape has no asset set of its own (1024x600) gets the nearest one.
+    [Fact]
+    public void TheMarketOpensOnAScreenOfAnotherShape()
+    {
+        Screen.height = 600;
+        try
+        {
+            Play.StartFinished();
+            Tile("Market");
+            Assert.NotNull(Play.Drawn("PET HOUSES"));
+            Assert.Empty(Engine.exceptions);
+        }
+        finally { Screen.height = 768; }
+    }
+
     [Fact]
     public void PlacingABoughtBuildingChargesItsCostAndSavesItInConstruction()
     {
