@@ -47,7 +47,7 @@ public class CartScript : MonoBehaviour {
 				float distance = outsidePosition.x - transform.localPosition.x;
 				float percentageOfDistance = distance/fullDistance;
 				// During the first 10% of the path the mesh tilts one way, and during the next 10%
-				// it tilts back the same amount each frame.
+				// it tilts back the same amount each frame; past that its rotation is restored.
 				if(percentageOfDistance <= 0.1f)
 				{
 					gameObject.GetComponentInChildren<MeshRenderer>().transform.RotateAroundLocal(new Vector3(1,0,0),rotationSpeed);
@@ -56,7 +56,7 @@ public class CartScript : MonoBehaviour {
 				{
 					gameObject.GetComponentInChildren<MeshRenderer>().transform.RotateAroundLocal(new Vector3(1,0,0),-rotationSpeed);
 				}
-				else if(percentageOfDistance > 2f)
+				else if(percentageOfDistance > 0.2f)
 				{
 					gameObject.GetComponentInChildren<MeshRenderer>().transform.localRotation = defaultRotation;
 				}

@@ -207,17 +207,16 @@ public class CurrencyConverter : MonoBehaviour {
 							// The build cycle starts only if the deduction succeeds.
 							if(Account.AddResource(ResourceReward.ResourceType.Currency, -coinsToConvert))
 							{
-								// The count is recomputed from coins times the rate. Because coins
-								// are a multiple of unitCost, this gives back unitsToGetCount, and
-								// it must fit in a byte.
-								Buildings.StartCycle(selectedHouseScript.ID,(byte)Mathf.RoundToInt(coinsToConvert*exchangeRate));
+								// The cycle holds the pets shown, unitsToGetCount, which must fit
+								// in a byte.
+								Buildings.StartCycle(selectedHouseScript.ID,(byte)unitsToGetCount);
 								Buildings.ChangeBuildingState(selectedHouseScript.ID, (int)BuildingState.InCycle);
 								
 								selectedHouseScript.state = BuildingState.InCycle;
 								
-								// For example, a produce speed of 30, 50 coins and a rate of 0.2
-								// give 30*10 = 300 seconds.
-								int totalBuildTime = (int)(UnitBuildings.GetBuildingInformation((int)selectedHouseScript.buildingID).unitProduceSpeed * coinsToConvert * exchangeRate);
+								// For example, a produce speed of 30 and 10 pets give 30*10 = 300
+								// seconds.
+								int totalBuildTime = (int)(UnitBuildings.GetBuildingInformation((int)selectedHouseScript.buildingID).unitProduceSpeed * unitsToGetCount);
 								selectedHouseScript.buildTime = totalBuildTime;
 								
 								display = false;

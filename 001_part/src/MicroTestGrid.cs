@@ -120,9 +120,9 @@ public class MicroTestGrid : MonoBehaviour {
             hitPoint = mouseRay.GetPoint(hitDist);
 
         }
-        hitPoint+=hs.worldCenterOffset;
-        lastGridPointX = (int)WorldToGrid(hitPoint).x;
-        lastGridPointY = (int)WorldToGrid(hitPoint).y;
+        Vector3 centerHitPoint = hitPoint + hs.worldCenterOffset;
+        lastGridPointX = (int)WorldToGrid(centerHitPoint).x;
+        lastGridPointY = (int)WorldToGrid(centerHitPoint).y;
 
         if (lastGridPointX < 0 || lastGridPointX >= gridWidth) triggerGridPointChange = false;
         if (lastGridPointY < 0 || lastGridPointY >= gridHeight) triggerGridPointChange = false;
@@ -260,12 +260,13 @@ public class MicroTestGrid : MonoBehaviour {
         {
             reservedSquares.Add(v);
         }
+        lastCheckUpdate = 0;
     }
 
     Vector2[] reservedSquaresArrayTemp = new Vector2[0];
     /// <summary>
-    /// Cached copy rebuilt at most once per frame. Before the first Update it returns the empty
-    /// array, so nothing counts as reserved.
+    /// Cached copy rebuilt at most once per frame, and again after squares are reserved or
+    /// unreserved. Before the first Update it returns the empty array, so nothing counts as reserved.
     /// </summary>
     public Vector2[] reservedSquaresArray
     {
@@ -318,6 +319,7 @@ public class MicroTestGrid : MonoBehaviour {
         {
             reservedSquares.Remove(v);
         }
+        lastCheckUpdate = 0;
     }
     /// <summary>
     /// Tries every cell as the origin of the shape and returns the fitting position nearest the
