@@ -626,6 +626,12 @@ public class UnitScript : MonoBehaviour
 	
 	public void ReceiveDamage(float damageAmount) // decreases health, dies when it reaches... 0?
 	{
+		// A unit already dead this frame (its Destroy waits for the frame's end) takes no more hits,
+		// so Die runs once.
+		if (health <= 0)
+		{
+			return;
+		}
 		if (!damageParticle.active)
 		{
 			damageParticle.active = true;

@@ -329,6 +329,8 @@ public class MapCombatTests
         grunt.ReceiveDamage(20f);
         Assert.Equal(50f - 20f, grunt.health);
         grunt.ReceiveDamage(30f);
+        // A second hit in the same frame, before the dead grunt is gone, kills it no more.
+        grunt.ReceiveDamage(30f);
         Assert.Empty(CombatManager.units[1]);
         Assert.Equal(0.5f, Framework.energySpawnCalculator);
         Assert.Equal(1, Assert.Single(CombatUI.killedEnemies).unitAmount);
