@@ -22,6 +22,7 @@ public class MapButton : MonoBehaviour {
 	public string combatSceneToLoadIfNotXML = "NewCombat";
 
 	Vector2 pressedMousePosition;
+	int tapFrame = -1;
 
 	float animationTime;
 
@@ -55,12 +56,12 @@ public class MapButton : MonoBehaviour {
 			Instantiate(buttonHandler.diamondPlane, new Vector3(transform.position.x, transform.position.y, transform.position.z + buttonHandler.diamondOffset), Quaternion.AngleAxis(180, new Vector3(0, 1, 0)));
 		}
 
-		if (level <= Account.WorldMapPosition + 1) {
+		if (level != 0 && level <= Account.WorldMapPosition + 1) {
 			InstantiatePuppies();
 		}
 
 		//draw the button numbers for levels that are unlocked
-		if (level <= Account.WorldMapPosition + 1) {
+		if (level != 0 && level <= Account.WorldMapPosition + 1) {
 			levelNumberShadow = (GameObject)Instantiate(buttonHandler.levelNumberText, new Vector3(transform.position.x + 0.1f, transform.position.y + 0.05f, transform.position.z + 0.7f - 0.1f), Quaternion.identity);
 			levelNumberShadow.transform.Rotate(new Vector3(90, 0, 0));
 			levelNumberShadow.GetComponent<TextMesh>().text = level.ToString();
@@ -181,8 +182,14 @@ public class MapButton : MonoBehaviour {
 		
 		if(Input.GetButtonUp("Fire1"))
 		{
+			// OnGUI runs several times a frame while the button-up lasts all frame, so a tap
+			// counts once, on the first of them.
 			if(new Rect(Input.mousePosition.x - fingerTapRadius * 0.5f, Input.mousePosition.y - fingerTapRadius  * 0.5f, fingerTapRadius, fingerTapRadius).Contains(pressedMousePosition) )
 			{
+				if(tapFrame == Time.frameCount) {
+					return false;
+				}
+				tapFrame = Time.frameCount;
 				return true;
 			}
 			else

@@ -104,6 +104,18 @@ public class MapCombatTests
     }
 
     [Fact]
+    public void TheExitButtonLeavesTheMapOnce()
+    {
+        Village();
+        Map();
+        int sounds = Debug.lines.Count(l => l == "[sound] UiCancelButton");
+        Tap(Scenes.MapButtonPosition(0));
+        // The tap's frame runs several GUI passes: the map is left once.
+        Assert.Equal(sounds + 1, Debug.lines.Count(l => l == "[sound] UiCancelButton"));
+        Play.UntilScene("NewVillage");
+    }
+
+    [Fact]
     public void MapScrollsOneScreenAheadAndDarkensItUntilEnoughKittensAreSaved()
     {
         Village();
