@@ -114,7 +114,7 @@ public class CombatFramework : MonoBehaviour {
 			foreach (UnitInformation unitInfo in unitsToSpawn) {
 				for (int i = 0; i < unitInfo.unitAmount; i++) {
 					//Calculate the position to spawn the unit at, layer behind base
-					float xPosition = ((unitsLaunched+1)/2)*(1.5f);
+					float xPosition = ((unitsLaunched%7+1)/2)*(1.5f);
 					// The row is unitsLaunched/7 in integer division, 1.5 apart: units 0-6 row 0,
 					// 7-13 row 1.
 					float zPosition = Mathf.RoundToInt((float)(unitsLaunched/7))*(1.5f);

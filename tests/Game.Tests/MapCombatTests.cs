@@ -202,6 +202,21 @@ public class MapCombatTests
     }
 
     [Fact]
+    public void AWaveOfMoreThanSevenOrcsStandsInRowsOfSevenCentredOnTheirBase()
+    {
+        Battle(1, cats: 1);
+        UnitScript grunt = Assert.Single(Units(1));
+        // The second wave is H: thirteen orcs, a row of seven and a row of six.
+        CombatConfigurations.CurrentCombatInfo.inputWaves = "A,H";
+        Play.Click("GO");
+        Framework.waveTimer = Framework.waveTime;
+        Play.Frames(1);
+        UnitScript[] wave = Units(1).Where(u => u != grunt).ToArray();
+        Assert.Equal(13, wave.Length);
+        Assert.All(wave, u => Assert.True(Mathf.Abs(u.transform.position.x - Scenes.OrcBase.x) <= 4.5f));
+    }
+
+    [Fact]
     public void TappingNearAStarAddsItsEnergy()
     {
         Battle(1, cats: 6);
