@@ -28,11 +28,10 @@ public class CombatFramework : MonoBehaviour {
 	public bool playerWon;
 	
 	/// <summary>
-	/// Config values are copied here, after waveTimer was set from the inspector waveTime, so the
-	/// first wave fires once the timer passes the configured waveLenght.
+	/// Config values are copied here, then waveTimer starts at the configured waveLenght, so the
+	/// first wave fires on the first unpaused frame.
 	/// </summary>
 	void Awake () {
-		waveTimer = waveTime;
 		CombatManager.Initialize ();
 		CombatUnitInformations.LoadData ();
 		PlayerArmyInformation.LoadData ();
@@ -41,6 +40,7 @@ public class CombatFramework : MonoBehaviour {
 		secondsPerEnergy = CombatConfigurations.CurrentCombatInfo.secondsPerEnergy;
 		maxEnergy = CombatConfigurations.CurrentCombatInfo.playerMaxEnergy;
 		waveTime = CombatConfigurations.CurrentCombatInfo.waveLenght;
+		waveTimer = waveTime;
 	}
 
 	// Use this for initialization
