@@ -522,6 +522,8 @@ public class CombatInformationScreen : MonoBehaviour
 		return position;
 	}
 
+    private Texture2D blackTexture;
+
     /// <summary>
     /// Draws an alert window for connection errors. If connection error is true, error messages are displayed. If the player returns with,
     /// the button, the combat list will be drawn or level will be loaded directly.
@@ -531,10 +533,13 @@ public class CombatInformationScreen : MonoBehaviour
     {
         if (ServerCall.showAlert)
         {
-            // A new 1x1 texture is made on every OnGUI call while the alert is shown.
-            Texture2D blackTexture = new Texture2D(1, 1, TextureFormat.RGBA32, false);
-            blackTexture.SetPixel(0, 0, new Color(0, 0, 0, 1));
-            blackTexture.Apply();
+            // The 1x1 black texture is made once, on the first OnGUI call that shows the alert.
+            if (blackTexture == null)
+            {
+                blackTexture = new Texture2D(1, 1, TextureFormat.RGBA32, false);
+                blackTexture.SetPixel(0, 0, new Color(0, 0, 0, 1));
+                blackTexture.Apply();
+            }
 
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), blackTexture);            
             // Switches to the top matrix after the full-screen black fill, so the fill is drawn in

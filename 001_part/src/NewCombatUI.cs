@@ -790,13 +790,17 @@ public class NewCombatUI : MonoBehaviour
         return false;
     }
 
+    private Texture2D blackPixel;
+
     private void DisplayConnectionErrorMessage(GUISkin skin)
     {
         if (ServerCall.showAlert) {
-            // A new 1x1 texture is created on every GUI call while the alert is shown.
-            Texture2D blackPixel = new Texture2D(1, 1, TextureFormat.ARGB32, false);
-            blackPixel.SetPixel(0, 0, new Color(0, 0, 0, 1));
-            blackPixel.Apply();
+            // The 1x1 black texture is made once, on the first GUI call that shows the alert.
+            if (blackPixel == null) {
+                blackPixel = new Texture2D(1, 1, TextureFormat.ARGB32, false);
+                blackPixel.SetPixel(0, 0, new Color(0, 0, 0, 1));
+                blackPixel.Apply();
+            }
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), blackPixel);
             GUI.matrix = GUIScaleHelper.GetTopMatrix();
             GlobalUIManager.someWindowIsOn = true;

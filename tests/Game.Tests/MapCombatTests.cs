@@ -411,6 +411,10 @@ public class MapCombatTests
             ServerCall.SetParameter("Combat1cost", "0");
             Engine.SendToAll("OnApplicationPause", true);
         });
+        // Shown for many frames, the alert makes its black backdrop at most once.
+        int made = Texture2D.made;
+        Play.Frames(30);
+        Assert.True(Texture2D.made - made <= 1);
         Play.Click("Refresh");
         Assert.Null(Play.Drawn("Refresh"));
         Assert.Equal("NewCombat", Engine.loadedLevel);
