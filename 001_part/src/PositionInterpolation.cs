@@ -19,10 +19,10 @@ public class PositionInterpolation : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// pulseMilliseconds is compared with seconds in Update.
+	/// pulseMilliseconds is kept in seconds, as Update counts time.
 	/// </summary>
 	public void MovePosition(Vector3 positionNew, float deltaTime, float pulseMilliseconds) {
-		pulseTime = pulseMilliseconds;
+		pulseTime = pulseMilliseconds / 1000f;
 
 		// On the first call old and new positions match, so there is no step to smooth.
 		if(initialTransform) {

@@ -217,6 +217,20 @@ public class MapCombatTests
     }
 
     [Fact]
+    public void AStepEasesBackToItsPlaceWithinThePulse()
+    {
+        Play.StartVillage();
+        PositionInterpolation step = new GameObject("step").AddComponent<PositionInterpolation>();
+        step.MovePosition(Vector3.zero, Program.FrameTime, 500f);
+        step.MovePosition(new Vector3(1f, 0f, 0f), Program.FrameTime, 500f);
+        Play.Frames(3);
+        Assert.True(step.transform.localPosition.x < -0.5f);
+        // Half a second is 15 frames.
+        Play.Frames(15);
+        Assert.Equal(Vector3.zero, step.transform.localPosition);
+    }
+
+    [Fact]
     public void TappingNearAStarAddsItsEnergy()
     {
         Battle(1, cats: 6);
