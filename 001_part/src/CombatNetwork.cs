@@ -46,8 +46,12 @@ public class ProjectileControlScript : MonoBehaviour
 
 	void Start ()
 	{
-		// Starts inactive. The owning unit activates it for each shot and sets its target.
-		gameObject.SetActiveRecursively(false);
+		// Starts inactive. The owning unit activates it for each shot and sets its target; Start
+		// runs on the first shot, which already has its target and flies.
+		if (target == null)
+		{
+			gameObject.SetActiveRecursively(false);
+		}
 		hitRangeSquared = hitRange * hitRange;
 	}
 	
@@ -788,6 +792,8 @@ public class UnitScript : MonoBehaviour
 		CombatManager.gameObjectLocations.Remove(this);
 		CombatManager.allUnits.Remove(gameObject);
 		
+		Destroy(damageParticle);
+		Destroy(projectileParticle);
 		Destroy(gameObject);
 	}
 
