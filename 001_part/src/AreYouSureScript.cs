@@ -119,8 +119,9 @@ public class AreYouSureScript : MonoBehaviour {
 
                     GlobalUIManager.someWindowIsOn = false;
                     GlobalUIManager.camera.cameraActive = true;
-                    // Pressing NO in a state 2 dialog resumes a paused combat.
-                    if (state == 2 && combatFrameWork != null) {
+                    // Pressing NO in a state 2 dialog resumes a paused combat, unless it waits
+                    // for GO in the buy menu.
+                    if (state == 2 && combatFrameWork != null && !combatFrameWork.displayBuyMenu) {
                         combatFrameWork.paused = false;
                         CombatManager.paused = false;
                     }

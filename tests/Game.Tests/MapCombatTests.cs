@@ -252,6 +252,12 @@ public class MapCombatTests
     public void GivingUpAsksFirstAndYesLosesTheBattleWithTheRefund()
     {
         Battle(1, cats: 2);
+        // Asked while the pets are chosen, NO leaves the battle waiting for GO: no wave comes early.
+        Play.ClickTexture("forfeitTexture");
+        Play.Click("NO");
+        Play.Frames(2);
+        Assert.True(CombatManager.paused);
+        Assert.Equal(1, Framework.waveCount);
         BuyPet(0);
         BuyPet(0);
         Play.Click("GO");
