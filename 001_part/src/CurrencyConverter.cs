@@ -314,9 +314,9 @@ public class CurrencyConverter : MonoBehaviour {
 	{
 		TimeSpan time = new TimeSpan(0,0, seconds);
 		string buildTimeString = "";
-		if(time.Hours > 0)
+		if((int)time.TotalHours > 0)
 		{
-			buildTimeString += GetZeroAddedString(time.Hours) + " h ";
+			buildTimeString += GetZeroAddedString((int)time.TotalHours) + " h ";
 		}
 		buildTimeString += GetZeroAddedString(time.Minutes) + " min";
 		if(time.Seconds > 0)
