@@ -85,6 +85,9 @@ public class ServerCall
 	public static void LoginThreaded()
 	{
 		SetDeviceID();
+		// A new login (Refresh in loading) runs logged out, so that its call does not sync the
+		// buffered calls from the login thread.
+		loggedIn = false;
 		
 		loginThread = new Thread( new ThreadStart( Login ) );
 		loginThread.Start();
@@ -107,7 +110,7 @@ public class ServerCall
 			resp = CallAndWait( url );
 		
 			int session;
-			if ( Int32.TryParse(resp.values[0] as String, out session) )
+			if ( resp.errorCode == ErrorCode.SUCCESS && Int32.TryParse(resp.values[0] as String, out session) )
 			{
 				_session = session;
 				loggedIn = true;

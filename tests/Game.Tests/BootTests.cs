@@ -27,6 +27,22 @@ public class BootTests
     }
 
     [Fact]
+    public void ADataFileFailingAfterTheLoginShowsTheConnectionErrorAndRefreshLogsInAgainAndOpensTheVillage()
+    {
+        string quests = System.IO.Path.Combine(AppContext.BaseDirectory, "data", "quests.xml");
+        System.IO.File.Move(quests, quests + ".away");
+        try
+        {
+            Play.Start();
+            Play.Until(() => Play.Drawn("Refresh") != null, 300, "connection error");
+            System.IO.File.Move(quests + ".away", quests);
+            Play.Click("Refresh");
+            Play.UntilScene("NewVillage");
+        }
+        finally { if (System.IO.File.Exists(quests + ".away")) System.IO.File.Move(quests + ".away", quests); }
+    }
+
+    [Fact]
     public void OnTheIPhoneTheStreamedScenesDownloadTheTrackingCallIsSentAndMoreFunShowsFeaturedGames()
     {
         Play.StartFinished();
