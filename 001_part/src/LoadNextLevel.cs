@@ -284,8 +284,9 @@ public class LoadNextLevel : MonoBehaviour {
 				{
 					loadingScreen.display = true;
 					loadingScreen.DrawUI();
-					// The village load is only started once, even though OnGUI keeps running.
-					if(!villageLoaded)
+					// The village load is only started once, even though OnGUI keeps running, and not
+					// before the streamed scenes are in.
+					if(!villageLoaded && scenesDownloaded)
 					{
 						Debug.Log("Village load starts...");
 						GlobalUIManager.LoadLevel(levelToLoad);
