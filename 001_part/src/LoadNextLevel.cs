@@ -70,7 +70,7 @@ public class LoadNextLevel : MonoBehaviour {
 	private IEnumerator DownloadScenes(string file)
 	{		
 		// A failed or non-integer version response is treated as no connection, and the download
-		// is never tried.
+		// is not tried until Refresh starts this again.
 		WWW versionWWW = new WWW(versionURL);
 		yield return versionWWW;
 		int version = 1;
@@ -224,7 +224,8 @@ public class LoadNextLevel : MonoBehaviour {
 	
 		GUI.DrawTexture(new Rect((1024 - noConnectionOrc.width) * 0.5f, 404 - noConnectionOrc.height, noConnectionOrc.width, noConnectionOrc.height), noConnectionOrc);
 
-		// Refresh resets progress to step 0 so the whole data load runs again on the next passes.
+		// Refresh resets progress to step 0 so the whole data load runs again on the next passes, and
+		// starts the download of the streamed scenes again while they are not in.
 		if(GUI.Button(btn,string.Empty,GUIStyle.none))
 		{
 			loadingScreen.display = true;
@@ -234,6 +235,8 @@ public class LoadNextLevel : MonoBehaviour {
 			loadingProgress = 0;
 			everythingLoaded = false;
 			showNoInternet = false;
+			if(!scenesDownloaded)
+				StartCoroutine(DownloadScenes("Streamed_Levels_iPhone.unity3d"));
 		}
 		GUI.Box(new Rect(242,284,540,200),string.Empty);
 		UtilityUI.DropShadowLabel(new Rect(292,284,440,200),"Connection error! This game requires an Internet connection.",Color.black,skin.GetStyle("FinishNowText"));

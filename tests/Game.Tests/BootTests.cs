@@ -64,4 +64,26 @@ public class BootTests
         }
         finally { Environment.SetEnvironmentVariable("UNITY_PLATFORM", null); }
     }
+
+    [Fact]
+    public void OnTheIPhoneAFailedSceneDownloadShowsTheConnectionErrorAndRefreshDownloadsItAgain()
+    {
+        string bundle = System.IO.Path.Combine(AppContext.BaseDirectory, "data", "StreamedAssets", "1", "Streamed_Levels_iPhone.unity3d");
+        Environment.SetEnvironmentVariable("UNITY_PLATFORM", "IPhonePlayer");
+        System.IO.File.Move(bundle, bundle + ".away");
+        try
+        {
+            Play.Start();
+            Play.Until(() => Play.Drawn("Refresh") != null, 300, "connection error");
+            System.IO.File.Move(bundle + ".away", bundle);
+            Play.Click("Refresh");
+            Play.UntilScene("NewVillage");
+            Assert.Contains("Streamed_Levels_iPhone.unity3d loaded.", Debug.lines);
+        }
+        finally
+        {
+            if (System.IO.File.Exists(bundle + ".away")) System.IO.File.Move(bundle + ".away", bundle);
+            Environment.SetEnvironmentVariable("UNITY_PLATFORM", null);
+        }
+    }
 }
