@@ -285,9 +285,12 @@ public class ServerCall
 		
 		if ( loggedIn )
 		{
-			resp = Call( url );
+			resp = CallAndWait( url );
 		}
-		resp.combatid = Int32.Parse( resp.values[0] as string );
+		if ( resp.errorCode == ErrorCode.SUCCESS )
+		{
+			resp.combatid = Int32.Parse( resp.values[0] as string );
+		}
 		
 		return resp;
 	}

@@ -1,4 +1,4 @@
-// Stand-in for the game's server: serves the data XML files and the streamed assets, takes the tracking call, and answers the servlet calls (login, getaccount, refreshsession, checktransaction, the buffered POST) over HTTP on 127.0.0.1.
+// Stand-in for the game's server: serves the data XML files and the streamed assets, takes the tracking call, and answers the servlet calls (login, getaccount, refreshsession, startcombat, checktransaction, the buffered POST) over HTTP on 127.0.0.1.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -29,6 +29,7 @@ namespace GameServer
         readonly Dictionary<int, int> accountBySession = new Dictionary<int, int>();
         int lastSession;
         int lastAccount;
+        int lastCombat;
         HttpListener listener;
         Thread thread;
 
@@ -205,6 +206,9 @@ namespace GameServer
                             return Reply(Success, account.ToString());
                         return Reply(SessionNotValid, "0");
                     }
+                    case "startcombat":
+                        // A new combat id per combat started.
+                        return Reply(Success, (++lastCombat).ToString());
                     case "checktransaction":
                         // No purchase is ever confirmed as paid.
                         return Reply(ActionNotPossible, "0");

@@ -140,6 +140,8 @@ public class MapCombatTests
         Play.Click("START COMBAT");
         Play.UntilScene("NewCombat");
         Assert.Equal(1, CombatConfigurations.CurrentLevel);
+        // The combat id is the one the server answered to startcombat.
+        Assert.NotEqual(0, CombatUI.combatID);
         Assert.Empty(Engine.exceptions);
     }
 
