@@ -53,12 +53,13 @@ public class ApplifierLoader : MonoBehaviour
 	{ 
 		Debug.Log("# Applifier # Enable");
 		
-		// Captured before any pause, so resumeGame restores this value. For example, 1 is saved
-		// here, pauseGame sets 0 and resumeGame sets 1 again.
+		// pauseGame captures the time scale again, so resumeGame restores the value current at the
+		// pause. For example, 1 is saved there, pauseGame sets 0 and resumeGame sets 1 again.
 		savedTimeScale = Time.timeScale;
 		// On Android, content is prepared only from applifierLoaded, because the view object does
-		// not exist before that callback.
-		if (Application.platform != RuntimePlatform.Android)
+		// not exist before that callback. Elsewhere it is prepared here once the view exists, which
+		// it never does in the editor, where Awake skips the native init.
+		if (Application.platform != RuntimePlatform.Android && ApplifierExternal.applifier != null)
 		{
 			prepareContent();
 		}
@@ -152,6 +153,7 @@ public class ApplifierLoader : MonoBehaviour
         Debug.Log("Pause game. Setting timeScale to 0");
         // timeScale does not stop audio, so audio is paused separately.
         AudioListener.pause = true;
+        savedTimeScale = Time.timeScale;
         Time.timeScale = 0;
     }
 

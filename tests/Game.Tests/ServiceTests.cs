@@ -38,6 +38,11 @@ public class ServiceTests
         Engine.SendToAll("OnApplicationPause", false);
         TrialPay.launch();
         RRSocialNetworkPluginKit.postToFacebookWall("hello");
+        // The More Games loader enabled again in the editor with its featured games to load.
+        ApplifierLoader loader = GameObject.FindWithTag("Applifier").GetComponent<ApplifierLoader>();
+        loader.enabled = false;
+        loader.loadFeaturedGames = true;
+        loader.enabled = true;
         Application.Quit();
         Assert.Contains("Fiksu:Resume", Debug.lines);
         Assert.Contains("[analytics] stop", Debug.lines);
