@@ -38,9 +38,12 @@ public class FetchXML
 		XmlSerializer newSerializer;
 		// A blocking read over HTTP on the calling thread; network or parse failures throw to the
 		// caller, which LoadNextLevel's OnGUI catches and shows as a connection error.
-		XmlReader newReader = XmlReader.Create(GetXmlUrl(xmlName) + ".xml");
-		newSerializer = new XmlSerializer(typeof(T1));
-		T1 result = (T1)newSerializer.Deserialize( newReader );
+		T1 result;
+		using (XmlReader newReader = XmlReader.Create(GetXmlUrl(xmlName) + ".xml"))
+		{
+			newSerializer = new XmlSerializer(typeof(T1));
+			result = (T1)newSerializer.Deserialize( newReader );
+		}
 		Debug.Log("Fetching " + xmlName + " took " + ( TimeHandler.CurrentMilliseconds - startTime ) + " ms" );
 		return result;
 	}

@@ -617,10 +617,11 @@ public class FlurryAgent : IDisposable
 			// Bit 0 of this byte marks today and bit i marks i days ago. Shifting left by
 			// durationInDays+1 and back right by one moves the history by durationInDays. It also
 			// drops anything past bit 6, because the compound shift casts back to byte and the
-			// right shift clears bit 7. Example: stored 0b00000101 with a two-day gap goes to
+			// right shift clears bit 7. The shift is capped at 8, which clears the byte, because a
+			// shift count wraps modulo 32. Example: stored 0b00000101 with a two-day gap goes to
 			// 0b00101000, then 0b00010100, and today's bit makes it 0b00010101.
 			byte lastLoginsArrayByte = (byte)lastLoginsArray;
-			lastLoginsArrayByte <<= (durationInDays+1);
+			lastLoginsArrayByte <<= Math.Min(durationInDays+1, 8);
 			lastLoginsArrayByte >>= 1;
 			// Sets today's bit. It is clear after any gap of one day or more. On a first login the
 			// parse fails and durationInDays stays 0, and the bit is still clear after the shifts.

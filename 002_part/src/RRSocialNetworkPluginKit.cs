@@ -45,7 +45,7 @@ public class RRSocialNetworkPluginKit : System.IDisposable
 	{
 		// Runs at the start of every public call below, so the Java Init receives the current
 		// activity each time.
-		AndroidJavaClass jSocialNetworkManager = new AndroidJavaClass(SNPluginCONST.PLUGIN_PKG + ".SocialNetworkManager");
+		using (AndroidJavaClass jSocialNetworkManager = new AndroidJavaClass(SNPluginCONST.PLUGIN_PKG + ".SocialNetworkManager"))
 		using (AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
 			// Disposing here drops only this side's reference; the Java side receives the activity
@@ -62,28 +62,36 @@ public class RRSocialNetworkPluginKit : System.IDisposable
 	public static void postToFacebookWall(string fbMessage)
 	{
 		init();
-		AndroidJavaObject jSocialNetworkManager = new AndroidJavaObject(SNPluginCONST.PLUGIN_PKG +".SocialNetworkManager");
-		// The message reaches Java through the static field FB_POST_MSG, so it must be set before
-		// PostToFacebook runs.
-		jSocialNetworkManager.SetStatic<string>("FB_POST_MSG" , fbMessage);
+		using (AndroidJavaObject jSocialNetworkManager = new AndroidJavaObject(SNPluginCONST.PLUGIN_PKG +".SocialNetworkManager"))
+		{
+			// The message reaches Java through the static field FB_POST_MSG, so it must be set before
+			// PostToFacebook runs.
+			jSocialNetworkManager.SetStatic<string>("FB_POST_MSG" , fbMessage);
+		}
 		
-		AndroidJavaObject jActivity  = new AndroidJavaObject(SNPluginCONST.PLUGIN_PKG +".RRAndroidPluginActivity");
-		jActivity.CallStatic("PostToFacebook");
+		using (AndroidJavaObject jActivity  = new AndroidJavaObject(SNPluginCONST.PLUGIN_PKG +".RRAndroidPluginActivity"))
+		{
+			jActivity.CallStatic("PostToFacebook");
+		}
 	}
 	
 	
 	public static void postToTwitter(string tweetmsg)
 	{
 		init();
-		AndroidJavaClass jSocialNetworkManager = new AndroidJavaClass(SNPluginCONST.PLUGIN_PKG + ".SocialNetworkManager");
-		jSocialNetworkManager.CallStatic("twitterPostToWall",tweetmsg);
+		using (AndroidJavaClass jSocialNetworkManager = new AndroidJavaClass(SNPluginCONST.PLUGIN_PKG + ".SocialNetworkManager"))
+		{
+			jSocialNetworkManager.CallStatic("twitterPostToWall",tweetmsg);
+		}
 	}
 	
 	public static void sendMail(string subject,string body)
 	{
 		init();
-		AndroidJavaClass jSocialNetworkManager = new AndroidJavaClass(SNPluginCONST.PLUGIN_PKG + ".SocialNetworkManager");
-		// Subject and body go to the Java sendEmail in this order.
-		jSocialNetworkManager.CallStatic("sendEmail",subject,body);
+		using (AndroidJavaClass jSocialNetworkManager = new AndroidJavaClass(SNPluginCONST.PLUGIN_PKG + ".SocialNetworkManager"))
+		{
+			// Subject and body go to the Java sendEmail in this order.
+			jSocialNetworkManager.CallStatic("sendEmail",subject,body);
+		}
 	}
 }

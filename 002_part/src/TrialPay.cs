@@ -7,7 +7,7 @@ public class TrialPay {
 	private static void launchEvent(){
 		string campaign_hash 	= "YOUR_TRIALPAY_CAMPAIGN_HASH" ;
 		string app_key 			= "YOUR_TRIALPAY_APP_KEY";
-		AndroidJavaObject jTPCpiHelper = new AndroidJavaObject("com.trialpay.android.cpi.TrialpayCpiHelper");
+		using (AndroidJavaObject jTPCpiHelper = new AndroidJavaObject("com.trialpay.android.cpi.TrialpayCpiHelper"))
 		using (AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
 			using(AndroidJavaObject jActivity = jclass.GetStatic<AndroidJavaObject>("currentActivity"))
