@@ -244,6 +244,17 @@ public class VillageTests
         return goals;
     }
 
+    // Speeds up the selected building from the action bar: the window says what is in progress, and one diamond pays.
+    static void SpeedUpForADiamond(string inProgress)
+    {
+        Play.ClickTexture("actionBarSpeedUp");
+        Play.Frames(10);
+        Assert.NotNull(Play.Drawn(inProgress));
+        Play.Click("FINISH NOW FOR");
+        Play.Frames(10);
+        Assert.Equal(4, Account.GetResourceAmount(ResourceReward.ResourceType.Premium));
+    }
+
     [Fact]
     public void SpeedUpPaysADiamondAndFinishesTheConstructionNow()
     {
@@ -254,12 +265,7 @@ public class VillageTests
         HouseScript farm = House("Farm");
         Tap(farm);
         Play.Frames(40);
-        Play.ClickTexture("actionBarSpeedUp");
-        Play.Frames(10);
-        Assert.NotNull(Play.Drawn("BUILDING IN PROGRESS"));
-        Play.Click("FINISH NOW FOR");
-        Play.Frames(10);
-        Assert.Equal(4, Account.GetResourceAmount(ResourceReward.ResourceType.Premium));
+        SpeedUpForADiamond("BUILDING IN PROGRESS");
         Assert.Equal(BuildingState.Ready, farm.state);
         Assert.False(GlobalUIManager.microVillageUI.houseInconstruction);
         Assert.Equal(1, goals[0].tracking);
@@ -276,12 +282,7 @@ public class VillageTests
         PlayerArmyInformation.AddUnits(1, (int)basket.ID, -1);
         Tap(basket);
         Tile("20");
-        Play.ClickTexture("actionBarSpeedUp");
-        Play.Frames(10);
-        Assert.NotNull(Play.Drawn("TRAINING IN PROGRESS"));
-        Play.Click("FINISH NOW FOR");
-        Play.Frames(10);
-        Assert.Equal(4, Account.GetResourceAmount(ResourceReward.ResourceType.Premium));
+        SpeedUpForADiamond("TRAINING IN PROGRESS");
         Assert.Equal(BuildingState.Ready, basket.state);
         Assert.Equal(1, goals[1].tracking);
         Assert.Empty(Engine.exceptions);
