@@ -141,21 +141,21 @@ public class BuildingBuyMenu : MonoBehaviour
 	void Start()
 	{
 		// Calculate device aspect ratio (they're measured as "x-Widths to 1-Height")
-		deviceAspectRatio = (float)(Screen.width) / (float)(Screen.height);
+		deviceAspectRatio = Screen.width / (float)(Screen.height);
 		Debug.Log("Device resolution: " + Screen.width + " x " + Screen.height + " - Aspect Ratio: " + 
-			(float)(Screen.width) / (float)(Screen.height));
+			Screen.width / (float)(Screen.height));
 		
-		float deviceRatio = (float)(Screen.width) / (float)(Screen.height);
+		float deviceRatio = Screen.width / (float)(Screen.height);
 		// Truncate the aspect ratio to two decimals so the float equality in GetAssetSet can match
 		// the stored values. For example, 1920/1080 = 1.7777 becomes 177 and then 1.77. A
 		// resolution whose truncated ratio has no asset set gets the set nearest to it.
 		int deviceRatioInt = ((int)(deviceRatio * 100));
-		float deviceRatioFinal = ((float)(deviceRatioInt)) / 100.0f;
+		float deviceRatioFinal = deviceRatioInt / 100.0f;
 		
 		deviceAspectRatio = deviceRatioFinal;
 		
 		// Calculate current ratio for scaling the asset (it's relative to the width)
-		deviceScaleRatio = (((float)(Screen.width)) / ((float)(GetAssetSet(deviceAspectRatio).assetScreenWidth)));
+		deviceScaleRatio = (Screen.width / GetAssetSet(deviceAspectRatio).assetScreenWidth);
 		
 		// Generate list of buildable buildings
 		buildingButtonList = new List<BuildingBuyMenuButton>();

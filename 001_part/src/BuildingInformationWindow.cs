@@ -161,7 +161,7 @@ public class BuildingInformationWindow : MonoBehaviour {
 			
 			// The window closes by itself once the building waits for reward collection or reaches
 			// state value 0.
-			if(houseScriptToDisplay.state == BuildingState.RewardWaiting || (int)houseScriptToDisplay.state == 0) {
+			if(houseScriptToDisplay.state == BuildingState.RewardWaiting || houseScriptToDisplay.state == 0) {
 				Close();
 			}
 		}

@@ -273,10 +273,10 @@ public class Buildings {
                 Debug.Log("CollectReward");
 
                 PlayerArmyInformation.AddUnits(UnitBuildings.GetBuildingInformation(
-                    (int)entry.buildingID).unitID, (int)entry.id, (int)entry.cycleNumber);
+                    (int)entry.buildingID).unitID, (int)entry.id, entry.cycleNumber);
                 QuestComInterface.SendEvent(QuestComInterface.GameEvent.UNIT_COLLECTED,
                     UnitBuildings.GetBuildingInformation((int)entry.buildingID).unitID,
-                    (int)entry.cycleNumber);
+                    entry.cycleNumber);
                 entry.cycleNumber = 0;
                 entry.state = 0; //CONSTRUCTED
                 isDirty = true;

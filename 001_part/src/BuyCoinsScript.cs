@@ -40,7 +40,7 @@ public class BuyCoinsScript : MonoBehaviour {
 		boxHeight = (spacing + buttonSizeY) * 2 + spacing + 65;
 		rectangle = new Rect(resolution.x *0.5f - boxWidth * 0.5f, resolution.y * 0.5f - boxHeight*0.5f, boxWidth, boxHeight);
 		background = new Rect(0,0,boxWidth, boxHeight);
-		closeRectangle = new Rect(rectangle.x + rectangle.width - ( (Texture2D)VillageAssetLinker.GetVillageGUITexture ("closeButton") ).width*0.75f , rectangle.y - ((Texture2D)VillageAssetLinker.GetVillageGUITexture ("closeButton") ).height*0.25f, ((Texture2D)VillageAssetLinker.GetVillageGUITexture ("closeButton") ).width,((Texture2D)VillageAssetLinker.GetVillageGUITexture ("closeButton") ).height);
+		closeRectangle = new Rect(rectangle.x + rectangle.width - VillageAssetLinker.GetVillageGUITexture("closeButton").width*0.75f , rectangle.y - VillageAssetLinker.GetVillageGUITexture("closeButton").height*0.25f, VillageAssetLinker.GetVillageGUITexture("closeButton").width, VillageAssetLinker.GetVillageGUITexture("closeButton").height);
 		headerRectangle = new Rect(rectangle.x + rectangle.width*0.5f - header.width*0.5f, rectangle.y - header.height * 0.5f, header.width, header.height);
 		
 		// Six slots in two rows of three. i / buttonsPerLine gives the row. Rows step by

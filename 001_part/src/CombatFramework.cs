@@ -117,7 +117,7 @@ public class CombatFramework : MonoBehaviour {
 					float xPosition = ((unitsLaunched%7+1)/2)*(1.5f);
 					// The row is unitsLaunched/7 in integer division, 1.5 apart: units 0-6 row 0,
 					// 7-13 row 1.
-					float zPosition = Mathf.RoundToInt((float)(unitsLaunched/7))*(1.5f);
+					float zPosition = Mathf.RoundToInt(unitsLaunched/7)*(1.5f);
 					// Odd slots within a row of seven are mirrored to the left: slot 1 goes to
 					// -1.5, slot 2 stays at +1.5.
 					if ((((float)unitsLaunched%7) + 1) % 2 == 0) {

@@ -101,7 +101,7 @@ public class CombatInformationScreen : MonoBehaviour
     private void Start()
     {
         // Must run before guiMatrix is built below, since the matrix uses this scale.
-        yScale = (float)Screen.height / (float)screenHeight;
+        yScale = Screen.height / (float)screenHeight;
         loadingScreen = GameObject.FindGameObjectWithTag("LoadingScreen").GetComponent<LoadingScreenScript>();
         // Integer division: (768 - 649) / 2 gives 59, not 59.5.
         groupRect = new Rect(0, (screenHeight - 649) / 2, 631, 649);

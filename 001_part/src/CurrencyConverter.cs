@@ -113,7 +113,7 @@ public class CurrencyConverter : MonoBehaviour {
 			Debug.Log ("SOMETHING IS OKAY");
 			// For example, a unitCost of 5 gives a rate of 0.2 pets per coin. A cost of zero would
 			// divide by zero, so 0.1 is used instead.
-			exchangeRate = 1f/(float)unitCost;
+			exchangeRate = 1f/unitCost;
 		}else{
 			Debug.Log ("SOMETHING IS WRONG!");
 			exchangeRate = 0.1f;
@@ -216,7 +216,7 @@ public class CurrencyConverter : MonoBehaviour {
 								
 								// For example, a produce speed of 30 and 10 pets give 30*10 = 300
 								// seconds.
-								int totalBuildTime = (int)(UnitBuildings.GetBuildingInformation((int)selectedHouseScript.buildingID).unitProduceSpeed * unitsToGetCount);
+								int totalBuildTime = UnitBuildings.GetBuildingInformation((int)selectedHouseScript.buildingID).unitProduceSpeed * unitsToGetCount;
 								selectedHouseScript.buildTime = totalBuildTime;
 								
 								display = false;

@@ -84,7 +84,7 @@ public class GlobalArmyWindow : MonoBehaviour
 	
 		// Scales by height only, keeping a 1024x768 layout. shiftX moves the group horizontally to
 		// make up for the difference in aspect ratio.
-		yScale = (float)Screen.height / (float)screenHeight;
+		yScale = Screen.height / (float)screenHeight;
 		float shiftX = 0.0f;
 		if(yScale != 1)
 		{

@@ -87,18 +87,18 @@ public class HealthBars : MonoBehaviour {
 			float depth = unit.transform.FindChild("HealthBarPosition").transform.position.x;
 			// Unit bars get +10 px width and +2 px height; base bars below are three times wide
 			// and twice as tall.
-			DrawProgressBar(roughLocation, (int)((float)width*screenScale)+10, (int)((float)height*screenScale)+2, 0, 1, backgroundMaterial, depth);
+			DrawProgressBar(roughLocation, (int)(width*screenScale)+10, (int)(height*screenScale)+2, 0, 1, backgroundMaterial, depth);
 		}
 		foreach (GameObject unit in CombatManager.units[1]) {
 			Vector3 roughLocation = mainCamera.WorldToScreenPoint(unit.transform.FindChild("HealthBarPosition").transform.position);
 			float depth = unit.transform.FindChild("HealthBarPosition").transform.position.x;
-			DrawProgressBar(roughLocation, (int)((float)width*screenScale)+10, (int)((float)height*screenScale)+2, 0, 1, backgroundMaterial, depth);
+			DrawProgressBar(roughLocation, (int)(width*screenScale)+10, (int)(height*screenScale)+2, 0, 1, backgroundMaterial, depth);
 		}
 		GameObject[] bases = GameObject.FindGameObjectsWithTag ("CombatBase");
 		foreach (GameObject unitBase in bases) {
 			Vector3 roughLocation = mainCamera.WorldToScreenPoint(unitBase.transform.FindChild("HealthBarPosition").transform.position);
 			float depth = unitBase.transform.FindChild("HealthBarPosition").transform.position.x;
-			DrawProgressBar(roughLocation, (int)((float)width*screenScale)*3, (int)((float)height*screenScale)*2, 0, 1, backgroundMaterial, depth);
+			DrawProgressBar(roughLocation, (int)(width*screenScale)*3, (int)(height*screenScale)*2, 0, 1, backgroundMaterial, depth);
 		}
 		GL.End();
 
@@ -111,7 +111,7 @@ public class HealthBars : MonoBehaviour {
 			float healthPercentage = unit.GetComponent<UnitScript>().health / unit.GetComponent<UnitScript>().maxHealth;
 			float depth = unit.transform.FindChild("HealthBarPosition").transform.position.x;
 			// A padding of 2 insets the fill inside its background.
-			DrawProgressBar(roughLocation, (int)((float)width*screenScale)+10, (int)((float)height*screenScale)+2, 2, healthPercentage, fillMaterialFriendly, depth+0.1f);
+			DrawProgressBar(roughLocation, (int)(width*screenScale)+10, (int)(height*screenScale)+2, 2, healthPercentage, fillMaterialFriendly, depth+0.1f);
 		}
 		bases = GameObject.FindGameObjectsWithTag ("CombatBase");
 		foreach (GameObject unitBase in bases) {
@@ -119,7 +119,7 @@ public class HealthBars : MonoBehaviour {
 				Vector3 roughLocation = mainCamera.WorldToScreenPoint(unitBase.transform.FindChild("HealthBarPosition").transform.position);
 				float healthPercentage = unitBase.GetComponent<BaseScript>().health / unitBase.GetComponent<BaseScript>().maxHealth;
 				float depth = unitBase.transform.FindChild("HealthBarPosition").transform.position.x;
-				DrawProgressBar(roughLocation, (int)((float)width*screenScale)*3, (int)((float)height*screenScale)*2, 2, healthPercentage, fillMaterialFriendly, depth+0.1f);
+				DrawProgressBar(roughLocation, (int)(width*screenScale)*3, (int)(height*screenScale)*2, 2, healthPercentage, fillMaterialFriendly, depth+0.1f);
 			}
 		}
 		GL.End();
@@ -130,7 +130,7 @@ public class HealthBars : MonoBehaviour {
 			Vector3 roughLocation = mainCamera.WorldToScreenPoint(unit.transform.FindChild("HealthBarPosition").transform.position);
 			float healthPercentage = unit.GetComponent<UnitScript>().health / unit.GetComponent<UnitScript>().maxHealth;
 			float depth = unit.transform.FindChild("HealthBarPosition").transform.position.x;
-			DrawProgressBar(roughLocation, (int)((float)width*screenScale)+10, (int)((float)height*screenScale)+2, 2, healthPercentage, fillMaterialEnemy, depth+0.1f);
+			DrawProgressBar(roughLocation, (int)(width*screenScale)+10, (int)(height*screenScale)+2, 2, healthPercentage, fillMaterialEnemy, depth+0.1f);
 		}
 		bases = GameObject.FindGameObjectsWithTag ("CombatBase");
 		foreach (GameObject unitBase in bases) {
@@ -138,7 +138,7 @@ public class HealthBars : MonoBehaviour {
 				Vector3 roughLocation = mainCamera.WorldToScreenPoint(unitBase.transform.FindChild("HealthBarPosition").transform.position);
 				float healthPercentage = unitBase.GetComponent<BaseScript>().health / unitBase.GetComponent<BaseScript>().maxHealth;
 				float depth = unitBase.transform.FindChild("HealthBarPosition").transform.position.x;
-				DrawProgressBar(roughLocation, (int)((float)width*screenScale)*3, (int)((float)height*screenScale)*2, 2, healthPercentage, fillMaterialEnemy, depth+0.1f);
+				DrawProgressBar(roughLocation, (int)(width*screenScale)*3, (int)(height*screenScale)*2, 2, healthPercentage, fillMaterialEnemy, depth+0.1f);
 			}
 		}
 		GL.End();

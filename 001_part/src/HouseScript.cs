@@ -832,11 +832,11 @@ public class HouseScript : MonoBehaviour {
             // The finish moment is the server modified stamp (ms since the Unix epoch) plus the
             // duration; both sides are built from the same epoch so the subtraction gives a signed
             // TimeSpan that turns negative once overdue.
-            serverSideFinishTime = serverSideFinishTime.AddMilliseconds((double)(newBuilding.modified + (ulong)buildTime));
+            serverSideFinishTime = serverSideFinishTime.AddMilliseconds(newBuilding.modified + (ulong)buildTime);
 
             DateTime now = new DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 
-            now = now.AddMilliseconds((double)TimeHandler.CurrentMilliseconds);
+            now = now.AddMilliseconds(TimeHandler.CurrentMilliseconds);
 
             TimeSpan timeLeft = serverSideFinishTime - now;
 
@@ -865,11 +865,11 @@ public class HouseScript : MonoBehaviour {
 
             System.DateTime serverSideFinishTime = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 
-            serverSideFinishTime = serverSideFinishTime.AddMilliseconds((double)(newBuilding.modified + (ulong)buildTime));
+            serverSideFinishTime = serverSideFinishTime.AddMilliseconds(newBuilding.modified + (ulong)buildTime);
 
             System.DateTime now = new System.DateTime(1970, 1, 1, 0, 0, 0, System.DateTimeKind.Utc);
 
-            now = now.AddMilliseconds((double)TimeHandler.CurrentMilliseconds);
+            now = now.AddMilliseconds(TimeHandler.CurrentMilliseconds);
 
             System.TimeSpan timeLeft = serverSideFinishTime - now;
 
@@ -1037,7 +1037,7 @@ public class HouseScript : MonoBehaviour {
 				// Example: buildTime 15000, 6000 ms still to go gives 9000 / 15000 = 0.6. A
 				// buildTime of 0 with time still pending would divide by zero here.
 				long elapsedTime = buildTime - finishTime;
-                return (float)elapsedTime / (float)buildTime;
+                return elapsedTime / (float)buildTime;
             }
         }
 		else

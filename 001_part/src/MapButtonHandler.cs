@@ -164,7 +164,7 @@ public class MapButtonHandler : MonoBehaviour {
 
 		// Six levels per screen: e.g. position 13 gives 13/6+1 = 3.17, truncated to screen 3, then
 		// clamped to 1..maxCameraScreens.
-		currentCameraScreen = (int)((float)Account.WorldMapPosition/6.0f + 1);
+		currentCameraScreen = (int)(Account.WorldMapPosition/6.0f + 1);
 		if (currentCameraScreen > maxCameraScreens)
 			currentCameraScreen = maxCameraScreens;
 		if (currentCameraScreen < 1)
@@ -436,7 +436,7 @@ public class MapButtonHandler : MonoBehaviour {
 	int GetKittensRequiredForNextScreen() {
 		// Counts 3 kittens per level, six levels a screen, less 4; e.g. at 2 unlocked screens it
 		// is 3*6*2-4 = 32.
-		return (int)((3 * levelsInOneScreen) * currentMaxScreens) - 4;
+		return (3 * levelsInOneScreen) * currentMaxScreens - 4;
 	}
 
 	//Tap. From http://forum.unity3d.com/threads/swipes-and-taps-the-easy-way.39513/

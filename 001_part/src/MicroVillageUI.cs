@@ -234,7 +234,7 @@ public class MicroVillageUI : MonoBehaviour {
 				newHouseScr.SetGridPosition(new Vector2(bui.locationx,bui.locationy));
 				newHouse.transform.position = testGrid.GridToWorld((int)newHouseScr.GetPosition().x, (int)newHouseScr.GetPosition().y);
 				
-				newHouseScr.level = (uint)bui.buildingLevel;
+				newHouseScr.level = bui.buildingLevel;
 				newHouseScr.type = (BuildingType)bui.buildingType;
 				newHouseScr.state = (BuildingState)bui.state;
 				newHouseScr.name = bui.buildingName;
@@ -441,7 +441,7 @@ public class MicroVillageUI : MonoBehaviour {
     	string stringToReturn = "";
     	
     	foreach(var bytee in bytesToConvert)
-    		stringToReturn += (char.ConvertFromUtf32((int)bytee));
+    		stringToReturn += (char.ConvertFromUtf32(bytee));
     	
     	return stringToReturn;
 	}

@@ -537,8 +537,8 @@ public class NewCombatUI : MonoBehaviour
                     if (framework.energy >= cost) {
                         // create new unit
                         int tempRow = unitsLaunched / 7;
-                        float heightBias = ((int)Mathf.RoundToInt(tempRow)) * -2;
-                        float tempBias = (((int)(unitsLaunched % 7) + 1) / 2) * 2;
+                        float heightBias = Mathf.RoundToInt(tempRow) * -2;
+                        float tempBias = ((unitsLaunched % 7 + 1) / 2) * 2;
                         if ((unitsLaunched + 1) % 2 == 0) {
                             tempBias *= -1;
                         }

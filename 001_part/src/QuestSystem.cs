@@ -89,9 +89,9 @@ public class QuestSystem : MonoBehaviour
         // Both axes scale by Screen.width / 1024, so the layout keeps its aspect ratio and is
         // fitted to the screen width only. At 2048 pixels wide every IMGUI coordinate is doubled,
         // whatever the screen height.
-        scaleMatrix = Matrix4x4.Scale(new Vector3((float)Screen.width / resolution.x, (float)Screen.width / resolution.x, 1f));
+        scaleMatrix = Matrix4x4.Scale(new Vector3(Screen.width / resolution.x, Screen.width / resolution.x, 1f));
 
-        groupBox = new Rect(0f, 0f, (float)resolution.x, (float)resolution.y);
+        groupBox = new Rect(0f, 0f, resolution.x, resolution.y);
         questListButton = new Rect(questRowStartPosition.x, questRowStartPosition.y, 128, 128);
         arrowLocation = new Vector2(questListButton.x + 32, questListButton.y + questListButton.height + 32);
         closeRect = new Rect(resolution.x - 20 - closeTexture.width, 10f, closeTexture.width, closeTexture.height);
@@ -597,14 +597,14 @@ public class QuestSystem : MonoBehaviour
         if (questListVisible)
         {
 			// This is drawn before the scale matrix is set, so it covers the real screen size.
-			GUI.Box(new Rect(0f, 0f, (float)Screen.width, (float)Screen.height), string.Empty, "QuestScreenBackground");
+			GUI.Box(new Rect(0f, 0f, Screen.width, Screen.height), string.Empty, "QuestScreenBackground");
 
 			GUI.matrix = scaleMatrix;
 			GUI.BeginGroup(groupBox, string.Empty);
 
 			
 
-			GUI.DrawTexture(new Rect(0f, -65f, (float)groupBox.width, 170f), upperDock);
+			GUI.DrawTexture(new Rect(0f, -65f, groupBox.width, 170f), upperDock);
 
 			GUI.Box(new Rect((float)((resolution.x - 600f) / 2f), 10f, 600f, 90f), string.Empty, "TitleBox");
             UtilityUI.DropShadowLabel(new Rect((float)((resolution.x - 600f) / 2f), 10f, 600f, 90f), "GOALS & REWARDS", Color.black, "QuestMainHeader");

@@ -110,7 +110,7 @@ public class ServerCall
 			resp = CallAndWait( url );
 		
 			int session;
-			if ( resp.errorCode == ErrorCode.SUCCESS && Int32.TryParse(resp.values[0] as String, out session) )
+			if ( resp.errorCode == ErrorCode.SUCCESS && Int32.TryParse(resp.values[0], out session) )
 			{
 				_session = session;
 				loggedIn = true;
@@ -200,7 +200,7 @@ public class ServerCall
 		
 		if ( resp.errorCode == ErrorCode.SUCCESS )
 		{
-			resp.account = Int32.Parse( resp.values[0] as string );	
+			resp.account = Int32.Parse( resp.values[0] );	
 			_account = resp.account;
 		}
 		
@@ -289,7 +289,7 @@ public class ServerCall
 		}
 		if ( resp.errorCode == ErrorCode.SUCCESS )
 		{
-			resp.combatid = Int32.Parse( resp.values[0] as string );
+			resp.combatid = Int32.Parse( resp.values[0] );
 		}
 		
 		return resp;

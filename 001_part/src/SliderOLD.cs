@@ -43,7 +43,7 @@ class SliderOLD
 		// area width.
 		float len = sliderPos - area.x*0.5f;
 		float len2 = len;
-		float result = (len2/(float)area.width);
+		float result = (len2/area.width);
 		
 		if(result > 1){
 			result = 1;

@@ -59,7 +59,7 @@ public class VillageWalker : MonoBehaviour
 				}
 				int num = Random.Range(rangeMin, rangeMax);
 				int num2 = Random.Range(rangeMin, rangeMax);
-				base.transform.position = grid.GridToWorld(new Vector2(gridPos.x + (float)num, gridPos.y + (float)num2));
+				base.transform.position = grid.GridToWorld(new Vector2(gridPos.x + num, gridPos.y + num2));
 				array[0] = grid.WorldToGrid(base.transform.position);
 			}
 			GetNewTarget();
@@ -122,7 +122,7 @@ public class VillageWalker : MonoBehaviour
 			gridPos = grid.WorldToGrid(base.transform.position);
 			int num = Random.Range(rangeMin, rangeMax);
 			int num2 = Random.Range(rangeMin, rangeMax);
-			Vector2 vector = new Vector2(gridPos.x + (float)num, gridPos.y + (float)num2);
+			Vector2 vector = new Vector2(gridPos.x + num, gridPos.y + num2);
 			Vector2[] squares = new Vector2[1] { vector };
 			if (!grid.IsAnyOfTheseSquaresReserved(squares))
 			{
@@ -132,7 +132,7 @@ public class VillageWalker : MonoBehaviour
 				direction.Normalize();
 				break;
 			}
-			if (RoadHandler.IsThereRoad(gridPos.x + (float)num, gridPos.y + (float)num2))
+			if (RoadHandler.IsThereRoad(gridPos.x + num, gridPos.y + num2))
 			{
 				flag = true;
 				target = grid.GridToWorld(vector);

@@ -37,11 +37,11 @@ public class WantToBuyMore : MonoBehaviour
 	private void Start()
 	{
 		float num = 0.7f;
-		backgroundRectangle = new Rect((float)(1024 - width) * 0.5f, (float)(768 - height) * 0.5f, width, height);
-		yesRectangle = new Rect(512f - (float)yes.width * num - 20f, (float)(768 + height) * 0.5f - (float)yes.height * num * 0.5f, (float)yes.width * num, (float)yes.height * num);
-		noRectangle = new Rect(532f, (float)(768 + height) * 0.5f - (float)no.height * num * 0.5f, (float)no.width * num, (float)no.height * num);
+		backgroundRectangle = new Rect((1024 - width) * 0.5f, (768 - height) * 0.5f, width, height);
+		yesRectangle = new Rect(512f - yes.width * num - 20f, (768 + height) * 0.5f - yes.height * num * 0.5f, yes.width * num, yes.height * num);
+		noRectangle = new Rect(532f, (768 + height) * 0.5f - no.height * num * 0.5f, no.width * num, no.height * num);
 		float num2 = 0.8f;
-		headerRectangle = new Rect(512f - (float)header.width * 0.5f * num2, (float)(768 - height) * 0.5f - (float)header.height * 0.5f * num2, (float)header.width * num2, (float)header.height * num2);
+		headerRectangle = new Rect(512f - header.width * 0.5f * num2, (768 - height) * 0.5f - header.height * 0.5f * num2, header.width * num2, header.height * num2);
 	}
 
 	/// <summary>
