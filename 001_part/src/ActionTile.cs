@@ -479,7 +479,7 @@ public class ActionTile : IComparable<ActionTile> {
                         // Only the first cycle changes the building state and adds the SpeedUp
                         // tile; later presses just queue cycles.
                         if (selectedHouseScript.state != BuildingState.InCycle) {
-                            Buildings.ChangeBuildingState(selectedHouseScript.ID, 2);
+                            Buildings.ChangeBuildingState(selectedHouseScript.ID, (byte)BuildingState.InCycle);
 
                             if (TutorialAgent.state >= TutorialState.ACTIONBAR_SPEEDUP_FOR_TRAINING) {
                                 GlobalUIManager.actionBarScript.AddButton(VillageAssetLinker.GetVillageGUITexture("actionBarSpeedUp"), ActionBarButtonType.SpeedUp, selectedHouseScript);
