@@ -198,13 +198,13 @@ public class ActionTile : IComparable<ActionTile> {
                 if (Buildings.GetBuilding(selectedHouseScript.ID, out server_building)) {
                     // Units counts both the units already in the building and the training cycles
                     // queued, so the tile shows "Full" before the queued units exist.
-                    int maxUnits = PlayerArmyInformation.GetUnitsInBuilding((int)selectedHouseScript.ID) + server_building.cycleNumber;
+                    int unitCount = PlayerArmyInformation.GetUnitsInBuilding((int)selectedHouseScript.ID) + server_building.cycleNumber;
                     // The cap always comes from the level-1 statistics, whatever level the
                     // building is.
                     int building_max_units = UnitBuildings.GetBuildingInformation((int)selectedHouseScript.buildingID).GetStatistics(1).maxUnits;
-                    buildingIsFull = maxUnits >= building_max_units;
+                    buildingIsFull = unitCount >= building_max_units;
 
-                    UtilityUI.DropShadowLabel(new Rect(rectangle.x, rectangle.y + rectangle.height * 0.45f, rectangle.width, rectangle.height * 0.3f), maxUnits + "/" + building_max_units, Color.black, skin.GetStyle("ActionTileText"));
+                    UtilityUI.DropShadowLabel(new Rect(rectangle.x, rectangle.y + rectangle.height * 0.45f, rectangle.width, rectangle.height * 0.3f), unitCount + "/" + building_max_units, Color.black, skin.GetStyle("ActionTileText"));
                 }
             }
             else if (buttonType == ActionBarButtonType.Resource) {
@@ -461,20 +461,20 @@ public class ActionTile : IComparable<ActionTile> {
 
             UnitBuildingInformation building_information = UnitBuildings.GetBuildingInformation((int)selectedHouseScript.buildingID);
             if (building_information != null) {
-                int maxUnits = PlayerArmyInformation.GetUnitsInBuilding((int)selectedHouseScript.ID) + Buildings.CycleNumber(selectedHouseScript.ID);
+                int unitCount = PlayerArmyInformation.GetUnitsInBuilding((int)selectedHouseScript.ID) + Buildings.CycleNumber(selectedHouseScript.ID);
                 int building_max_units = UnitBuildings.GetBuildingInformation((int)selectedHouseScript.buildingID).GetStatistics(1).maxUnits;
 
                 // In the tutorial, when training the unit that fills the building, the bar resets
                 // and the speed-up popup starts. This runs before the gold check.
                 if (TutorialAgent.state <= TutorialState.ACTIONBAR_TRAIN_FOR_CATBASKET &&
-                    maxUnits == building_max_units - 1) {
+                    unitCount == building_max_units - 1) {
                         GlobalUIManager.actionBarScript.ChangeBar(ActionBarState.Neutral, 0, null);
                         TutorialAgent.SetState(TutorialState.SPEEDUP_TRAINING_POPUP);
                 }
 
                 if (Account.GetResourceAmount(ResourceReward.ResourceType.Currency) >= building_information.unitCost) {
                     // A press on a full building spends nothing and does nothing.
-                    if (maxUnits < building_max_units) {
+                    if (unitCount < building_max_units) {
 
                         // Only the first cycle changes the building state and adds the SpeedUp
                         // tile; later presses just queue cycles.
