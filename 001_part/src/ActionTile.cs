@@ -591,9 +591,7 @@ public class ActionTile : IComparable<ActionTile> {
     /// </summary>
     public bool RemovingInProgress {
         get {
-            GameObject[] houses = GameObject.FindGameObjectsWithTag("VillageBuilding");
-
-            foreach (GameObject house in houses) {
+            foreach (GameObject house in GameObject.FindGameObjectsWithTag("VillageBuilding")) {
                 HouseScript houseScript = house.GetComponent<HouseScript>();
                 if (houseScript != null) {
                     if (houseScript.state == BuildingState.Removing) {

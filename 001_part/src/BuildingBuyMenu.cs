@@ -101,8 +101,7 @@ public class BuildingBuyMenu : MonoBehaviour
 	/// </summary>
 	public bool RemovingInProgress()
 	{
-		GameObject[] buildings = GameObject.FindGameObjectsWithTag("VillageBuilding");
-		foreach (GameObject building in buildings)
+		foreach (GameObject building in GameObject.FindGameObjectsWithTag("VillageBuilding"))
 		{
 			HouseScript houseScript = building.GetComponent<HouseScript>();
 			if (houseScript != null)
@@ -121,8 +120,7 @@ public class BuildingBuyMenu : MonoBehaviour
 	/// </summary>
 	public bool RemovingInProgress(out string beingRemoved)
 	{
-		GameObject[] buildings = GameObject.FindGameObjectsWithTag("VillageBuilding");
-		foreach (GameObject building in buildings)
+		foreach (GameObject building in GameObject.FindGameObjectsWithTag("VillageBuilding"))
 		{
 			HouseScript houseScript = building.GetComponent<HouseScript>();
 			if (houseScript != null)
