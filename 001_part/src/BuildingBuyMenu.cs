@@ -887,7 +887,7 @@ public class BuildingBuyMenu : MonoBehaviour
 				// building window so the two overlap.
 				GUI.Box(new Rect(popupLeftPosition + assets.buildingWindowTexture.width - 8, (assets.assetScreenHeight - 414) / 2, 591, 414), string.Empty);
 				GUI.BeginGroup(new Rect(popupLeftPosition + assets.buildingWindowTexture.width - 8 + 24, (assets.assetScreenHeight - 414) / 2 + 30, 543, 335));
-				string buildId;
+				string removedBuildingName;
 				switch (viewedBuildingType)
 				{
 					case BuildingType.Resource:
@@ -930,11 +930,11 @@ public class BuildingBuyMenu : MonoBehaviour
 							}
 							contentDrawY += 55;
 						}
-						else if (RemovingInProgress(out buildId))
+						else if (RemovingInProgress(out removedBuildingName))
 						{
 							GUI.contentColor = new Color(230f / 255f, 40f / 255f, 33f / 255f, 1);
 							GUI.Box(new Rect(20, contentLocation.y + contentDrawY, 503, 41), string.Empty, "BuyMenuContentBox");
-							UtilityUI.DropShadowLabel(new Rect(20, contentLocation.y + contentDrawY + 10, 503, 21), "Can't build while removing a " + buildId , Color.black, "DeniedDescription");
+							UtilityUI.DropShadowLabel(new Rect(20, contentLocation.y + contentDrawY + 10, 503, 21), "Can't build while removing a " + removedBuildingName , Color.black, "DeniedDescription");
 							contentDrawY += 55;
 						}
 						else if (buildingButtonList[buildingToView].cost > Account.GetResourceAmount(ResourceReward.ResourceType.Currency)) 
@@ -1029,11 +1029,11 @@ public class BuildingBuyMenu : MonoBehaviour
 							}
 							contentDrawY += 55;
 						}
-						else if (RemovingInProgress(out buildId))
+						else if (RemovingInProgress(out removedBuildingName))
 						{
 							GUI.contentColor = new Color(230f / 255f, 40f / 255f, 33f / 255f, 1);
 							GUI.Box(new Rect(20, contentLocation.y + contentDrawY, 503, 41), string.Empty, "BuyMenuContentBox");
-							UtilityUI.DropShadowLabel(new Rect(20, contentLocation.y + contentDrawY + 10, 503, 21), "Can't build while removing a " + buildId, Color.black, "DeniedDescription");
+							UtilityUI.DropShadowLabel(new Rect(20, contentLocation.y + contentDrawY + 10, 503, 21), "Can't build while removing a " + removedBuildingName, Color.black, "DeniedDescription");
 							contentDrawY += 55;
 						}
 						else if (buildingButtonList[buildingToView].cost > Account.GetResourceAmount(ResourceReward.ResourceType.Currency)) 
