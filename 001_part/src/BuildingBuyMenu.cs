@@ -952,16 +952,16 @@ public class BuildingBuyMenu : MonoBehaviour
 						GUI.Box(new Rect(20, contentLocation.y + contentDrawY, 503, GUI.skin.GetStyle("BuyMenuInfoContent").CalcHeight(new GUIContent(" "), 463) + emptySpace), string.Empty, "BuyMenuContentBox");
 					// Searches for the literal two-character sequence backslash and n, not a
 					// newline character.
-					int tabIndex = guiInfo.text.IndexOf("\\n");
-						if (tabIndex<0 && guiInfo.text.Length > 10)
+					int lineBreakIndex = guiInfo.text.IndexOf("\\n");
+						if (lineBreakIndex<0 && guiInfo.text.Length > 10)
 						{
 							// For text longer than 32 characters with no marker, the first space
 							// at or after index 32 is replaced by a newline. Text of 11 to 32
 							// characters has no space to break at, so it stays on one line.
-							tabIndex = guiInfo.text.Length > 32 ? guiInfo.text.IndexOf(" ", 32) : -1;
-							if (tabIndex>0) //No line break in the text. Make one using first space that occurs after 32 characters.
+							lineBreakIndex = guiInfo.text.Length > 32 ? guiInfo.text.IndexOf(" ", 32) : -1;
+							if (lineBreakIndex>0) //No line break in the text. Make one using first space that occurs after 32 characters.
 							{
-								string newInfoString = guiInfo.text.Substring (0, tabIndex) +"\n"+ guiInfo.text.Substring (tabIndex+1);
+								string newInfoString = guiInfo.text.Substring (0, lineBreakIndex) +"\n"+ guiInfo.text.Substring (lineBreakIndex+1);
 								UtilityUI.DropShadowLabelColored(new Rect(40, contentLocation.y + contentDrawY + 20, 463, GUI.skin.GetStyle("BuyMenuInfoContent").CalcHeight(guiInfo, 463)), newInfoString, Color.black, "TutorialText");
 							}
 							else
