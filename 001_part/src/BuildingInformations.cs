@@ -49,8 +49,7 @@ public static class BuildingInformations
 	/// </summary>
 	public static int AllowedBuildingAmount(BuildingType buildingType, uint buildingID, int playerLevel)
 	{
-		int result = 1;
-		return result;
+		return 1;
 	}
 
 	/// <summary>
@@ -59,17 +58,16 @@ public static class BuildingInformations
 	/// </summary>
 	public static int CurrentBuildingAmount(BuildingType buildingType, uint buildingID)
 	{
-		int num = 0;
-		GameObject[] array = GameObject.FindGameObjectsWithTag("VillageBuilding");
-		foreach (GameObject gameObject in array)
+		int count = 0;
+		foreach (GameObject gameObject in GameObject.FindGameObjectsWithTag("VillageBuilding"))
 		{
 			HouseScript houseScript = gameObject.GetComponent<HouseScript>();
 			if (houseScript != null && houseScript.type == buildingType && houseScript.buildingID == buildingID)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -78,9 +76,8 @@ public static class BuildingInformations
 	/// </summary>
 	public static int CurrentReadyBuildingAmount(BuildingType buildingType, uint buildingID)
 	{
-		int num = 0;
-		GameObject[] array = GameObject.FindGameObjectsWithTag("VillageBuilding");
-		foreach (GameObject gameObject in array)
+		int count = 0;
+		foreach (GameObject gameObject in GameObject.FindGameObjectsWithTag("VillageBuilding"))
 		{
 			HouseScript houseScript = gameObject.GetComponent<HouseScript>();
 			if (!(houseScript != null) || houseScript.type != buildingType || houseScript.buildingID != buildingID)
@@ -89,14 +86,14 @@ public static class BuildingInformations
 			}
 			if (houseScript.state != BuildingState.InConstruction)
 			{
-				num++;
+				count++;
 			}
 			else if (houseScript.level > 1)
 			{
-				num++;
+				count++;
 			}
 		}
-		return num;
+		return count;
 	}
 
 	/// <summary>
@@ -179,10 +176,9 @@ public static class BuildingInformations
 		{
 			for (int j = 0; j < UnitBuildings.GetBuildingInformation(buildingID).LevelCount; j++)
 			{
-				var requirements2 = UnitBuildings.GetStatistics((uint)buildingID, (uint)(j + 1)).requirements;
-				foreach (Requirement item2 in requirements2)
+				foreach (Requirement requirement in UnitBuildings.GetStatistics((uint)buildingID, (uint)(j + 1)).requirements)
 				{
-					if (item2.requirementType == Requirement.RequirementType.PlayerLevel && item2.level == playerLevel)
+					if (requirement.requirementType == Requirement.RequirementType.PlayerLevel && requirement.level == playerLevel)
 					{
 						result = j + 1;
 					}
@@ -194,10 +190,9 @@ public static class BuildingInformations
 		{
 			for (int i = 0; i < ResourceBuildings.GetBuildingInformation(buildingID).LevelCount; i++)
 			{
-				var requirements = ResourceBuildings.GetStatistics((uint)buildingID, (uint)(i + 1)).requirements;
-				foreach (Requirement item in requirements)
+				foreach (Requirement requirement in ResourceBuildings.GetStatistics((uint)buildingID, (uint)(i + 1)).requirements)
 				{
-					if (item.requirementType == Requirement.RequirementType.PlayerLevel && item.level == playerLevel)
+					if (requirement.requirementType == Requirement.RequirementType.PlayerLevel && requirement.level == playerLevel)
 					{
 						result = i + 1;
 					}
