@@ -160,8 +160,8 @@ public class BuildingInformationWindow : MonoBehaviour {
 			GUI.skin = null;
 			
 			// The window closes by itself once the building waits for reward collection or reaches
-			// state value 0.
-			if(houseScriptToDisplay.state == BuildingState.RewardWaiting || houseScriptToDisplay.state == 0) {
+			// state Ready.
+			if(houseScriptToDisplay.state == BuildingState.RewardWaiting || houseScriptToDisplay.state == BuildingState.Ready) {
 				Close();
 			}
 		}
