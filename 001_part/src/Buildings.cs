@@ -101,21 +101,21 @@ public class Buildings {
         }
 
         if (tmpEntry != null) {
-            string stringy = "Unknown";
+            string buildingName = "Unknown";
 
             switch ((BuildingType)tmpEntry.buildingType) {
                 case BuildingType.Decoration:
-                    stringy = Decorations.GetDecorationInformation((int)tmpEntry.buildingID).displayName;
+                    buildingName = Decorations.GetDecorationInformation((int)tmpEntry.buildingID).displayName;
                     break;
                 case BuildingType.Unit:
-                    stringy = UnitBuildings.GetBuildingInformation((int)tmpEntry.buildingID).displayName;
+                    buildingName = UnitBuildings.GetBuildingInformation((int)tmpEntry.buildingID).displayName;
                     break;
                 case BuildingType.Resource:
-                    stringy = ResourceBuildings.GetBuildingInformation((int)tmpEntry.buildingID).displayName;
+                    buildingName = ResourceBuildings.GetBuildingInformation((int)tmpEntry.buildingID).displayName;
                     break;
             }
 
-            tmpEntry.buildingName = stringy;
+            tmpEntry.buildingName = buildingName;
             isDirty = true;
         }
     }
