@@ -56,13 +56,13 @@ public class CameraScript : MonoBehaviour {
 		// Starts the target where the screen centre hits the y=0 plane, or at the origin if the
 		// ray misses.
 		Ray ray = Camera.main.ScreenPointToRay(new Vector3(Screen.width/2, Screen.height/2, 0));
-		float hitd = 0.0f;
-		Vector3 tempV = Vector3.zero;
+		float hitDistance = 0.0f;
+		Vector3 groundPoint = Vector3.zero;
 		
-		if (playerPlane.Raycast(ray, out hitd)) {
-			tempV = ray.GetPoint(hitd);
+		if (playerPlane.Raycast(ray, out hitDistance)) {
+			groundPoint = ray.GetPoint(hitDistance);
 		}
-		target = tempV;
+		target = groundPoint;
 		desiredTarget = target;
 		yDegrees = ClampAngle(yDegrees, yMinLimit, yMaxLimit);
 		currentDistance = desiredDistance;
