@@ -25,9 +25,9 @@ public class CombatInformation {
 	/// An index past the end of the comma list returns "T" instead of throwing.
 	/// </summary>
 	public string GetWaveName (int waveIndex) {
-		string[] tempSplit = inputWaves.Split(',');
-		if (tempSplit.Length > waveIndex)
-			return tempSplit [waveIndex];
+		string[] waveNames = inputWaves.Split(',');
+		if (waveNames.Length > waveIndex)
+			return waveNames [waveIndex];
 		else
 			return "T";
 	}
@@ -36,8 +36,7 @@ public class CombatInformation {
 	/// </summary>
 	public int WaveCount {
 		get {
-			string[] tempSplit = inputWaves.Split(',');
-			return tempSplit.Length;
+			return inputWaves.Split(',').Length;
 		}
 	}
 
