@@ -83,8 +83,7 @@ public class CombatConfigurations  {
         string waveName = currentCombatInfo.GetWaveName(waveIndex);
 
         List<UnitInformation> unitInfos;
-        bool success = namedWaves.TryGetValue(waveName, out unitInfos);
-        if (success) {
+        if (namedWaves.TryGetValue(waveName, out unitInfos)) {
             // The stored list itself is returned, so changes to it persist for later calls.
             return unitInfos;
         }
