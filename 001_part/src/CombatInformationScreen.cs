@@ -172,7 +172,7 @@ public class CombatInformationScreen : MonoBehaviour
         for (int i = 1; i < 9; i++)
         {
             // Only unit IDs 1, 2, 5 and 6 are pets; the rest are skipped.
-            if (i == 1 || i == 2 || i == 5 || i == 6)
+            if (i == (int)UnitName.StarterCat || i == (int)UnitName.StarterDog || i == (int)UnitName.Gorilla || i == (int)UnitName.Turtle)
             {
                 int amount = PlayerArmyInformation.GetUnitAmount(i); 
                 // A type counts toward the icon layout only when the player has at least one of
@@ -184,16 +184,16 @@ public class CombatInformationScreen : MonoBehaviour
 
                 switch (i)
                 {
-                    case 1:
+                    case (int)UnitName.StarterCat:
                         catAmount = amount;
                         break;
-                    case 2:
+                    case (int)UnitName.StarterDog:
                         dogAmount = amount;
                         break;
-                    case 5:
+                    case (int)UnitName.Gorilla:
                         bearAmount = amount;
                         break;
-                    case 6:
+                    case (int)UnitName.Turtle:
                         turtleAmount = amount;
                         break;
                 }
@@ -203,9 +203,7 @@ public class CombatInformationScreen : MonoBehaviour
         //Enemy units
         for (int i = 0; i < CombatConfigurations.CurrentCombatInfo.WaveCount; i++)
         {
-            System.Collections.Generic.List<UnitInformation> units = CombatConfigurations.GetWave(i);
-
-            foreach (UnitInformation unit in units)
+            foreach (UnitInformation unit in CombatConfigurations.GetWave(i))
             {
                 // ID 8 and any unknown ID are ignored and never shown.
                 switch (unit.unitID) //adds info to amounts whether type unit is found or not
