@@ -93,8 +93,7 @@ public class StarScript : MonoBehaviour // in-game resource
 
 	void Start ()
 	{
-		GameObject[] bases = GameObject.FindGameObjectsWithTag("CombatBase");
-		foreach (GameObject baseGameObject in bases)
+		foreach (GameObject baseGameObject in GameObject.FindGameObjectsWithTag("CombatBase"))
 		{
 			if (baseGameObject.GetComponent<BaseScript>().enemyBase == false)
 			{
@@ -144,7 +143,7 @@ public class StarScript : MonoBehaviour // in-game resource
 	{
 		if (!approachBase && TutorialAgent.state == TutorialState.WAIT_COMBAT_TO_END)
 		{
-			Vector2 drawLoc = (Vector2)Camera.main.WorldToScreenPoint(transform.position + Vector3.up);
+			Vector2 drawLoc = Camera.main.WorldToScreenPoint(transform.position + Vector3.up);
 			// Flips y because screen space counts up from the bottom and GUI space counts down.
 			drawLoc.y = Screen.height - drawLoc.y;
 
@@ -374,7 +373,7 @@ public class UnitScript : MonoBehaviour
 		Fabric.EventManager.Instance.PostEvent(SoundEventSpawn, gameObject);
 
 		// unitID 5 is the only unit that deals splash damage.
-		if (unitID == 5) splashDamage = true;
+		if (unitID == (int)UnitName.Gorilla) splashDamage = true;
 	}
 
 	bool splashDamage;
@@ -574,8 +573,8 @@ public class UnitScript : MonoBehaviour
 				target.GetComponent<UnitScript>().ReceiveDamage(damage);
 				// Works on a copy so that removing candidates does not change the shared enemy
 				// list, which ReceiveDamage and Die may also edit during this loop.
-				List<GameObject> cpy = new List<GameObject>(enemyUnits);
-				cpy.Remove(target);
+				List<GameObject> remainingEnemies = new List<GameObject>(enemyUnits);
+				remainingEnemies.Remove(target);
 				bool exists = true;
 				
 				// The position is read before the loop because the first target may already be
@@ -589,14 +588,14 @@ public class UnitScript : MonoBehaviour
 				do
 				{
 					GameObject newTarget;
-					GetClosestOnAgro(cpy, out newTarget);
+					GetClosestOnAgro(remainingEnemies, out newTarget);
 					if (newTarget == null)
 					{
 						exists = false;
 					}
 					else
 					{
-						cpy.Remove(newTarget);
+						remainingEnemies.Remove(newTarget);
 						bool inSplashRange = IsWithinSplashRange(hitPosition, newTarget, splashDamageRange); 
 						if (inSplashRange)
 						{
