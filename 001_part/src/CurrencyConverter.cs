@@ -45,7 +45,7 @@ public class CurrencyConverter : MonoBehaviour {
 	
 	TimeSpan closeTimer;
 	private HouseScript selectedHouseScript;
-	AnotherSlider slider2 = new AnotherSlider();
+	AnotherSlider slider = new AnotherSlider();
 	private int unitCost = 5;
 	private Vector3 scaleVector; 
 	private Vector3 matrixMove;
@@ -65,7 +65,7 @@ public class CurrencyConverter : MonoBehaviour {
 		rectangle = new Rect(resolution.x * .5f - width * .5f, resolution.y * .5f - height * .5f, width, height);
 		background = new Rect(0, 0, width, height);
 		
-		slider2.InitializeSlider(VillageAssetLinker.GetVillageGUITexture("slider"),sliderAreaRectangle, new Rect(sliderAreaRectangle.x + sliderAreaRectangle.width - 64, 378, 64, 64), scaleVector);
+		slider.InitializeSlider(VillageAssetLinker.GetVillageGUITexture("slider"),sliderAreaRectangle, new Rect(sliderAreaRectangle.x + sliderAreaRectangle.width - 64, 378, 64, 64), scaleVector);
 		
 		railTexture = VillageAssetLinker.GetVillageGUITexture("converterRail");
 		railRectangle = new Rect((rectangle.width - railTexture.width)*0.5f, rectangle.height*0.53f, railTexture.width, railTexture.height);
@@ -139,7 +139,7 @@ public class CurrencyConverter : MonoBehaviour {
 			
 			int totalCost = (int)cost;
 			
-			int coinsToConvert = slider2.GetPercentageInCoins(totalCost);
+			int coinsToConvert = slider.GetPercentageInCoins(totalCost);
 			if(coinsToConvert < 0)
 				coinsToConvert = 0;
 			
@@ -283,9 +283,9 @@ public class CurrencyConverter : MonoBehaviour {
 			}
 			// The slider area is set from the public rectangle every frame, so changes made in the
 			// Inspector apply at once.
-			slider2.area = sliderAreaRectangle;
-			slider2.UpdateSlider();
-			slider2.DrawSlider();			
+			slider.area = sliderAreaRectangle;
+			slider.UpdateSlider();
+			slider.DrawSlider();			
 		}
 			// This runs even when the window is hidden, because the matrix is set at the top of
 			// DrawUI no matter what.
@@ -330,8 +330,7 @@ public class CurrencyConverter : MonoBehaviour {
 		// Numbers from 0 to 9 get a leading zero, so 7 becomes "07" and 12 stays "12".
 		if(number-9<= 0)
 		{
-		string numberString = "0"+number.ToString();
-			return numberString;
+			return "0"+number.ToString();
 		}
 		else
 			return number.ToString();
@@ -344,8 +343,7 @@ public class CurrencyConverter : MonoBehaviour {
 	{
 		if(closeTimer.TotalMilliseconds > 0)
 		{
-			TimeSpan tempTime = new TimeSpan(0,0,0,0,(int)(Time.deltaTime*1000));
-			closeTimer -= tempTime;
+			closeTimer -= new TimeSpan(0,0,0,0,(int)(Time.deltaTime*1000));
 			if(closeTimer.TotalMilliseconds>3000)
 			{
 				Debug.Log ("O");
