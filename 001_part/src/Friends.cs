@@ -27,12 +27,12 @@ public static class Friends
 			}
 			return;
 		}
-		XmlSerializer xmlSerializer2 = new XmlSerializer(typeof(List<FriendInformation>));
+		XmlSerializer writeSerializer = new XmlSerializer(typeof(List<FriendInformation>));
 		XmlWriterSettings xmlWriterSettings = new XmlWriterSettings();
 		xmlWriterSettings.Indent = true;
 		xmlWriterSettings.Encoding = Encoding.ASCII;
 		XmlWriter xmlWriter = XmlWriter.Create(Application.persistentDataPath + "/friendsInformation.xml", xmlWriterSettings);
-		xmlSerializer2.Serialize(xmlWriter, friendInformations);
+		writeSerializer.Serialize(xmlWriter, friendInformations);
 		xmlWriter.Close();
 	}
 
