@@ -141,11 +141,11 @@ public class GlobalArmyWindow : MonoBehaviour
 		{
 			if(i == (int) UnitName.StarterCat || i == (int) UnitName.StarterDog || i == (int) UnitName.Gorilla || i == (int) UnitName.Turtle)
 			{
-				int tempAmount = PlayerArmyInformation.GetUnitAmount(i);
+				int unitAmount = PlayerArmyInformation.GetUnitAmount(i);
 				switch(i)
 				{
 				case (int) UnitName.StarterCat: 
-					catAmount = tempAmount;
+					catAmount = unitAmount;
 					catMax = GetMaxUnits("Cat Basket");
 					if(catMax != 0)
 					{
@@ -153,7 +153,7 @@ public class GlobalArmyWindow : MonoBehaviour
 					}
 					break;
 				case (int) UnitName.StarterDog: 
-					dogAmount = tempAmount;
+					dogAmount = unitAmount;
 					dogMax = GetMaxUnits("Dog House");
 					if(dogMax != 0)
 					{
@@ -161,7 +161,7 @@ public class GlobalArmyWindow : MonoBehaviour
 					}
 					break;
 				case (int) UnitName.Gorilla: 
-					bearAmount = tempAmount;
+					bearAmount = unitAmount;
 					bearMax = GetMaxUnits("Bear Cave");
 					if(bearMax != 0)
 					{
@@ -169,7 +169,7 @@ public class GlobalArmyWindow : MonoBehaviour
 					}
 					break;
 				case (int) UnitName.Turtle: 
-					turtleAmount = tempAmount;
+					turtleAmount = unitAmount;
 					turtleMax = GetMaxUnits("Shell House");
 					if(turtleMax != 0)
 					{
@@ -191,8 +191,7 @@ public class GlobalArmyWindow : MonoBehaviour
 	private int GetMaxUnits(string buildingName)
 	{
 		int returnValue = 0;
-		GameObject[] villageBuildings = GameObject.FindGameObjectsWithTag("VillageBuilding");
-		foreach(GameObject buildingObject in villageBuildings)
+		foreach(GameObject buildingObject in GameObject.FindGameObjectsWithTag("VillageBuilding"))
 		{
 			if(buildingObject.name == buildingName)
 			{
