@@ -317,14 +317,13 @@ public class FinishNow : MonoBehaviour {
 			
 			houseScriptToDisplay.state = BuildingState.Ready;
 			GameObject.FindGameObjectWithTag("MicroVillageUI").GetComponent<MicroVillageUI>().houseInconstruction = false;
-			// Building state codes are passed as raw integers here: 0 after construction and 3
-			// after a cycle.
-			Buildings.ChangeBuildingState(houseScriptToDisplay.ID, 0);
+			// The server state is set to Ready after construction and to RewardWaiting after a
+			// cycle.
+			Buildings.ChangeBuildingState(houseScriptToDisplay.ID, (byte)BuildingState.Ready);
 			
 			// Destroys every object tagged as a construction site or build particle, not just the
 			// ones for this building.
-			GameObject[] constructionSites = GameObject.FindGameObjectsWithTag("ConstructionSite");
-			foreach(GameObject siteMonument in constructionSites)
+			foreach(GameObject siteMonument in GameObject.FindGameObjectsWithTag("ConstructionSite"))
 			{
 				Destroy(siteMonument);
 			}
@@ -405,7 +404,7 @@ public class FinishNow : MonoBehaviour {
 			FlurryAgent.Instance.logSpeedup(diamondCost,"finished cycle "+houseScriptToDisplay.buildingID);
 			houseScriptToDisplay.state = BuildingState.RewardWaiting;
 			
-			Buildings.ChangeBuildingState(houseScriptToDisplay.ID, 3);
+			Buildings.ChangeBuildingState(houseScriptToDisplay.ID, (byte)BuildingState.RewardWaiting);
 			Destroy(GameObject.FindGameObjectWithTag("produceParticle"));
 			
 		}
