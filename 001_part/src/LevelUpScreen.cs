@@ -95,14 +95,14 @@ public class LevelUpScreen : MonoBehaviour
 			foreach(BuildingAmount newBuilding in levelUpUnlocks)
 			{
 				index++;
-				// height takes the icon's width and width takes its height, so the rect below
+				// iconWidth takes the icon's width and iconHeight takes its height, so the rect below
 				// draws the icon at its native size.
-				int height = VillageAssetLinker.GetVillageIcon(BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)).width;
-				int width = VillageAssetLinker.GetVillageIcon(BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)).height;
+				int iconWidth = VillageAssetLinker.GetVillageIcon(BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)).width;
+				int iconHeight = VillageAssetLinker.GetVillageIcon(BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)).height;
 				// Icons are laid out left to right, one icon-width per unlock, starting from index
 				// 1.
-				GUI.DrawTexture(new Rect(index*height-height*0.25f+10-80-offset, -height*0.25f+30, height, width), VillageAssetLinker.GetVillageIcon(BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)));
-				UtilityUI.DropShadowLabel(new Rect(index*height-80-offset-150,215,450,70), BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)+" unlocked", Color.black, guiSkin.GetStyle("YouWinText"));
+				GUI.DrawTexture(new Rect(index*iconWidth-iconWidth*0.25f+10-80-offset, -iconWidth*0.25f+30, iconWidth, iconHeight), VillageAssetLinker.GetVillageIcon(BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)));
+				UtilityUI.DropShadowLabel(new Rect(index*iconWidth-80-offset-150,215,450,70), BuildingInformations.GetBuildingName(newBuilding.buildingType, newBuilding.buildingID)+" unlocked", Color.black, guiSkin.GetStyle("YouWinText"));
 			}
 			GUI.EndGroup();
 
