@@ -171,8 +171,7 @@ public class HouseScript : MonoBehaviour {
         questSystem = GameObject.FindGameObjectWithTag("QuestSystem").GetComponent<QuestSystem>();	        
         
         //Rendeder colliders, they may be missing from the loaded prefabs
-        MeshFilter[] meshFilters = gameObject.GetComponentsInChildren<MeshFilter>();
-        foreach (MeshFilter mesh in meshFilters)
+        foreach (MeshFilter mesh in gameObject.GetComponentsInChildren<MeshFilter>())
         {
             GameObject child = mesh.gameObject;
 
@@ -291,17 +290,17 @@ public class HouseScript : MonoBehaviour {
 
         for (int i = 0; i < squares.Count; i++)
         {
-            float temp = squares[i].y;
-            float temp2 = -squares[i].x;
+            float newX = squares[i].y;
+            float newY = -squares[i].x;
             // (x, y) becomes (y, -x): a quarter turn, so (1, 0) maps to (0, -1). Both lists are
             // turned so the footprint matches before SetGridPosition rebuilds world squares.
-            squares[i] = new Vector2(temp, temp2);
+            squares[i] = new Vector2(newX, newY);
         }
         for (int i = 0; i < worldPositionSquares.Count; i++)
         {
-            float temp = worldPositionSquares[i].y;
-            float temp2 = -worldPositionSquares[i].x;
-            worldPositionSquares[i] = new Vector2(temp, temp2);
+            float newX = worldPositionSquares[i].y;
+            float newY = -worldPositionSquares[i].x;
+            worldPositionSquares[i] = new Vector2(newX, newY);
         }
 
         UpdateHighlight();
@@ -362,8 +361,8 @@ public class HouseScript : MonoBehaviour {
 					
 					foreach(Renderer renderer in renderers)
 					{
-						float mulpti = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
-				        renderer.material.color = Color.gray + Color.red * 1.4f * mulpti;
+						float pulse = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
+				        renderer.material.color = Color.gray + Color.red * 1.4f * pulse;
 
 					}
 
@@ -372,16 +371,16 @@ public class HouseScript : MonoBehaviour {
                 {
                     foreach (Renderer renderer in renderers)
                     {
-                        float mulpti = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
-                        renderer.material.color = Color.gray + Color.red * 1.4f * mulpti;
+                        float pulse = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
+                        renderer.material.color = Color.gray + Color.red * 1.4f * pulse;
                     }
                 }
                 else
                 {
                     foreach (Renderer renderer in renderers)
                     {
-                        float mulpti = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
-                        renderer.material.color = Color.gray + Color.green * 1.3f * mulpti;
+                        float pulse = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
+                        renderer.material.color = Color.gray + Color.green * 1.3f * pulse;
                     }
                 }
                 
@@ -411,8 +410,8 @@ public class HouseScript : MonoBehaviour {
         {
 			foreach(Renderer renderer in renderers)
 			{
-				float noice = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
-				renderer.material.color = Color.gray + Color.white * noice;
+				float pulse = 0.3f + Mathf.Sin(Time.time * 2.5f) / 10f;
+				renderer.material.color = Color.gray + Color.white * pulse;
 				// The highlight lasts a single frame; whoever highlights must set the flag again
 				// each frame.
 				highlighted = false;
@@ -480,8 +479,7 @@ public class HouseScript : MonoBehaviour {
                         // Decorations can be built in parallel, so the UI flag is cleared only
                         // when no building in the scene is still under construction.
                         int buildingsInConstruction = 0;
-                        GameObject[] houses = GameObject.FindGameObjectsWithTag("VillageBuilding");
-                        foreach (GameObject house in houses)
+                        foreach (GameObject house in GameObject.FindGameObjectsWithTag("VillageBuilding"))
                         {
                             if (house.GetComponent<HouseScript>() != null && house.GetComponent<HouseScript>().inConstruction)
                             {
@@ -801,8 +799,7 @@ public class HouseScript : MonoBehaviour {
                 {
                     // Example: max 100, speed 5, 4.6 collected gives (100 - 4.6) * 5 = 477 seconds
                     // left.
-                    int timeLeft = (int)((maxCurrencyAmount - collectedCurrency) * producingSpeed);
-                    return timeLeft;
+                    return (int)((maxCurrencyAmount - collectedCurrency) * producingSpeed);
                 }
             }
             else
@@ -838,16 +835,13 @@ public class HouseScript : MonoBehaviour {
 
             now = now.AddMilliseconds(TimeHandler.CurrentMilliseconds);
 
-            TimeSpan timeLeft = serverSideFinishTime - now;
-
-            return timeLeft;
+            return serverSideFinishTime - now;
         }
         else
         {
             // With no server entry the time left is zero, which callers treat as finished (below
             // one second).
-            TimeSpan timeLeft = new TimeSpan(0);
-            return timeLeft;
+            return new TimeSpan(0);
         }
     }
 
@@ -871,14 +865,11 @@ public class HouseScript : MonoBehaviour {
 
             now = now.AddMilliseconds(TimeHandler.CurrentMilliseconds);
 
-            System.TimeSpan timeLeft = serverSideFinishTime - now;
-
-            return timeLeft;
+            return serverSideFinishTime - now;
         }
         else
         {
-            System.TimeSpan timeLeft = new System.TimeSpan(0);
-            return timeLeft;
+            return new System.TimeSpan(0);
         }
     }
 
