@@ -41,7 +41,7 @@ public class MapButtonHandler : MonoBehaviour {
 	public bool cameraTransitionOn = true;
 	public float cameraTransitionMaxSpeed = 8.0f;
 	public float smoothDampTime = 1.5f;
-	Vector3 transiittitateHere = new Vector3(0f, 0f, 0f);
+	Vector3 transitionTarget = new Vector3(0f, 0f, 0f);
 
 	public float diamondOffset = 5.14f;
 
@@ -110,23 +110,21 @@ public class MapButtonHandler : MonoBehaviour {
 		// level, capped at highLimit.x.
 		if(Account.WorldMapPosition <= cameraTransitionateThisManyLevels && cameraTransitionOn) {
 			cameraTransitionOn = true;
-			MapButton[] buttons = gameObject.GetComponentsInChildren<MapButton>();
-			foreach(MapButton g in buttons) {
-				if(g.level == Account.WorldMapPosition+1) {
-					transiittitateHere = g.gameObject.transform.position;
+			foreach(MapButton button in gameObject.GetComponentsInChildren<MapButton>()) {
+				if(button.level == Account.WorldMapPosition+1) {
+					transitionTarget = button.gameObject.transform.position;
 				}
 			}
-			targetLocation = new Vector3(transiittitateHere.x + transitionDistance, Camera.mainCamera.transform.position.y, Camera.mainCamera.transform.position.z);
+			targetLocation = new Vector3(transitionTarget.x + transitionDistance, Camera.mainCamera.transform.position.y, Camera.mainCamera.transform.position.z);
 			if (targetLocation.x > highLimit.x)
 				targetLocation.x = highLimit.x;
 			Camera.mainCamera.transform.position = targetLocation;
 		}
 		else {
 			cameraTransitionOn = false;
-			MapButton[] buttons = gameObject.GetComponentsInChildren<MapButton>();
-			foreach(MapButton g in buttons) {
-				if(g.level == Account.WorldMapPosition+1) {
-					targetLocation = new Vector3(g.gameObject.transform.position.x, Camera.mainCamera.transform.position.y, Camera.mainCamera.transform.position.z);
+			foreach(MapButton button in gameObject.GetComponentsInChildren<MapButton>()) {
+				if(button.level == Account.WorldMapPosition+1) {
+					targetLocation = new Vector3(button.gameObject.transform.position.x, Camera.mainCamera.transform.position.y, Camera.mainCamera.transform.position.z);
 					Camera.mainCamera.transform.position = targetLocation;
 				}
 			}
@@ -154,9 +152,9 @@ public class MapButtonHandler : MonoBehaviour {
 		Dot[] dots = route.GetComponentsInChildren<Dot>();
 		Debug.Log ("Dot numerage: " + dots.Length);
 
-		foreach(Dot l in dots) {
-			if(Account.WorldMapPosition < l.level) {
-				l.GetComponent<MeshRenderer>().material.mainTexture = dotNotWastedYet;
+		foreach(Dot dot in dots) {
+			if(Account.WorldMapPosition < dot.level) {
+				dot.GetComponent<MeshRenderer>().material.mainTexture = dotNotWastedYet;
 			}
 		}
 
@@ -181,10 +179,10 @@ public class MapButtonHandler : MonoBehaviour {
 		// This final placement overrides the camera positions set by the transition code above.
 		float targetX = cameraScreens[currentCameraScreen - 1];
 
-		Vector3 targetscate = new Vector3(targetX, Camera.mainCamera.transform.position.y, Camera.mainCamera.transform.position.z); 
+		Vector3 cameraPosition = new Vector3(targetX, Camera.mainCamera.transform.position.y, Camera.mainCamera.transform.position.z); 
 				
-		Camera.mainCamera.transform.position = targetscate;
-		targetLocation = targetscate;
+		Camera.mainCamera.transform.position = cameraPosition;
+		targetLocation = cameraPosition;
 
 		darkeningPlane = 	(GameObject)Instantiate(darkeningPlane);
 	}
@@ -254,9 +252,9 @@ public class MapButtonHandler : MonoBehaviour {
 	                // Drag speed is scaled by screen width and frame time so a swipe glides about
 	                // the same on any resolution.
 	                xGliding += (previousMousePosition.x - currentMousePosition.x) / Screen.width * Time.deltaTime * speed;
-		            bool d = false;
+		            bool inDeadZone = false;
 		            if (xGliding < 0.25f && xGliding > -0.25f) {
-		                d = true;
+		                inDeadZone = true;
 		            }
 
 		            // Any glide that survives the dead zone is raised to at least 3 units per
@@ -268,7 +266,7 @@ public class MapButtonHandler : MonoBehaviour {
 		                xGliding = -3;
 		            }
 
-					if(d) {
+					if(inDeadZone) {
 						xGliding = 0f;
 		            }
 		            else if(xGliding > 0 && currentCameraScreen > currentMaxScreens) {
@@ -303,31 +301,31 @@ public class MapButtonHandler : MonoBehaviour {
                 xGliding = 0;
             }
 
-			Vector3 b = Camera.mainCamera.transform.position;
+			Vector3 cameraPosition = Camera.mainCamera.transform.position;
 
-			b.x += xGliding;
+			cameraPosition.x += xGliding;
 
-			b.x = Mathf.Clamp(b.x, lowLimit.x, highLimit.x);
+			cameraPosition.x = Mathf.Clamp(cameraPosition.x, lowLimit.x, highLimit.x);
 
 			// Gliding snaps to the next screen position as soon as it passes it, so each swipe
 			// moves exactly one screen.
-			if (xGliding > 0 && currentCameraScreen < maxCameraScreens && cameraScreens[ currentCameraScreen ] < b.x) {
+			if (xGliding > 0 && currentCameraScreen < maxCameraScreens && cameraScreens[ currentCameraScreen ] < cameraPosition.x) {
 				xGliding = 0;
-				b.x = cameraScreens[ currentCameraScreen ];
+				cameraPosition.x = cameraScreens[ currentCameraScreen ];
 				currentCameraScreen++;
 			}
-			else if (xGliding < 0 && currentCameraScreen > 1 && cameraScreens[ currentCameraScreen - 2] > b.x) {
+			else if (xGliding < 0 && currentCameraScreen > 1 && cameraScreens[ currentCameraScreen - 2] > cameraPosition.x) {
 				xGliding = 0;
-				b.x = cameraScreens[ currentCameraScreen - 2];
+				cameraPosition.x = cameraScreens[ currentCameraScreen - 2];
 				currentCameraScreen--;
 			}
 
-			if(b.x == lowLimit.x) {
+			if(cameraPosition.x == lowLimit.x) {
 				currentCameraScreen = 1;
 				xGliding = 0;
 			}
 
-			if(b.x == highLimit.x) {
+			if(cameraPosition.x == highLimit.x) {
 				currentCameraScreen = maxCameraScreens;
 				xGliding = 0;
 			}
@@ -335,7 +333,7 @@ public class MapButtonHandler : MonoBehaviour {
 			// The camera only moves once the button is released, and the drag before that only
 			// changes targetLocation.
 			if(gliding) {	
-				Camera.mainCamera.transform.position = b;
+				Camera.mainCamera.transform.position = cameraPosition;
 			}
 		}
 	}
@@ -344,13 +342,13 @@ public class MapButtonHandler : MonoBehaviour {
 
 		GUI.matrix = GUIScaleHelper.GetTopMatrix();
 
-		int conslate = 500;
-		int buildByhigh = 350;
+		int boxWidth = 500;
+		int boxHeight = 350;
 
-		int left = (int)((1024 - conslate) * 0.5f);
-		int upper = (int)((768 - buildByhigh) * 0.5f);   
+		int left = (int)((1024 - boxWidth) * 0.5f);
+		int upper = (int)((768 - boxHeight) * 0.5f);   
 
-		GUI.Box(new Rect(left, upper, conslate, buildByhigh), string.Empty);
+		GUI.Box(new Rect(left, upper, boxWidth, boxHeight), string.Empty);
 
 		float scaleFactor = 0.65f;
 
@@ -360,7 +358,7 @@ public class MapButtonHandler : MonoBehaviour {
 		GUI.DrawTexture(headerRectangle, titleDockTexture);
 		UtilityUI.DropShadowLabel(headerRectangle, "Kittens Saved", Color.black, "BuyMenuContentHeader");
 
-		GUI.Box(new Rect(left + conslate * 0.1f, upper + buildByhigh * 0.15f, conslate* 0.8f, buildByhigh * 0.35f ), string.Empty, "BuyMenuContentBox");
+		GUI.Box(new Rect(left + boxWidth * 0.1f, upper + boxHeight * 0.15f, boxWidth* 0.8f, boxHeight * 0.35f ), string.Empty, "BuyMenuContentBox");
 
 		GUI.DrawTexture(new Rect( (1024 - (puppyIcon.width * scaleFactor))*0.5f, (768 - (puppyIcon.height * scaleFactor))*0.5f - 64f, puppyIcon.width * scaleFactor, puppyIcon.height * scaleFactor), puppyIcon);
 		GUI.DrawTexture(new Rect( (1024 - (puppyIcon.width * scaleFactor))*0.5f - (puppyIcon.width * scaleFactor * 1.5f), (768 - (puppyIcon.height * scaleFactor))*0.5f - 64f, puppyIcon.width * scaleFactor, puppyIcon.height * scaleFactor), puppyIcon);
@@ -370,7 +368,7 @@ public class MapButtonHandler : MonoBehaviour {
 		// requirement it shows 0.
 		if(Account.GetTotalOfKittensSaved() <= GetKittensRequiredForNextScreen() ) {
 			int kittens = GetKittensRequiredForNextScreen() - Account.GetTotalOfKittensSaved();
-			UtilityUI.DropShadowLabelColored (new Rect (left - 6, upper + 48, conslate, buildByhigh), "Save #4" + kittens.ToString() + "#! more #4kittens#! to\n unlock this area", Color.black, "SaveMoreKittens");
+			UtilityUI.DropShadowLabelColored (new Rect (left - 6, upper + 48, boxWidth, boxHeight), "Save #4" + kittens.ToString() + "#! more #4kittens#! to\n unlock this area", Color.black, "SaveMoreKittens");
 		}
 
 		GUI.matrix = Matrix4x4.identity;
