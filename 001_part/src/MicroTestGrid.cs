@@ -156,16 +156,16 @@ public class MicroTestGrid : MonoBehaviour {
         {
             for (int y = 0; y < gridHeight; y++)
             {
-                bool noParts = false;
+                bool inSquares = false;
                 for (int i = 0; i < squares.Count; i++)
                 {
                     if(squares[i].x==x)
                     if(squares[i].y==y)
                     {
-                        noParts=true;
+                        inSquares=true;
                     }
                 }
-                if (noParts)
+                if (inSquares)
                 {
                     if (!reservedSquares.Contains(new Vector2(x, y)))
                     {
@@ -220,10 +220,10 @@ public class MicroTestGrid : MonoBehaviour {
     public void DestroyGridParts()
     {
         // Grid part prefabs must carry this tag or they are never removed.
-        GameObject[] obj = GameObject.FindGameObjectsWithTag("GridPart2");
-        for (int i = 0; i < obj.Length; i++)
+        GameObject[] gridParts = GameObject.FindGameObjectsWithTag("GridPart2");
+        for (int i = 0; i < gridParts.Length; i++)
         {
-                Destroy(obj[i]);
+                Destroy(gridParts[i]);
         }
     }
 
@@ -288,12 +288,12 @@ public class MicroTestGrid : MonoBehaviour {
         var reservedCount = reservedSquaresArray.Length;
         for (var i = 0; i < count; i++)
         {
-            var v1 = vectorsArray[i];
+            var square = vectorsArray[i];
             for (var j = 0; j < reservedCount; j++)
             {
-                var v2 = reservedSquaresArray[j];
-                if(v2.x == v1.x)
-                    if(v2.y == v1.y)
+                var reservedSquare = reservedSquaresArray[j];
+                if(reservedSquare.x == square.x)
+                    if(reservedSquare.y == square.y)
                         return true;
             }
         }
@@ -371,7 +371,6 @@ public class MicroTestGrid : MonoBehaviour {
         }
         
         
-        var vectorsArray = finalBuildingForm.ToArray();
-        return !IsAnyOfTheseSquaresReservedIncludingRoads(vectorsArray);
+        return !IsAnyOfTheseSquaresReservedIncludingRoads(finalBuildingForm.ToArray());
     }
 }
