@@ -42,10 +42,10 @@ public class MusicButton : MonoBehaviour {
     // Applies the saved sound setting at startup.
     mute (!sound);
 
-		GameObject g = GameObject.FindGameObjectWithTag("QuestSystem");
+		GameObject questSystemObject = GameObject.FindGameObjectWithTag("QuestSystem");
 
-		if(g){
-			questSystem = g.GetComponent<QuestSystem>();
+		if(questSystemObject){
+			questSystem = questSystemObject.GetComponent<QuestSystem>();
 		}
 	}
   
@@ -103,9 +103,7 @@ public class MusicButton : MonoBehaviour {
   public void mute(bool muted)
   {
     if(audioLibraryFinal){
-      Fabric.GroupComponent[] groups = (audioLibraryFinal.GetComponentsInChildren<Fabric.GroupComponent>());
-
-      foreach(Fabric.GroupComponent group in groups){
+      foreach(Fabric.GroupComponent group in audioLibraryFinal.GetComponentsInChildren<Fabric.GroupComponent>()){
         group.Mute = muted;
       }
     }
