@@ -39,12 +39,12 @@ public class MicroVillageUI : MonoBehaviour {
 			if(villageAssetLinkerSource) {
 				return villageAssetLinkerSource;
 			}
-			GameObject vossu = GameObject.FindGameObjectWithTag("VillageAssetLinker");
-			if(!vossu) {
+			GameObject linkerObject = GameObject.FindGameObjectWithTag("VillageAssetLinker");
+			if(!linkerObject) {
 				Debug.LogError("Cant find village asset linker");
 			}
 			else {
-				villageAssetLinkerSource = vossu.GetComponent<VillageAssetLinker>();
+				villageAssetLinkerSource = linkerObject.GetComponent<VillageAssetLinker>();
 				if(!villageAssetLinkerSource) {
 					Debug.LogError("The object with the tag VillageAssetLinker doesn't have the script attached");
 				}
@@ -423,9 +423,7 @@ public class MicroVillageUI : MonoBehaviour {
 	 * @return Vector3 position
 	 */
 	public Vector3 GetSpawnHouse(BuildingType type, string name) { 
-		GameObject[] houses = GameObject.FindGameObjectsWithTag("VillageBuilding"); 
-		
-		foreach(GameObject go in houses) {
+		foreach(GameObject go in GameObject.FindGameObjectsWithTag("VillageBuilding")) {
 			HouseScript hs = go.GetComponent<HouseScript>();
 			if(hs != null && hs.type == type && hs.name==name) {
 				return hs.worldCenterPos;
@@ -475,8 +473,7 @@ public class MicroVillageUI : MonoBehaviour {
 				TutorialAgent.save.lastState == TutorialState.START_WAVE_FOR_FIRST || TutorialAgent.save.lastState == TutorialState.BUY_CATS_FOR_FIRST)) {
 				// Add cats
 				Debug.Log(">>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>> ADDING FOR FIRST");
-				GameObject[] houses = GameObject.FindGameObjectsWithTag("VillageBuilding");
-				foreach(GameObject go in houses) {
+				foreach(GameObject go in GameObject.FindGameObjectsWithTag("VillageBuilding")) {
 					HouseScript hs = go.GetComponent<HouseScript>();
 					if(hs.type == BuildingType.Unit && hs.buildingID == 1) {
 						int unitsInBuilding = PlayerArmyInformation.GetUnitsInBuilding((int)hs.ID);
@@ -494,8 +491,7 @@ public class MicroVillageUI : MonoBehaviour {
 					TutorialAgent.save.lastState == TutorialState.START_WAVE_FOR_SECOND) {
 				// Add cats and dogs
 				Debug.Log(">>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>>> ADDING FOR SECOND");
-				GameObject[] houses = GameObject.FindGameObjectsWithTag("VillageBuilding");
-				foreach(GameObject go in houses) {
+				foreach(GameObject go in GameObject.FindGameObjectsWithTag("VillageBuilding")) {
 					HouseScript hs = go.GetComponent<HouseScript>();
 					if(hs.type == BuildingType.Unit && hs.buildingID == 1) {
 						int unitsInBuilding = PlayerArmyInformation.GetUnitsInBuilding((int)hs.ID);
@@ -1110,18 +1106,17 @@ public class MicroVillageUI : MonoBehaviour {
 					if(go != null) {
 						HouseScript hs = go.GetComponent<HouseScript>();
 						
-						bool clikkil = false;
-						Collider[] collidors = go.GetComponentsInChildren<Collider>();
+						bool clicked = false;
 						
-						foreach(var collidaare in collidors)
+						foreach(var houseCollider in go.GetComponentsInChildren<Collider>())
 						{
-							if(collidaare.Raycast(ray, out hit, 10000))
+							if(houseCollider.Raycast(ray, out hit, 10000))
 							{
-								clikkil = true;
+								clicked = true;
 								break;
 							}
 						}
-						if(clikkil) {
+						if(clicked) {
 							if(TutorialAgent.state == TutorialState.SELECT_FARM_FOR_SPEEDUP ||
 								TutorialAgent.state == TutorialState.SELECT_CATBASKET_FOR_SPEEDUP ||
 								TutorialAgent.state == TutorialState.SELECT_DOGHOUSE_FOR_SPEEDUP ||
