@@ -182,13 +182,13 @@ public class MicroVillageUI : MonoBehaviour {
 				if(villageAssetLinker.GetVillagePrefabAsset(bui.buildingName) != null) {
 					newHouse = (GameObject)Instantiate(villageAssetLinker.GetVillagePrefabAsset(bui.buildingName).prefab);
 					newHouseScr = newHouse.GetComponent<HouseScript>();
-					if(bui.buildingType == 1) {
+					if((BuildingType)bui.buildingType == BuildingType.Resource) {
 						newHouseScr.InitializeSquares(ResourceBuildings.GetBuildingInformation((int)bui.buildingID).buildingForm, bui.buildingID);
 					}
-					else if(bui.buildingType == 2) {
+					else if((BuildingType)bui.buildingType == BuildingType.Unit) {
 						newHouseScr.InitializeSquares(UnitBuildings.GetBuildingInformation((int)bui.buildingID).buildingForm, bui.buildingID);
 					}
-					else if(bui.buildingType == 3) {
+					else if((BuildingType)bui.buildingType == BuildingType.Decoration) {
 						newHouseScr.InitializeSquares(Decorations.GetDecorationInformation((int)bui.buildingID).buildingForm, bui.buildingID);
 					}
 					else {
@@ -198,10 +198,10 @@ public class MicroVillageUI : MonoBehaviour {
 				else if(villageAssetLinker.GetVillagePrefabAsset((BuildingType)bui.buildingType,(int)bui.buildingID) != null) {
 					newHouse = (GameObject)Instantiate(villageAssetLinker.GetVillagePrefabAsset((BuildingType)bui.buildingType,(int)bui.buildingID).prefab);
 					newHouseScr = newHouse.GetComponent<HouseScript>();
-					if(bui.buildingType == 1) {
+					if((BuildingType)bui.buildingType == BuildingType.Resource) {
 						newHouseScr.InitializeSquares(ResourceBuildings.GetBuildingInformation((int)bui.buildingID).buildingForm, bui.buildingID);
 					}
-					else if(bui.buildingType == 2) {
+					else if((BuildingType)bui.buildingType == BuildingType.Unit) {
 						newHouseScr.InitializeSquares(UnitBuildings.GetBuildingInformation((int)bui.buildingID).buildingForm, bui.buildingID);
 						int unitsInArmy = PlayerArmyInformation.GetUnitsInBuilding((int)newHouseScr.buildingID);
 						int maxUnitsForThisBuilding = UnitBuildings.GetStatistics(newHouseScr.buildingID, 1).maxUnits;
@@ -209,7 +209,7 @@ public class MicroVillageUI : MonoBehaviour {
 							PlayerArmyInformation.AddUnits(UnitBuildings.GetBuildingInformation((int)newHouseScr.buildingID).unitID, (int)newHouseScr.buildingID, -(unitsInArmy-maxUnitsForThisBuilding));
 						}
 					}
-					else if(bui.buildingType == 3) {
+					else if((BuildingType)bui.buildingType == BuildingType.Decoration) {
 						newHouseScr.InitializeSquares(Decorations.GetDecorationInformation((int)bui.buildingID).buildingForm, bui.buildingID);
 					}
 					else {
@@ -262,7 +262,7 @@ public class MicroVillageUI : MonoBehaviour {
 				}
 				
 				// NOW THE ADDITIONAL THINGS
-				if(bui.state == 1) {
+				if((BuildingState)bui.state == BuildingState.InConstruction) {
 					houseInconstruction = true;
 					newHouseScr.inConstruction = true;
 					newHouseScr.state = BuildingState.InConstruction;
@@ -814,7 +814,7 @@ public class MicroVillageUI : MonoBehaviour {
 					}
 				}
 				
-				Buildings.ChangeBuildingState(moveHouseScript.ID, 4);
+				Buildings.ChangeBuildingState(moveHouseScript.ID, (byte)BuildingState.Removing);
 				
 				houseInconstruction = false;				
 				waitingDeleteAnswer = false;
@@ -1340,7 +1340,7 @@ public class MicroVillageUI : MonoBehaviour {
 				if(moveHouseScript.ID >= 0) {
 					FlurryAgent.Instance.logBuildingStarted(false, (int)moveHouseScript.buildingID);
 					// UPDATE STATE TO: UNDER CONSTRUCTION
-					Buildings.ChangeBuildingState(moveHouseScript.ID, 1);
+					Buildings.ChangeBuildingState(moveHouseScript.ID, (byte)BuildingState.InConstruction);
 					moveHouseScript.state = BuildingState.InConstruction;
 					moveHouseScript.inConstruction = true;
 					houseInconstruction = true;
