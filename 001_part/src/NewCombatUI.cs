@@ -94,19 +94,19 @@ public class NewCombatUI : MonoBehaviour
     public void AddKilledEnemy(int unitID)
     {
         //finds the list containing the ID. if none then creates one and add to list
-        UnitInformation temp = null;
+        UnitInformation entry = null;
         if (killedEnemies != null)
         {
             foreach (UnitInformation information in killedEnemies)
             {
                 if (information.unitID == unitID)
                 {
-                    temp = information;
+                    entry = information;
                 }
             }
-            if (temp != null)
+            if (entry != null)
             {
-                temp.unitAmount++;
+                entry.unitAmount++;
             }
             else
             {
@@ -194,11 +194,11 @@ public class NewCombatUI : MonoBehaviour
         // touching the saved snapshot.
         foreach (UnitInformation info in unitsAvailable)
         {
-            UnitInformation temp = new UnitInformation();
-            temp.unitAmount = info.unitAmount;
-            temp.unitID = info.unitID;
-            temp.buildingID = info.buildingID;
-            resetUnits.Add(temp);
+            UnitInformation copy = new UnitInformation();
+            copy.unitAmount = info.unitAmount;
+            copy.unitID = info.unitID;
+            copy.buildingID = info.buildingID;
+            resetUnits.Add(copy);
         }
         raycastPlane = new Plane(Vector3.up, Vector3.zero);
         mainCamera = Camera.mainCamera;
@@ -319,14 +319,13 @@ public class NewCombatUI : MonoBehaviour
 
         // round progress meter
         else if (TutorialAgent.state == TutorialState.TUTORIAL_FINISHED) {
-            Rect tempRct = deploymentBar.area;
-            tempRct.y += 50;
-            tempRct.xMin -= 32f;
-            tempRct.xMax += 8f;
-            GUI.Box(tempRct, string.Empty, GUI.skin.GetStyle("Progressbar"));
-            tempRct.y += 5;
-            string textMessage = WinInText();
-            UtilityUI.DropShadowLabel(tempRct, textMessage, Color.black, "WinInText");
+            Rect messageRect = deploymentBar.area;
+            messageRect.y += 50;
+            messageRect.xMin -= 32f;
+            messageRect.xMax += 8f;
+            GUI.Box(messageRect, string.Empty, GUI.skin.GetStyle("Progressbar"));
+            messageRect.y += 5;
+            UtilityUI.DropShadowLabel(messageRect, WinInText(), Color.black, "WinInText");
         }
 
         GUI.DrawTexture(new Rect((resolution.x - waveMeterTexture.width) * 0.5f, 10, waveMeterTexture.width, waveMeterTexture.height), waveMeterTexture);
@@ -536,24 +535,24 @@ public class NewCombatUI : MonoBehaviour
                     || (TutorialAgent.state == TutorialState.TUTORIAL_FINISHED)) {
                     if (framework.energy >= cost) {
                         // create new unit
-                        int tempRow = unitsLaunched / 7;
-                        float heightBias = Mathf.RoundToInt(tempRow) * -2;
-                        float tempBias = ((unitsLaunched % 7 + 1) / 2) * 2;
+                        int row = unitsLaunched / 7;
+                        float heightBias = Mathf.RoundToInt(row) * -2;
+                        float sideBias = ((unitsLaunched % 7 + 1) / 2) * 2;
                         if ((unitsLaunched + 1) % 2 == 0) {
-                            tempBias *= -1;
+                            sideBias *= -1;
                         }
-                        GameObject newUnit = (GameObject)Instantiate(prefabContainer.GetPrefabInfo(info.unitID).unitPrefab, new Vector3(ownBase.transform.position.x + tempBias, 0, ownBase.transform.position.z + 2 - heightBias), Quaternion.identity);
-                        UnitScript comp = newUnit.GetComponent<UnitScript>();
-                        comp.attackRange = CombatUnitInformations.GetUnitInformation(info.unitID).attackRange;
-                        comp.energyAmount = CombatUnitInformations.GetUnitInformation(info.unitID).energyAmount;
-                        comp.agroRange = CombatUnitInformations.GetUnitInformation(info.unitID).agroRange;
-                        comp.collisionRange = CombatUnitInformations.GetUnitInformation(info.unitID).collisionRange;
-                        comp.damage = CombatUnitInformations.GetUnitInformation(info.unitID).damage;
-                        comp.health = CombatUnitInformations.GetUnitInformation(info.unitID).health;
-                        comp.maxHealth = CombatUnitInformations.GetUnitInformation(info.unitID).health;
-                        comp.moveSpeed = CombatUnitInformations.GetUnitInformation(info.unitID).moveSpeed;
-                        comp.attackSpeed = CombatUnitInformations.GetUnitInformation(info.unitID).attackSpeed;
-                        comp.unitID = info.unitID;
+                        GameObject newUnit = (GameObject)Instantiate(prefabContainer.GetPrefabInfo(info.unitID).unitPrefab, new Vector3(ownBase.transform.position.x + sideBias, 0, ownBase.transform.position.z + 2 - heightBias), Quaternion.identity);
+                        UnitScript unitScript = newUnit.GetComponent<UnitScript>();
+                        unitScript.attackRange = CombatUnitInformations.GetUnitInformation(info.unitID).attackRange;
+                        unitScript.energyAmount = CombatUnitInformations.GetUnitInformation(info.unitID).energyAmount;
+                        unitScript.agroRange = CombatUnitInformations.GetUnitInformation(info.unitID).agroRange;
+                        unitScript.collisionRange = CombatUnitInformations.GetUnitInformation(info.unitID).collisionRange;
+                        unitScript.damage = CombatUnitInformations.GetUnitInformation(info.unitID).damage;
+                        unitScript.health = CombatUnitInformations.GetUnitInformation(info.unitID).health;
+                        unitScript.maxHealth = CombatUnitInformations.GetUnitInformation(info.unitID).health;
+                        unitScript.moveSpeed = CombatUnitInformations.GetUnitInformation(info.unitID).moveSpeed;
+                        unitScript.attackSpeed = CombatUnitInformations.GetUnitInformation(info.unitID).attackSpeed;
+                        unitScript.unitID = info.unitID;
 
                         //add score points
                         framework.energy -= CombatUnitInformations.GetUnitInformation(info.unitID).cost;
@@ -581,10 +580,10 @@ public class NewCombatUI : MonoBehaviour
             GUI.enabled = true;
             // unit cost info
             if (availableOfThis == unitGroups.Count && GetUnitsAvailable(info.unitID) != 0) {
-                int tempButtonSize = 18;
-                int startX2 = (menuButtonSize - cost * tempButtonSize) / 2;
+                int starSize = 18;
+                int starsStartX = (menuButtonSize - cost * starSize) / 2;
                 for (int i = 0; i < cost; i++) {
-                    GUI.DrawTexture(new Rect(startPoint + startX2 + tempButtonSize * i, heightPoint + menuButtonSize, tempButtonSize, tempButtonSize), starTexture);
+                    GUI.DrawTexture(new Rect(startPoint + starsStartX + starSize * i, heightPoint + menuButtonSize, starSize, starSize), starTexture);
                 }
                 UtilityUI.DropShadowLabel(new Rect(startPoint + 4 + 4, heightPoint + 4, 50, 18), GetUnitsAvailable(info.unitID) + " ", Color.black, "UnitCostLabel");
             }
@@ -626,17 +625,17 @@ public class NewCombatUI : MonoBehaviour
                             // reset unit list to original
                             resetUnits.Clear();
                             foreach (GameObject unitObj in launchUnits) {
-                                UnitScript us = unitObj.GetComponent<UnitScript>();
-                                PlayerArmyInformation.AddUnits(us.unitID, -1);
+                                UnitScript unitScript = unitObj.GetComponent<UnitScript>();
+                                PlayerArmyInformation.AddUnits(unitScript.unitID, -1);
                             }
                             launchUnits.Clear();
 
                             foreach (UnitInformation info in unitsAvailable) {
-                                UnitInformation temp = new UnitInformation();
-                                temp.unitAmount = info.unitAmount;
-                                temp.unitID = info.unitID;
-                                temp.buildingID = info.buildingID;
-                                resetUnits.Add(temp);
+                                UnitInformation copy = new UnitInformation();
+                                copy.unitAmount = info.unitAmount;
+                                copy.unitID = info.unitID;
+                                copy.buildingID = info.buildingID;
+                                resetUnits.Add(copy);
                             }
 
                             unitsLaunched = 0;
@@ -835,18 +834,18 @@ public class NewCombatUI : MonoBehaviour
 
         if (!framework.gameEnded) {
             foreach (GameObject star in stars) {
-                Vector3 tempLocation = mainCamera.WorldToScreenPoint(star.transform.position);
+                Vector3 screenPosition = mainCamera.WorldToScreenPoint(star.transform.position);
                 // WorldToScreenPoint has its origin at the bottom, while GUI rects have theirs at
                 // the top, so y is flipped.
-                tempLocation.y = Screen.height - tempLocation.y;
+                screenPosition.y = Screen.height - screenPosition.y;
 
                 // hack for iphone4 where the stars are drawn illegibly big
                 if (Screen.width < 500) {
                     float scale = 0.50f;
-                    GUI.DrawTexture(new Rect(tempLocation.x - starTexture.width / 2 + (starTexture.width * scale) / 2, tempLocation.y - starTexture.height / 2 + (starTexture.height * scale) / 2, starTexture.width * scale, starTexture.height * scale), starTexture);
+                    GUI.DrawTexture(new Rect(screenPosition.x - starTexture.width / 2 + (starTexture.width * scale) / 2, screenPosition.y - starTexture.height / 2 + (starTexture.height * scale) / 2, starTexture.width * scale, starTexture.height * scale), starTexture);
                 }
                 else {
-                    GUI.DrawTexture(new Rect(tempLocation.x - starTexture.width / 2, tempLocation.y - starTexture.height / 2, starTexture.width, starTexture.height), starTexture);
+                    GUI.DrawTexture(new Rect(screenPosition.x - starTexture.width / 2, screenPosition.y - starTexture.height / 2, starTexture.width, starTexture.height), starTexture);
                 }
 
                 if (Input.GetButtonDown("Fire1")) {
@@ -896,7 +895,7 @@ public class NewCombatUI : MonoBehaviour
 
     private Rect GetNextRectangleForRewards(bool playerWon)
     {
-        Rect tempRect;
+        Rect rewardRect;
         float offset = 87;
         // A loss pulls the reward row up by 90, to sit under the higher "YOUR REWARDS" label on
         // the loss screen.
@@ -904,9 +903,9 @@ public class NewCombatUI : MonoBehaviour
         // Entries are laid out in 90-pixel steps and centred on the count. With 2 rewards at width
         // 1024, x = (1024-179)/2 = 422.5, then 512.5. Because rewardRectCount is never reset, this
         // relies on being called only once per combat.
-        tempRect = new Rect((resolution.x - (90 * combatRewards.Count - 1)) / 2 + (90 * rewardRectCount), resolution.y * 0.5f + offset, 80, 80);
+        rewardRect = new Rect((resolution.x - (90 * combatRewards.Count - 1)) / 2 + (90 * rewardRectCount), resolution.y * 0.5f + offset, 80, 80);
         rewardRectCount++;
-        return tempRect;
+        return rewardRect;
     }
 
     private void AddCombatRewards(bool combatWon, int level)
@@ -915,41 +914,41 @@ public class NewCombatUI : MonoBehaviour
         if (combatWon && CombatConfigurations.CurrentLevel > Account.WorldMapPosition) {
             //money
             if (0 != CombatConfigurations.CurrentCombatInfo.rewardedCurrency) {
-                RewardObject temp = new RewardObject();
-                temp.amount = CombatConfigurations.CurrentCombatInfo.rewardedCurrency;
-                temp.texture = coin;
+                RewardObject coinReward = new RewardObject();
+                coinReward.amount = CombatConfigurations.CurrentCombatInfo.rewardedCurrency;
+                coinReward.texture = coin;
                 // The refund is added into the coin reward, so a refund and level currency show as
                 // one coin entry. For example, 50 currency plus a refund of 12 gives one entry of
                 // 62.
-                temp.amount += moneyToReturn;
+                coinReward.amount += moneyToReturn;
                 // A negative total is clamped to 0, and a zero entry is left out so that no empty
                 // reward is drawn.
-                if (temp.amount < 0) {
-                    temp.amount = 0;
+                if (coinReward.amount < 0) {
+                    coinReward.amount = 0;
                 }
-                if (temp.amount != 0) {
-                    combatRewards.Add(temp);
+                if (coinReward.amount != 0) {
+                    combatRewards.Add(coinReward);
                 }
             }
             //premium
             if (0 != CombatConfigurations.CurrentCombatInfo.rewardedPremium) {
-                RewardObject temp2 = new RewardObject();
-                temp2.amount = CombatConfigurations.CurrentCombatInfo.rewardedPremium;
-                temp2.texture = premium;
-                if (temp2.amount != 0) {
-                    combatRewards.Add(temp2);
+                RewardObject premiumReward = new RewardObject();
+                premiumReward.amount = CombatConfigurations.CurrentCombatInfo.rewardedPremium;
+                premiumReward.texture = premium;
+                if (premiumReward.amount != 0) {
+                    combatRewards.Add(premiumReward);
                 }
             }
         }
         else {
-            RewardObject temp = new RewardObject();
-            temp.texture = coin;
-            temp.amount = moneyToReturn;
-            if (temp.amount < 0) {
-                temp.amount = 0;
+            RewardObject coinReward = new RewardObject();
+            coinReward.texture = coin;
+            coinReward.amount = moneyToReturn;
+            if (coinReward.amount < 0) {
+                coinReward.amount = 0;
             }
-            if (temp.amount != 0) {
-                combatRewards.Add(temp);
+            if (coinReward.amount != 0) {
+                combatRewards.Add(coinReward);
             }
         }
         // Rectangles are placed only after every entry has been added, because the centring in
@@ -999,16 +998,14 @@ public class NewCombatUI : MonoBehaviour
             Debug.Log("UnitType: " + item.unitID + " amount: " + item.amount);
             int cost = UnitBuildings.GetBuildingInformation(PlayerArmyInformation.GetBuildingIDWithUnitID(item.unitID)).unitCost;
             Debug.Log("cost: " + cost);
-            int costOfit = item.amount * cost;
-            moneyToReturn += costOfit;
+            moneyToReturn += item.amount * cost;
         }
         //alive
         foreach (UnitCoffin item in aliveUnits) {
             Debug.Log("UnitType: " + item.unitID + " amount: " + item.amount);
             int cost = UnitBuildings.GetBuildingInformation(PlayerArmyInformation.GetBuildingIDWithUnitID(item.unitID)).unitCost;
             Debug.Log("cost: " + cost);
-            int costOfit = item.amount * cost;
-            moneyToReturn += costOfit;
+            moneyToReturn += item.amount * cost;
         }
         // The full cost is reported to the server before the return rate is applied.
         ServerCall.SetParameter("Combat" + CombatConfigurations.CurrentLevel + "cost", moneyToReturn.ToString());
@@ -1018,21 +1015,21 @@ public class NewCombatUI : MonoBehaviour
         moneyToReturn = (int)((moneyToReturn) * returnRate);
     }
 
-    private int GetUnitsAvailable(int iden)
+    private int GetUnitsAvailable(int unitID)
     {
         foreach (UnitInformation info in unitsAvailable) {
             // If a unitID is missing, the result is 0, so that pet cannot be bought.
-            if (iden == info.unitID) {
+            if (unitID == info.unitID) {
                 return info.unitAmount;
             }
         }
         return 0;
     }
 
-    private void ReduceUnitsAvailable(int iden)
+    private void ReduceUnitsAvailable(int unitID)
     {
         foreach (UnitInformation info in unitsAvailable) {
-            if (iden == info.unitID) {
+            if (unitID == info.unitID) {
                 info.unitAmount--;
             }
         }
