@@ -47,18 +47,17 @@ public static class PlayerArmyInformation {
 	public static List<UnitInformation> GetUnitGroupsForCombatWindow() {
 		List<UnitInformation> groupedUnits = new List<UnitInformation>();
 		//Sort same units to one group
-		foreach(UnitInformation allUnits in units) {
-			bool newOne = false;
-			foreach(UnitInformation newGroupedUnits in groupedUnits) {
-				if(newGroupedUnits.unitID==allUnits.unitID) {
-					newGroupedUnits.unitAmount+=allUnits.unitAmount;
-					newOne=true;
+		foreach(UnitInformation unit in units) {
+			bool alreadyGrouped = false;
+			foreach(UnitInformation groupedUnit in groupedUnits) {
+				if(groupedUnit.unitID==unit.unitID) {
+					groupedUnit.unitAmount+=unit.unitAmount;
+					alreadyGrouped=true;
 				}
 			}
-			if(!newOne) {
+			if(!alreadyGrouped) {
 				// A new object is built so adding amounts below never changes the stored entries.
-				UnitInformation information = new UnitInformation(allUnits.unitID, 0, allUnits.unitAmount);
-				groupedUnits.Add(information);
+				groupedUnits.Add(new UnitInformation(unit.unitID, 0, unit.unitAmount));
 			}
 		}
 		//Add type of unit that is not in units, so it can be set.
@@ -119,9 +118,9 @@ public static class PlayerArmyInformation {
 		return -1;
 	}
 
-	static bool WasThisMentioned(int unitID, List<UnitInformation> listen) {
+	static bool WasThisMentioned(int unitID, List<UnitInformation> unitList) {
 		bool mentioned = false;
-		foreach(UnitInformation unit in listen) {
+		foreach(UnitInformation unit in unitList) {
 			if(unitID==unit.unitID) {
 				mentioned = true;
 			}
@@ -135,10 +134,9 @@ public static class PlayerArmyInformation {
 	/// </summary>
 	public static List<UnitInformation> GetUnits(int unitID) {
 		List<UnitInformation> groupedUnits = new List<UnitInformation>();
-		foreach(UnitInformation allUnits in units) {
-			if(allUnits.unitID == unitID) {
-				UnitInformation information = new UnitInformation(allUnits.unitID, allUnits.buildingID, allUnits.unitAmount);
-				groupedUnits.Add(information);
+		foreach(UnitInformation unit in units) {
+			if(unit.unitID == unitID) {
+				groupedUnits.Add(new UnitInformation(unit.unitID, unit.buildingID, unit.unitAmount));
 			}
 		}
 		return groupedUnits;
@@ -173,14 +171,14 @@ public static class PlayerArmyInformation {
 	/// and any entry reaching zero or below is then removed.
 	/// </summary>
 	public static void AddUnits(int unitID, int buildingID, int amount) {
-		bool addNew = false;
+		bool entryFound = false;
 		foreach(UnitInformation ui in units) {
 			if(ui.unitID == unitID && ui.buildingID == buildingID) {
 				ui.unitAmount+=amount;
-				addNew = true;
+				entryFound = true;
 			}
 		}
-		if(!addNew) {
+		if(!entryFound) {
 			units.Add(new UnitInformation(unitID, buildingID, amount));
 		} 
 		// Runs backwards so removing an entry does not skip the next one.
