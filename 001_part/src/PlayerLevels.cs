@@ -85,12 +85,12 @@ public static class PlayerLevels {
 			foreach(BuildingAmount ba in plan.allowedBuildingAmounts) {
 				// Key used to skip a building seen on an earlier level; type times five plus ID is
 				// turned into text by concatenation.
-				string bt = string.Empty+((int)(ba.buildingType)*5)+ba.buildingID;
+				string buildingKey = string.Empty+((int)(ba.buildingType)*5)+ba.buildingID;
 				// Lists each building allowed up to this level that can be upgraded past level 1.
 				if(plan.level<=level && BuildingInformations.GetBuildingMaxLevel(ba.buildingType, ba.buildingID, level)>1
-				   && added.IndexOf(bt)<0) {
+				   && added.IndexOf(buildingKey)<0) {
 					newLockedBuildings.Add(ba);
-					added.Add(bt);
+					added.Add(buildingKey);
 				}
 			}
 		}
@@ -105,15 +105,15 @@ public static class PlayerLevels {
 	//Get player levelups building (all with amounts over 1)
 	//Return list of buildings with amount over 1
 	public static List<BuildingAmount> LevelUpNewBuildingAmounts(int level) {
-		List<BuildingAmount> newBuildings2 = new List<BuildingAmount>();
+		List<BuildingAmount> newBuildingAmounts = new List<BuildingAmount>();
 		foreach(PlayerLevelInformation plan in PlayerLevels.levelInformations) {
 			foreach(BuildingAmount ba in plan.allowedBuildingAmounts) {
 				if(plan.level==level && ba.amount>1) {
-					newBuildings2.Add(ba);
+					newBuildingAmounts.Add(ba);
 				}
 			}
 		}
-		return newBuildings2;
+		return newBuildingAmounts;
 	}
 
 	//Returns allowed amount on level minus allowed amount on previous level
