@@ -606,10 +606,10 @@ public class QuestSystem : MonoBehaviour
 
 			GUI.DrawTexture(new Rect(0f, -65f, groupBox.width, 170f), upperDock);
 
-			GUI.Box(new Rect((float)((resolution.x - 600f) / 2f), 10f, 600f, 90f), string.Empty, "TitleBox");
-            UtilityUI.DropShadowLabel(new Rect((float)((resolution.x - 600f) / 2f), 10f, 600f, 90f), "GOALS & REWARDS", Color.black, "QuestMainHeader");
+			GUI.Box(new Rect((resolution.x - 600f) / 2f, 10f, 600f, 90f), string.Empty, "TitleBox");
+            UtilityUI.DropShadowLabel(new Rect((resolution.x - 600f) / 2f, 10f, 600f, 90f), "GOALS & REWARDS", Color.black, "QuestMainHeader");
 
-            GUI.BeginGroup(new Rect(20f, 104f, (float)(resolution.x - 40f), (float)(resolution.y - 104f)), string.Empty);
+            GUI.BeginGroup(new Rect(20f, 104f, resolution.x - 40f, resolution.y - 104f), string.Empty);
 
 						GUI.DrawTexture(new Rect(46, 36+contentLocation.y, experienceBarBackgroundTexture.width, experienceBarBackgroundTexture.height), experienceBarBackgroundTexture);
 
