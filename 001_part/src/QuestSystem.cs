@@ -698,7 +698,7 @@ public class QuestSystem : MonoBehaviour
                             }
 						}
 
-						int question = 0;
+						int rowIndex = 0;
 						int startY = 25; // Vertical
 
             // Completed quests
@@ -708,8 +708,8 @@ public class QuestSystem : MonoBehaviour
                 if (!finishedQuests[i].collected)
                 {
                     // The 20 extra makes the collectable rows start 20 lower than the in-progress
-                    // rows. Both use a 200-unit pitch, counted by question.
-                    Rect box = new Rect(0, startY + 20 + 148 + contentLocation.y + question * 200, resolution.x - 40, 180);
+                    // rows. Both use a 200-unit pitch, counted by rowIndex.
+                    Rect box = new Rect(0, startY + 20 + 148 + contentLocation.y + rowIndex * 200, resolution.x - 40, 180);
                     Rect btn = new Rect(box.x + box.width - 250f - 8 - 8, box.y + box.height - 70f - 8, 250, 70);
                     Rect title = new Rect(box.x + 25f, box.y + 25f, box.width - 250f - 8f - 35f, box.height - 50f);
                     Rect rewards = new Rect(box.x + box.width - 250f - 8f, box.y + 25f, 234f, box.height - 50f);
@@ -800,14 +800,14 @@ public class QuestSystem : MonoBehaviour
                     GUI.contentColor = collectTextColor;
                     UtilityUI.DropShadowLabel(btn, "COLLECT", new Color(234f/255f, 165f/255f, 37f/255f, 1f), "BuyMenuContentHeader");
                     GUI.contentColor = Color.white;
-                    question++;
+                    rowIndex++;
                 }
             }
 
             // In-progress quests
 		for(int i = 0; i < activeQuests.Count; i++)
 		{
-            Rect box = new Rect(0, startY + 148 + contentLocation.y + question * 200, resolution.x-40, 180);
+            Rect box = new Rect(0, startY + 148 + contentLocation.y + rowIndex * 200, resolution.x-40, 180);
             Rect btn = new Rect(box.x + box.width - 250f - 8 - 8, box.y + box.height - 70f - 8 - 20, 270, 70);
 						Rect btn2 = new Rect(box.x + box.width - 250f - 8 - 8, box.y + box.height - 70f - 8 + 3, 270, 70);
             Rect title = new Rect(box.x + 25f, box.y + 25f, box.width - 250f - 8f - 35f, box.height - 50f);
@@ -841,7 +841,7 @@ Rect rewards2 = new Rect(box.x + box.width - 250f - 8f, box.y + 25f + 70+5, 234f
 						UtilityUI.DropShadowLabel(btn2, QuestProgressString(activeQuests[i]), Color.black, "ActionTileText");
             GUI.contentColor = Color.white;
 
-            question++;
+            rowIndex++;
 		}
 
         if (TutorialAgent.state == TutorialState.CONTINUE_YOUR_LIFE_POPUP)
