@@ -216,8 +216,8 @@ public class PlayerStatsBar : MonoBehaviour
 				{
 					// The target overshoots the real value by smoothFixCurve so SmoothDamp reaches
 					// it in finite time; the clamp below stops the overshoot from showing.
-					int newNumber = (int)((Account.PlayerExperience-currentLevel.requiredExperience) * smoothFixCurve);
-					drawExperience = (int)Mathf.SmoothDamp(drawExperience, newNumber
+					int targetExperience = (int)((Account.PlayerExperience-currentLevel.requiredExperience) * smoothFixCurve);
+					drawExperience = (int)Mathf.SmoothDamp(drawExperience, targetExperience
 						, ref currentVelocityE, experienceSmoothSpeed);
 
 					if (drawExperience > Account.PlayerExperience-currentLevel.requiredExperience)
