@@ -19,7 +19,7 @@ public class RoadHandler
 		foreach (ServerBuildingEntry buildingEntry in Buildings.BuildingTable)
 		{
 			if (buildingEntry != null 
-                && buildingEntry.buildingType == 3 
+                && buildingEntry.buildingType == (byte)BuildingType.Decoration 
                 && buildingEntry.buildingName != null 
                 && buildingEntry.buildingName.StartsWith("Road"))
 			{
@@ -129,7 +129,7 @@ public class RoadHandler
 		{
 			if (buildingEntry.locationx == x &&
 				buildingEntry.locationy == y &&
-			    buildingEntry.buildingType == 3 &&
+			    buildingEntry.buildingType == (byte)BuildingType.Decoration &&
 			    buildingEntry.buildingName.StartsWith("Road"))
 				return true;
 		}
