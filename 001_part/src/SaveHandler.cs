@@ -176,7 +176,7 @@ public class SaveHandler
 		{
 			if ( TutorialAgent.state == TutorialState.TUTORIAL_FINISHED ) return true;
 			
-			if (TutorialAgent.state == 0 
+			if (TutorialAgent.state == TutorialState.TUTORIAL_START 
 			|| TutorialAgent.state == TutorialState.BUILD_CATBASKET_POPUP 
 			|| TutorialAgent.state == TutorialState.START_COMBAT_POPUP
 			|| TutorialAgent.state == TutorialState.BUILD_DOGHOUSE_POPUP
