@@ -104,7 +104,7 @@ public class ServerCall
 		lastLogin = TimeHandler.CurrentMilliseconds;
 		
 		Response resp = new Response();
-		int afterError = 0;
+		int attempts = 0;
 		do
 		{
 			resp = CallAndWait( url );
@@ -116,8 +116,8 @@ public class ServerCall
 				loggedIn = true;
 				Debug.Log("Thread ended");
 			}
-			afterError++;
-		} while ( afterError < 10 && !loggedIn && Application.internetReachability != NetworkReachability.NotReachable);
+			attempts++;
+		} while ( attempts < 10 && !loggedIn && Application.internetReachability != NetworkReachability.NotReachable);
 		
 	}
 	
@@ -345,7 +345,7 @@ public class ServerCall
 		
 		Debug.Log("C A L L   A N D   W A I T: " + url);
 
-		ulong milliseconds0  = TimeHandler.CurrentMilliseconds;
+		ulong startMilliseconds  = TimeHandler.CurrentMilliseconds;
 		
 		string responseString = GetWebContent( url );
 		if ( responseString != null && !responseString.Equals(string.Empty) )
@@ -362,10 +362,10 @@ public class ServerCall
 			
 			if( !responseSplitted[0].Equals("0") )
 			{
-				Debug.Log("ERROR CODE: " + responseSplitted[0] + ". It takes " + ( TimeHandler.CurrentMilliseconds - milliseconds0 ) + " ms" );
+				Debug.Log("ERROR CODE: " + responseSplitted[0] + ". It takes " + ( TimeHandler.CurrentMilliseconds - startMilliseconds ) + " ms" );
 			} else
 			{
-				Debug.Log("It takes " + ( TimeHandler.CurrentMilliseconds - milliseconds0 ) + " ms,");
+				Debug.Log("It takes " + ( TimeHandler.CurrentMilliseconds - startMilliseconds ) + " ms,");
 			}
 			
 			Response resp = new Response(responseSplitted);
