@@ -63,9 +63,8 @@ public class VillageFiller
 	/// </summary>
 	private static void InitialFill()
 	{
-		uint num = 2u;
-		ServerBuildingEntry item = new ServerBuildingEntry(Buildings.GetHighestID(), 0uL, 14, 18, 0, 1, num, 1u, 0, 0u, 0, TimeHandler.CurrentMilliseconds, ResourceBuildings.GetBuildingInformation((int)num).displayName, 0);
-		Buildings.AddBuilding(item);
+		uint buildingID = 2u;
+		Buildings.AddBuilding(new ServerBuildingEntry(Buildings.GetHighestID(), 0uL, 14, 18, 0, (byte)BuildingType.Resource, buildingID, 1u, 0, 0u, 0, TimeHandler.CurrentMilliseconds, ResourceBuildings.GetBuildingInformation((int)buildingID).displayName, 0));
 		AddRoad(14, 17);
 		AddRoad(15, 17);
 		AddRoad(16, 17);
@@ -82,9 +81,8 @@ public class VillageFiller
 	/// </summary>
 	private static void AddRoad(int x, int y)
 	{
-		uint num = 3u;
-		ServerBuildingEntry item = new ServerBuildingEntry(Buildings.GetHighestID(), 0uL, x, y, 0, 3, num, 1u, 0, 0u, 0, TimeHandler.CurrentMilliseconds, Decorations.GetDecorationInformation((int)num).displayName, 0);
-		Buildings.AddBuilding(item);
+		uint roadID = 3u;
+		Buildings.AddBuilding(new ServerBuildingEntry(Buildings.GetHighestID(), 0uL, x, y, 0, (byte)BuildingType.Decoration, roadID, 1u, 0, 0u, 0, TimeHandler.CurrentMilliseconds, Decorations.GetDecorationInformation((int)roadID).displayName, 0));
 	}
 
 	/// <summary>
@@ -101,16 +99,14 @@ public class VillageFiller
 				{
 					continue;
 				}
-				int num = 10 + i * 2;
-				int num2 = 10 + j * 2;
-				GridPoint item = new GridPoint(num, num2);
-				if (!reservedSquares.Contains(item))
+				int x = 10 + i * 2;
+				int y = 10 + j * 2;
+				if (!reservedSquares.Contains(new GridPoint(x, y)))
 				{
-					uint num3 = safeDecorationTypes[Random.Range(0, safeDecorationTypes.Length)];
+					uint decorationID = safeDecorationTypes[Random.Range(0, safeDecorationTypes.Length)];
 					// Integer Range excludes the upper bound, so the angle is between 0 and 8.
 					int angle = Random.Range(0, 9);
-					ServerBuildingEntry item2 = new ServerBuildingEntry(Buildings.GetHighestID(), 0uL, num, num2, angle, 3, num3, 1u, 0, 0u, 0, TimeHandler.CurrentMilliseconds, Decorations.GetDecorationInformation((int)num3).displayName, 0);
-					Buildings.AddBuilding(item2);
+					Buildings.AddBuilding(new ServerBuildingEntry(Buildings.GetHighestID(), 0uL, x, y, angle, (byte)BuildingType.Decoration, decorationID, 1u, 0, 0u, 0, TimeHandler.CurrentMilliseconds, Decorations.GetDecorationInformation((int)decorationID).displayName, 0));
 				}
 			}
 		}
