@@ -42,25 +42,25 @@ public class VillageWalker : MonoBehaviour
 
 	private void Start()
 	{
-		GameObject gameObject = GameObject.FindWithTag("MicroGrid");
-		if ((bool)gameObject)
+		GameObject gridObject = GameObject.FindWithTag("MicroGrid");
+		if (gridObject)
 		{
-			grid = gameObject.GetComponent<MicroTestGrid>();
+			grid = gridObject.GetComponent<MicroTestGrid>();
 			gridPos = grid.WorldToGrid(base.transform.position);
-			Vector2[] array = new Vector2[1];
-			array[0] = grid.WorldToGrid(base.transform.position);
+			Vector2[] squares = new Vector2[1];
+			squares[0] = grid.WorldToGrid(base.transform.position);
 			// Up to 30 random hops away from a blocked spawn cell; roads count as walkable even
 			// when they are reserved. If every hop fails, it stays where it last landed.
 			for (int i = 0; i < 30; i++)
 			{
-				if (!grid.IsAnyOfTheseSquaresReserved(array) || RoadHandler.IsThereRoad(array[0].x, array[0].y))
+				if (!grid.IsAnyOfTheseSquaresReserved(squares) || RoadHandler.IsThereRoad(squares[0].x, squares[0].y))
 				{
 					break;
 				}
-				int num = Random.Range(rangeMin, rangeMax);
-				int num2 = Random.Range(rangeMin, rangeMax);
-				base.transform.position = grid.GridToWorld(new Vector2(gridPos.x + num, gridPos.y + num2));
-				array[0] = grid.WorldToGrid(base.transform.position);
+				int offsetX = Random.Range(rangeMin, rangeMax);
+				int offsetY = Random.Range(rangeMin, rangeMax);
+				base.transform.position = grid.GridToWorld(new Vector2(gridPos.x + offsetX, gridPos.y + offsetY));
+				squares[0] = grid.WorldToGrid(base.transform.position);
 			}
 			GetNewTarget();
 		}
@@ -72,7 +72,7 @@ public class VillageWalker : MonoBehaviour
 
 	private void Update()
 	{
-		if ((bool)grid && Input.GetButtonDown("Fire1"))
+		if (grid && Input.GetButtonDown("Fire1"))
 		{
 			Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
 			RaycastHit hitInfo;
@@ -97,7 +97,7 @@ public class VillageWalker : MonoBehaviour
 			base.transform.rotation = Quaternion.Slerp(base.transform.rotation, Quaternion.LookRotation(new Vector3(1f, 0f, -1f)), Time.deltaTime * turningSpeed * 2f);
 			danceTime -= Time.deltaTime;
 		}
-		else if ((bool)grid && !dead)
+		else if (grid && !dead)
 		{
 			base.animation.CrossFade("move");
 			base.transform.position += Time.deltaTime * direction * speed;
@@ -116,32 +116,32 @@ public class VillageWalker : MonoBehaviour
 	/// </summary>
 	public void GetNewTarget()
 	{
-		bool flag = false;
+		bool found = false;
 		for (int i = 0; i < 50; i++)
 		{
 			gridPos = grid.WorldToGrid(base.transform.position);
-			int num = Random.Range(rangeMin, rangeMax);
-			int num2 = Random.Range(rangeMin, rangeMax);
-			Vector2 vector = new Vector2(gridPos.x + num, gridPos.y + num2);
-			Vector2[] squares = new Vector2[1] { vector };
+			int offsetX = Random.Range(rangeMin, rangeMax);
+			int offsetY = Random.Range(rangeMin, rangeMax);
+			Vector2 candidate = new Vector2(gridPos.x + offsetX, gridPos.y + offsetY);
+			Vector2[] squares = new Vector2[1] { candidate };
 			if (!grid.IsAnyOfTheseSquaresReserved(squares))
 			{
-				flag = true;
-				target = grid.GridToWorld(vector);
+				found = true;
+				target = grid.GridToWorld(candidate);
 				direction = target - base.transform.position;
 				direction.Normalize();
 				break;
 			}
-			if (RoadHandler.IsThereRoad(gridPos.x + num, gridPos.y + num2))
+			if (RoadHandler.IsThereRoad(gridPos.x + offsetX, gridPos.y + offsetY))
 			{
-				flag = true;
-				target = grid.GridToWorld(vector);
+				found = true;
+				target = grid.GridToWorld(candidate);
 				direction = target - base.transform.position;
 				direction.Normalize();
 				break;
 			}
 		}
-		if (!flag)
+		if (!found)
 		{
 			base.animation.Play("die");
 			dead = true;
