@@ -31,18 +31,18 @@ public class VillageAssetLinker : MonoBehaviour
 	{
 		get
 		{
-			if ((bool)villageAssetLinkerSource)
+			if (villageAssetLinkerSource)
 			{
 				return villageAssetLinkerSource;
 			}
-			GameObject gameObject = GameObject.FindGameObjectWithTag("VillageAssetLinker");
-			if (!gameObject)
+			GameObject linkerObject = GameObject.FindGameObjectWithTag("VillageAssetLinker");
+			if (!linkerObject)
 			{
 				Debug.LogError("Cant find village asset linker");
 			}
 			else
 			{
-				villageAssetLinkerSource = gameObject.GetComponent<VillageAssetLinker>();
+				villageAssetLinkerSource = linkerObject.GetComponent<VillageAssetLinker>();
 				if (!villageAssetLinkerSource)
 				{
 					Debug.LogError("The object with the tag VillageAssetLinker doesn't have the script attached");
@@ -118,7 +118,7 @@ public class VillageAssetLinker : MonoBehaviour
 		{
 			if (key == villageGUIAsset.key)
 			{
-				if ((bool)villageGUIAsset.texture)
+				if (villageGUIAsset.texture)
 				{
 					return villageGUIAsset.texture;
 				}
