@@ -36,12 +36,12 @@ public class WantToBuyMore : MonoBehaviour
 	/// </summary>
 	private void Start()
 	{
-		float num = 0.7f;
+		float buttonScale = 0.7f;
 		backgroundRectangle = new Rect((1024 - width) * 0.5f, (768 - height) * 0.5f, width, height);
-		yesRectangle = new Rect(512f - yes.width * num - 20f, (768 + height) * 0.5f - yes.height * num * 0.5f, yes.width * num, yes.height * num);
-		noRectangle = new Rect(532f, (768 + height) * 0.5f - no.height * num * 0.5f, no.width * num, no.height * num);
-		float num2 = 0.8f;
-		headerRectangle = new Rect(512f - header.width * 0.5f * num2, (768 - height) * 0.5f - header.height * 0.5f * num2, header.width * num2, header.height * num2);
+		yesRectangle = new Rect(512f - yes.width * buttonScale - 20f, (768 + height) * 0.5f - yes.height * buttonScale * 0.5f, yes.width * buttonScale, yes.height * buttonScale);
+		noRectangle = new Rect(532f, (768 + height) * 0.5f - no.height * buttonScale * 0.5f, no.width * buttonScale, no.height * buttonScale);
+		float headerScale = 0.8f;
+		headerRectangle = new Rect(512f - header.width * 0.5f * headerScale, (768 - height) * 0.5f - header.height * 0.5f * headerScale, header.width * headerScale, header.height * headerScale);
 	}
 
 	/// <summary>
@@ -56,7 +56,7 @@ public class WantToBuyMore : MonoBehaviour
 
 	private void OnGUI()
 	{
-		if ((bool)skin)
+		if (skin)
 		{
 			GUI.skin = skin;
 		}
@@ -68,18 +68,18 @@ public class WantToBuyMore : MonoBehaviour
 		GUI.matrix = GUIScaleHelper.GetTopMatrix();
 		GUI.Box(backgroundRectangle, string.Empty);
 		GUI.DrawTexture(headerRectangle, header);
-		string empty = string.Empty;
+		string resourceName = string.Empty;
 		if (resourceType == ResourceReward.ResourceType.Currency)
 		{
 			// The markers around the word are presumably markup read by the label helper.
-			empty = "#1Gold#!";
+			resourceName = "#1Gold#!";
 		}
 		else if (resourceType == ResourceReward.ResourceType.Premium)
 		{
-			empty = "#2Diamonds#!";
+			resourceName = "#2Diamonds#!";
 		}
 		UtilityUI.DropShadowLabelColored(headerRectangle, "Get more!", Color.black, "BuyMenuContentHeader");
-		UtilityUI.DropShadowLabelColored(backgroundRectangle, "\n\nYou don't have enough " + empty + ". \n\nWould you like to buy more?", Color.black, "TutorialText");
+		UtilityUI.DropShadowLabelColored(backgroundRectangle, "\n\nYou don't have enough " + resourceName + ". \n\nWould you like to buy more?", Color.black, "TutorialText");
 		if (GUI.Button(yesRectangle, yes, GUIStyle.none))
 		{
 			// Close runs before the shop opens, clearing the global flag before the next window
