@@ -230,8 +230,7 @@ public static class TutorialAgent
 		// one the Cat Basket steps look for.
 		NewCombatCamera nvc = Camera.main.GetComponent<NewCombatCamera>();
 
-		GameObject[] buildings = GameObject.FindGameObjectsWithTag("VillageBuilding");
-		foreach(GameObject building in buildings)
+		foreach(GameObject building in GameObject.FindGameObjectsWithTag("VillageBuilding"))
 		{
 			HouseScript house = building.GetComponent<HouseScript>();
 			if(house != null && house.type == BuildingType.Unit && house.buildingID == 1)
