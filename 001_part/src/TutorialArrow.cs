@@ -315,8 +315,7 @@ public class TutorialArrow
 		if(!house)
 		{
 			// The tag search runs only on a cache miss, not every frame.
-			GameObject[] buildings = GameObject.FindGameObjectsWithTag("VillageBuilding");
-			foreach(GameObject building in buildings)
+			foreach(GameObject building in GameObject.FindGameObjectsWithTag("VillageBuilding"))
 			{
 				HouseScript hou = building.GetComponent<HouseScript>();
 				
@@ -352,8 +351,7 @@ public class TutorialArrow
 			GameObject mapButtons = GameObject.FindGameObjectWithTag("MapButtons");
 			if(mapButtons)
 			{
-				MapButton[] mapButtonList = mapButtons.GetComponentsInChildren<MapButton>();
-				foreach(MapButton mb in mapButtonList)
+				foreach(MapButton mb in mapButtons.GetComponentsInChildren<MapButton>())
 				{
 					if(mb.level == level)
 					{
@@ -404,8 +402,7 @@ public class TutorialArrow
 	
 	public void Draw()
 	{
-		Vector2 drawArrowPosition = SetArrowLocation();
-	    DrawInstance(drawArrowPosition);
+	    DrawInstance(SetArrowLocation());
 	}
 	
 	public static void DrawInstance(Vector2 drawArrowPosition)
