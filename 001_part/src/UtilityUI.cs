@@ -173,8 +173,6 @@ public class UtilityUI
 
     private static float CalcWidth(GUIContent content, GUIStyle style)
     {
-        Vector2 v = style.CalcSize(content);
-
-        return v.x;
+        return style.CalcSize(content).x;
     }
 }
