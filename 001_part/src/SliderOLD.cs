@@ -42,17 +42,14 @@ class SliderOLD
 		// Position is measured from half of area.x and then clamped to the range 0 to 1 of the
 		// area width.
 		float len = sliderPos - area.x*0.5f;
-		float len2 = len;
-		float result = (len2/area.width);
+		float result = (len/area.width);
 		
 		if(result > 1){
 			result = 1;
 		}else if(result < 0){
 			result = 0;
 		}
-		int currencyTotal = currency;
-		int final = (int)(currencyTotal * result);
-		return final;
+		return (int)(currency * result);
 		
 	}
 	
