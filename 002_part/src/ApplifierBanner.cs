@@ -21,9 +21,8 @@ public class ApplifierBanner : MonoBehaviour
 	public ApplifierLoader getApplifierLoader () 
 	{
 	   	GameObject go = GameObject.FindWithTag ("Applifier");
-	   	ApplifierLoader loader = go.GetComponent<ApplifierLoader>();
 	   	 
-       	return loader;
+       	return go.GetComponent<ApplifierLoader>();
    	}
 	
    	public void Update() 

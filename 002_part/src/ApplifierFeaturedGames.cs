@@ -17,9 +17,8 @@ public class ApplifierFeaturedGames : MonoBehaviour
 	public ApplifierLoader getApplifierLoader () 
 	{
 	   	GameObject go = GameObject.FindWithTag ("Applifier");
-	   	ApplifierLoader loader = go.GetComponent<ApplifierLoader>();
 	   	 
-       	return loader;
+       	return go.GetComponent<ApplifierLoader>();
    	}
 	
    	public void Update() 

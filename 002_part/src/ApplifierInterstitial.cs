@@ -16,9 +16,8 @@ public class ApplifierInterstitial : MonoBehaviour
 	public ApplifierLoader getApplifierLoader () 
 	{
 	   	GameObject go = GameObject.FindWithTag ("Applifier");
-	   	ApplifierLoader loader = go.GetComponent<ApplifierLoader>();
 	   	 
-       	return loader;
+       	return go.GetComponent<ApplifierLoader>();
    	}
 	
    	public void Update() 
