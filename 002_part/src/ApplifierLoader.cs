@@ -144,8 +144,8 @@ public class ApplifierLoader : MonoBehaviour
 	public void dummyFunction()
 	{
 		WWW www = new WWW("http://www.applifier.com");
-        string test = SystemInfo.deviceUniqueIdentifier;
-        Debug.Log("WWW is " + www + " Device id is " + test);
+        string deviceID = SystemInfo.deviceUniqueIdentifier;
+        Debug.Log("WWW is " + www + " Device id is " + deviceID);
 	}
 	
 	public void pauseGame()
