@@ -46,11 +46,11 @@ public class RRSocialNetworkPluginKit : System.IDisposable
 		// Runs at the start of every public call below, so the Java Init receives the current
 		// activity each time.
 		using (AndroidJavaClass jSocialNetworkManager = new AndroidJavaClass(SNPluginCONST.PLUGIN_PKG + ".SocialNetworkManager"))
-		using (AndroidJavaClass jclass = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
+		using (AndroidJavaClass unityPlayer = new AndroidJavaClass("com.unity3d.player.UnityPlayer"))
 		{
 			// Disposing here drops only this side's reference; the Java side receives the activity
 			// as the Init argument.
-			using(AndroidJavaObject currentActivity = jclass.GetStatic<AndroidJavaObject>("currentActivity"))
+			using(AndroidJavaObject currentActivity = unityPlayer.GetStatic<AndroidJavaObject>("currentActivity"))
 			{
 				jSocialNetworkManager.CallStatic("Init",currentActivity);
 				inited = true;
