@@ -196,22 +196,21 @@ public class FlurryAgent : IDisposable
 			parameters.Add("resolution", Screen.width  + " x " + Screen.height);
 
 			string fileName = "/proc/meminfo";
-            bool fileExists = File.Exists(fileName);
-            if (fileExists)
+            if (File.Exists(fileName))
 			{
 		    	// Any parse or index failure is only logged, and the event then goes out with the
 		    	// resolution alone.
 		    	try
 		    	{
 			    	string[] memoryLines = File.ReadAllLines(fileName);
-			    	string[] a = memoryLines[0].Split(' ');
+			    	string[] fields = memoryLines[0].Split(' ');
 			    	// The line is split on single spaces, so the second-to-last piece is the
 			    	// number in kB and the last is the unit. Dividing by 10240 gives units of ten
 			    	// megabytes, so the label is a 10 MB range: 2048000 kB gives 200, reported as
 			    	// "2000 - 2009 Mb".
-			    	int totalRam = int.Parse( a[a.Length - 2] ) / 10240;
-			    	a = memoryLines[1].Split(' ');
-			    	int freeRam = int.Parse( a[a.Length - 2] ) / 10240;
+			    	int totalRam = int.Parse( fields[fields.Length - 2] ) / 10240;
+			    	fields = memoryLines[1].Split(' ');
+			    	int freeRam = int.Parse( fields[fields.Length - 2] ) / 10240;
 		    		Debug.Log("total_ram: " + totalRam + "0 - "+totalRam+"9 Mb\n" +
 							"available_ram: " + freeRam  + "0 - "+freeRam+"9 Mb\n");
 		    		parameters.Add("total_ram", totalRam + "0 - "+totalRam+"9 Mb");
@@ -602,9 +601,9 @@ public class FlurryAgent : IDisposable
 		     int lastLoginsArray = PlayerPrefs.GetInt("lastLoginsArray",0);
 		     int durationInDays = 0;
 		     
-		     DateTime temp = new DateTime();
-		     if(DateTime.TryParse(PlayerPrefs.GetString("lastLogin",string.Empty),out temp)){//If it succeedes, it returns true.
-		     	durationInDays = (DateTime.Today - temp).Days;
+		     DateTime lastLoginDate = new DateTime();
+		     if(DateTime.TryParse(PlayerPrefs.GetString("lastLogin",string.Empty),out lastLoginDate)){//If it succeedes, it returns true.
+		     	durationInDays = (DateTime.Today - lastLoginDate).Days;
 		     	Debug.Log("durationInDays "+ durationInDays);
 		     }
 		     
@@ -629,20 +628,20 @@ public class FlurryAgent : IDisposable
 				lastLoginsArrayByte++;
 			}
 			
-			int numberOfDaysSinceLastLogin = 0;
+			int loginDaysInLastWeek = 0;
 			// Counts the set bits 0 to 6, which is the number of days with a login in the last
 			// seven, today included. In the example above the count is 3.
 			for(int i=0; i<7 ; i++){
 				byte checkBit = (byte)(lastLoginsArrayByte >> i);
 				if((checkBit & 1) == 1){
-					numberOfDaysSinceLastLogin++;
+					loginDaysInLastWeek++;
 				}
 			}
 			PlayerPrefs.SetInt("lastLoginsArray",lastLoginsArrayByte);
 
 			//finally sending the events...
 			parametersToPass.Add("registration_date",userRegistrationDate);
-			parametersToPass.Add("visit_frequenzy",""+numberOfDaysSinceLastLogin);
+			parametersToPass.Add("visit_frequenzy",""+loginDaysInLastWeek);
 
 			// A brand-new player gets new_player instead of login on their first day.
 			if(!newPlayer){
