@@ -98,18 +98,18 @@ public class Flurry
 	private static IntPtr ParamsToIntPtr(Dictionary<string, string> _params)
 	{
 		int Size = _params.Count*2;
-		IntPtr[] temp = new IntPtr[Size];
+		IntPtr[] stringPointers = new IntPtr[Size];
 		
 		int i = 0;
 		foreach(KeyValuePair<string, string> valuePair in _params)
 		{
-			temp[i*2] = Marshal.StringToCoTaskMemAnsi (valuePair.Key);
-			temp[i*2+1] = Marshal.StringToCoTaskMemAnsi (valuePair.Value);
+			stringPointers[i*2] = Marshal.StringToCoTaskMemAnsi (valuePair.Key);
+			stringPointers[i*2+1] = Marshal.StringToCoTaskMemAnsi (valuePair.Value);
 			i++;
 		}
 		
 		IntPtr _return = Marshal.AllocCoTaskMem(IntPtr.Size*Size);
-		Marshal.Copy(temp, 0, _return, Size);
+		Marshal.Copy(stringPointers, 0, _return, Size);
 		
 		return _return;
 	}
@@ -119,13 +119,13 @@ public class Flurry
 	{
 		int Size = _Size*2;
 		
-		IntPtr[] temp = new IntPtr[Size];
-		Marshal.Copy(_params, temp, 0, Size);
+		IntPtr[] stringPointers = new IntPtr[Size];
+		Marshal.Copy(_params, stringPointers, 0, Size);
 		
 		for(int i = 0; i < _Size; i++)
 		{
-			Marshal.FreeCoTaskMem( temp[i*2] );
-			Marshal.FreeCoTaskMem( temp[i*2+1] );
+			Marshal.FreeCoTaskMem( stringPointers[i*2] );
+			Marshal.FreeCoTaskMem( stringPointers[i*2+1] );
 		}
 		
 		Marshal.FreeCoTaskMem( _params );
