@@ -172,7 +172,7 @@ public class CombatInformationScreen : MonoBehaviour
         for (int i = 1; i < 9; i++)
         {
             // Only unit IDs 1, 2, 5 and 6 are pets; the rest are skipped.
-            if (i == (int)UnitName.StarterCat || i == (int)UnitName.StarterDog || i == (int)UnitName.Gorilla || i == (int)UnitName.Turtle)
+            if (i == 1 || i == 2 || i == 5 || i == 6)
             {
                 int amount = PlayerArmyInformation.GetUnitAmount(i); 
                 // A type counts toward the icon layout only when the player has at least one of
@@ -184,16 +184,16 @@ public class CombatInformationScreen : MonoBehaviour
 
                 switch (i)
                 {
-                    case (int)UnitName.StarterCat:
+                    case 1:
                         catAmount = amount;
                         break;
-                    case (int)UnitName.StarterDog:
+                    case 2:
                         dogAmount = amount;
                         break;
-                    case (int)UnitName.Gorilla:
+                    case 5:
                         bearAmount = amount;
                         break;
-                    case (int)UnitName.Turtle:
+                    case 6:
                         turtleAmount = amount;
                         break;
                 }

@@ -373,7 +373,7 @@ public class UnitScript : MonoBehaviour
 		Fabric.EventManager.Instance.PostEvent(SoundEventSpawn, gameObject);
 
 		// unitID 5 is the only unit that deals splash damage.
-		if (unitID == (int)UnitName.Gorilla) splashDamage = true;
+		if (unitID == 5) splashDamage = true;
 	}
 
 	bool splashDamage;
