@@ -139,7 +139,7 @@ public class GlobalArmyWindow : MonoBehaviour
 		// only when some building gives it capacity, even if units of that type already exist.
 		for(int i = 1;i<9;i++)
 		{
-			if(i == (int) UnitName.StarterCat || i == (int) UnitName.StarterDog || i == (int) UnitName.Gorilla || i == (int) UnitName.Turtle)
+			if(i == (int) UnitName.StarterCat || i == (int) UnitName.StarterDog || i == (int) UnitName.Bear || i == (int) UnitName.Turtle)
 			{
 				int unitAmount = PlayerArmyInformation.GetUnitAmount(i);
 				switch(i)
@@ -160,7 +160,7 @@ public class GlobalArmyWindow : MonoBehaviour
 						ownUnitTypeAmount ++;
 					}
 					break;
-				case (int) UnitName.Gorilla: 
+				case (int) UnitName.Bear: 
 					bearAmount = unitAmount;
 					bearMax = GetMaxUnits("Bear Cave");
 					if(bearMax != 0)

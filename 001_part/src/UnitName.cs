@@ -5,6 +5,6 @@ public enum UnitName
 {
 	StarterCat = 1,
 	StarterDog = 2,
-	Gorilla = 5,
+	Bear = 5,
 	Turtle = 6
 }
