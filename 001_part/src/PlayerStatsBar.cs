@@ -38,7 +38,7 @@ public class PlayerStatsBar : MonoBehaviour
 	float smoothSpeed = 0.1f;
 	public float experienceSmoothSpeed = 0.8f;
 	float currentVelocityC, currentVelocityP, currentVelocityW, currentVelocityI, currentVelocityE;
-	int moneyStartSpeed;
+	int moneyStartAmount;
 	public int drawExperience;
 	int experienceStartSpeed;
 	PlayerLevelInformation currentLevel, nextLevel;
@@ -278,7 +278,7 @@ public class PlayerStatsBar : MonoBehaviour
 	}
 	void UpdateDrawNumbers()
 	{
-		drawMoney = (int)Mathf.SmoothDamp(moneyStartSpeed, Account.GetResourceAmount
+		drawMoney = (int)Mathf.SmoothDamp(moneyStartAmount, Account.GetResourceAmount
 			(ResourceReward.ResourceType.Currency), ref currentVelocityC, smoothSpeed);
 
 		drawPremium = (int)Mathf.SmoothDamp(drawPremium, 
@@ -293,7 +293,7 @@ public class PlayerStatsBar : MonoBehaviour
 		if(Account.GetResourceAmount(ResourceReward.ResourceType.Currency) != drawMoney && !moneyDiffers)
 		{
 			Debug.Log("Scrolling started");
-			moneyStartSpeed = drawMoney;
+			moneyStartAmount = drawMoney;
 			moneyDiffers = true;
 		}
 		else

@@ -44,9 +44,9 @@ public static class ResourceBuildings {
 	/// </summary>
 	public static ResourceBuildingStatistics GetStatistics(uint buildingID, uint buildingLevel) {
 		if(isDataLoaded) {
-			foreach(ResourceBuildingInformation ubi in buildingInformations) {
-				if(ubi.buildingID==buildingID) {
-					return ubi.GetStatistics(buildingLevel);
+			foreach(ResourceBuildingInformation rbi in buildingInformations) {
+				if(rbi.buildingID==buildingID) {
+					return rbi.GetStatistics(buildingLevel);
 				}
 			}
 		}		

@@ -35,9 +35,9 @@ public class UnitBuildingInformation {
 	/// Returns null for a level that is not in the data.
 	/// </summary>
 	public UnitBuildingStatistics GetStatistics(uint level) {
-		foreach(UnitBuildingStatistics rbs in levels) {
-			if(rbs.level==level) {
-				return rbs;
+		foreach(UnitBuildingStatistics ubs in levels) {
+			if(ubs.level==level) {
+				return ubs;
 			}
 		}
 		return null;
